@@ -1,0 +1,64 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using JalmeRen;
+using System.Data;
+using System.Data.SqlClient;
+namespace EvdaTo.WebDirectorio
+{
+    public partial class CambioProfRegPetMasivo : System.Web.UI.Page
+    {
+        CALMEVIAUsuario Usuario;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                if (Session["Usuario"] != null)
+                {
+                    Usuario = (CALMEVIAUsuario)Session["Usuario"];
+                    HiddenField1.Value = Usuario.NombreUsuario;
+
+                }
+            }
+        }
+
+        protected void BtnAdjuntarArchivo_Click(object sender, EventArgs e)
+        {
+           string destination = @"c:\temp\";
+           if (fupArchivoCargar.HasFile)
+           {
+               destination = destination +  fupArchivoCargar.FileName;
+               fupArchivoCargar.PostedFile.SaveAs(destination);
+               DataTable PetActprofNulo = CALMEVIAPeticionDAO.BuscarPetProfRegMasivo(destination);
+               ActualizaProRegPetmasivo(PetActprofNulo);
+           }
+            else
+           {
+               ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorAdjuntarArchivo", "alert('No se ha seleccionado ningún archivo.');", true);
+           }
+       }
+        protected void ActualizaProRegPetmasivo(DataTable PetActprofNulo)
+        {
+            int RowCount=2;
+            foreach (DataRow petProfNulo in PetActprofNulo.Rows )
+            {
+                DataTable PetProfReg = CALMEVIAPeticionDAO.BuscarPetProfReg(petProfNulo["NroPetición"].ToString());
+                if (PetProfReg != null)
+                {
+                    if (PetProfReg.Rows[0]["idProfesional_Reportado_en"].ToString() != "0")
+                    {
+                        DataTable IdProfesional = CALMEVIAPeticionDAO.BuscarIdProfesional(petProfNulo["NumeroDoCProDireccionar"].ToString());
+                        RowCount = RowCount + CALMEVIAPeticionDAO.ActualizaProfRegpet(long.Parse(IdProfesional.Rows[0]["idProProfesional"].ToString()), long.Parse(PetProfReg.Rows[0]["idBenCaso"].ToString()), int.Parse(IdProfesional.Rows[0]["ARB_CONT"].ToString()), petProfNulo["NroPetición"].ToString(), HiddenField1.Value.ToString(), petProfNulo["Ticket"].ToString());
+                    }
+                }
+               
+            }
+            MsgBox1.ShowAlert("Profesional que registra y su Sucursal Actualizados con exito en " + (RowCount/2).ToString() + " peticiciones del archivo ", "AlerrActProfRegPet", Cooperator.Framework.Web.Controls.AlertOption.OkCancel, Cooperator.Framework.Web.Controls.AlertType.Warning);
+        }
+        protected void MsgBox1_OkChosen(object sender, Cooperator.Framework.Web.Controls.MsgBoxEventArgs e)
+        {
+            Response.Redirect("~/WebDirectorio/CambioProfRegPetmasivo.aspx");
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace JalmeRen
+{
+    public enum TipoFinalizacion { Commit = 0, Rollback = 1 } ;
+}
