@@ -9,14 +9,17 @@ namespace Cooperator.Framework.Web.Controls
 	{
 		Information,
 		Exclamation,
-		Stop
+		Stop,
+		Info = Information, Warning = Exclamation, Error = Stop, Success = Information, None = Stop + 1
 	}
 
 	public enum AlertOption
 	{
 		PostBackOnOk,
 		CallBackOnOk,
-		NoAction
+		NoAction,
+		Ok = PostBackOnOk, OK = PostBackOnOk, Accept = PostBackOnOk, OkCancel = PostBackOnOk, OKCancel = PostBackOnOk,
+		YesNo = PostBackOnOk, Info = PostBackOnOk, Error = PostBackOnOk, None = NoAction
 	}
 
 	public enum ConfirmOption
@@ -31,12 +34,13 @@ namespace Cooperator.Framework.Web.Controls
 
 		NoActionOnYes_PostBackOnNo,
 		NoActionOnYes_CallBackOnNo,
-        NoAction
+        NoAction,
+		YesNo = PostBackOnYes_PostBackOnNo
 	}
 
 	public enum DefaultButton
 	{
-		Yes, No
+		Yes, No, YesButton = Yes
 	}
 
 	public enum DisplayStyle

@@ -14,8 +14,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.Design.WebControls;
 
 using Cooperator.Framework.Web.Exceptions;
-using Cooperator.Framework.Web.Core;
-using Cooperator.Framework.Library;
 
 using ItemType = System.Web.UI.WebControls.ListItem;
 

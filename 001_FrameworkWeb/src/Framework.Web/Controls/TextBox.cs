@@ -1,0 +1,6 @@
+namespace Cooperator.Framework.Web.Controls
+{
+    public class TextBox : BaseControlBox
+    {
+    }
+}
