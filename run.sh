@@ -1,13 +1,67 @@
 #!/usr/bin/env bash
 # The project's commands:
-#   ./run.sh test    build everything and run the tests
+#   ./run.sh test    build everything, start PostgreSQL and the SQL Server stand-in, run the tests, stop them
+#   ./run.sh db      start PostgreSQL (db/ loaded) and the SQL Server stand-in, until stopped with ./run.sh stop
+#   ./run.sh stop    stop what the other commands started
 set -euo pipefail
 cd "$(dirname "$0")"
+root=$(pwd)
+run="$root/.run"
+pgbin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
+pgport=5433
+mkdir -p "$run"
+
+as_postgres() { runuser -u postgres -- "$@"; }
+
+# PostgreSQL in .run/pgdata on 127.0.0.1:5433; db/ is loaded again whenever it changed.
+db_start() {
+  if [ ! -d "$run/pgdata" ]; then
+    install -d -o postgres "$run/pgdata"
+    as_postgres "$pgbin/initdb" -D "$run/pgdata" -U postgres -E UTF8 --locale=C.UTF-8 >/dev/null
+  fi
+  chmod o+x "$run"
+  if ! as_postgres "$pgbin/pg_ctl" -D "$run/pgdata" status >/dev/null 2>&1; then
+    as_postgres "$pgbin/pg_ctl" -D "$run/pgdata" -l "$run/pgdata/server.log" -w \
+      -o "-p $pgport -k /tmp -c listen_addresses=127.0.0.1 -c timezone=America/Bogota" start >/dev/null
+  fi
+  local sum; sum=$(cat db/*.sql | md5sum | cut -d' ' -f1)
+  if [ "$(cat "$run/db.sum" 2>/dev/null)" != "$sum" ]; then
+    psql="psql -h 127.0.0.1 -p $pgport -U postgres -v ON_ERROR_STOP=1 -q"
+    $psql -d postgres -c "DROP DATABASE IF EXISTS evdato" -c "DROP ROLE IF EXISTS evdato" \
+      -c "CREATE ROLE evdato LOGIN PASSWORD 'evdato'" -c "CREATE DATABASE evdato OWNER evdato"
+    for f in db/*.sql; do PGPASSWORD=evdato psql -h 127.0.0.1 -p $pgport -U evdato -d evdato -v ON_ERROR_STOP=1 -q -f "$f" >/dev/null; done
+    echo "$sum" > "$run/db.sum"
+  fi
+}
+
+# The SQL Server stand-in on 127.0.0.1:1433.
+sql_start() {
+  dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo >/dev/null
+  if ! (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; then
+    nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll > "$run/sqlserver.log" 2>&1 &
+    echo $! > "$run/sqlserver.pid"
+    for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
+  fi
+}
+
+stop() {
+  [ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
+  rm -f "$run/sqlserver.pid"
+  [ -d "$run/pgdata" ] && as_postgres "$pgbin/pg_ctl" -D "$run/pgdata" -m fast stop >/dev/null 2>&1 || true
+}
 
 case "${1:-}" in
   test)
+    trap stop EXIT
+    db_start; sql_start
     dotnet test EvdaTo.slnx
     ;;
+  db)
+    db_start; sql_start
+    echo "PostgreSQL on 127.0.0.1:$pgport, SQL Server stand-in on 127.0.0.1:1433 (./run.sh stop to stop)"
+    ;;
+  stop)
+    stop ;;
   *)
-    echo "usage: $0 test" >&2; exit 2 ;;
+    echo "usage: $0 test|db|stop" >&2; exit 2 ;;
 esac

@@ -4,10 +4,11 @@ using System.Web.UI;
 using Cooperator.Framework.Web.Controls;
 using Xunit;
 
-namespace EvdaTo.Tests
+namespace Controles.Tests
 {
     public class ControlRulesTests
     {
+
         [Fact]
         public void DateBoxValueReadsAndWritesDayMonthYear()
         {
