@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # The project's commands:
 #   ./run.sh test    build everything, start PostgreSQL and the SQL Server stand-in, run the tests, stop them
+#   ./run.sh start   build, then start the site at http://127.0.0.1:8080/ with all it needs, until ./run.sh stop
 #   ./run.sh db      start PostgreSQL (db/ loaded) and the SQL Server stand-in, until stopped with ./run.sh stop
 #   ./run.sh stop    stop what the other commands started
 set -euo pipefail
@@ -44,7 +45,47 @@ sql_start() {
   fi
 }
 
+# The site: fastcgi-mono-server4 on 127.0.0.1:9000 behind nginx on 127.0.0.1:8080.
+site_start() {
+  dotnet build 002_EvdaTo/EvdaTo.csproj -v q -nologo >/dev/null
+  local web="$root/002_EvdaTo/web"
+  if [ ! -f "$run/fastcgi.pid" ] || ! kill -0 "$(cat "$run/fastcgi.pid")" 2>/dev/null; then
+    nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1 &
+    echo $! > "$run/fastcgi.pid"
+  fi
+  mkdir -p "$run/nginx"
+  cat > "$run/nginx/nginx.conf" <<CONF
+pid $run/nginx/nginx.pid;
+error_log $run/nginx/error.log;
+events { worker_connections 64; }
+http {
+  access_log $run/nginx/access.log;
+  client_max_body_size 50m;
+  client_body_temp_path $run/nginx/body;
+  fastcgi_temp_path $run/nginx/fastcgi;
+  server {
+    listen 127.0.0.1:8080;
+    root $web;
+    location = / { return 302 /WebDirectorio/default.aspx; }
+    location / {
+      fastcgi_pass 127.0.0.1:9000;
+      fastcgi_read_timeout 600s;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+    }
+  }
+}
+CONF
+  [ -f "$run/nginx/nginx.pid" ] && kill "$(cat "$run/nginx/nginx.pid")" 2>/dev/null && sleep 0.5 || true
+  nginx -c "$run/nginx/nginx.conf"
+  for _ in $(seq 150); do curl -sf -o /dev/null -m 60 http://127.0.0.1:8080/Login.aspx && break; sleep 0.2; done
+}
+
 stop() {
+  [ -f "$run/nginx/nginx.pid" ] && kill "$(cat "$run/nginx/nginx.pid")" 2>/dev/null || true
+  [ -f "$run/fastcgi.pid" ] && kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
+  rm -f "$run/fastcgi.pid"
   [ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
   rm -f "$run/sqlserver.pid"
   [ -d "$run/pgdata" ] && as_postgres "$pgbin/pg_ctl" -D "$run/pgdata" -m fast stop >/dev/null 2>&1 || true
@@ -56,6 +97,10 @@ case "${1:-}" in
     db_start; sql_start
     dotnet test EvdaTo.slnx
     ;;
+  start)
+    db_start; sql_start; site_start
+    echo "Site at http://127.0.0.1:8080/ (./run.sh stop to stop)"
+    ;;
   db)
     db_start; sql_start
     echo "PostgreSQL on 127.0.0.1:$pgport, SQL Server stand-in on 127.0.0.1:1433 (./run.sh stop to stop)"
@@ -63,5 +108,5 @@ case "${1:-}" in
   stop)
     stop ;;
   *)
-    echo "usage: $0 test|db|stop" >&2; exit 2 ;;
+    echo "usage: $0 test|start|db|stop" >&2; exit 2 ;;
 esac

@@ -37,12 +37,12 @@ namespace EvdaTo
                 DataTable InfoPlantillas = CALMEVIAOperacionesActuaciones.ConsultaPlantillasActuación(Convert.ToInt64(CBoxactuaciones.SelectedValue.ToString()));
                 CALMEVIAAccesoDatos.IniciarEjecucionBloque();
                 CALMEVIAOperacionesActuaciones.CopiarTipoActuacion(InfoActuacion, InfoPlantillas);
-                CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Confirmar);
+                CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Commit);
                 MsgBox1.ShowAlert("Actuación Cargada Con Exito en SIM Producción", " AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.Ok, Cooperator.Framework.Web.Controls.AlertType.Warning);
             }
             catch (Exception f)
             {
-                CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Cancelar);
+                CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Rollback);
                 MsgBox1.ShowAlert("Error Cargando el Tipo de Actuación: ************" + f.Message + " ************", " AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OkCancel, Cooperator.Framework.Web.Controls.AlertType.Warning);
             }
         }

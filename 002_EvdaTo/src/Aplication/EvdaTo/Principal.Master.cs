@@ -1,4 +1,3 @@
-using DevExpress.Data;
 using System;
 using System.Data;
 using System.Web;

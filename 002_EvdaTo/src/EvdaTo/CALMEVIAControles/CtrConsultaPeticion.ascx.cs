@@ -338,7 +338,7 @@ namespace EvdaTo.CALMEVIAControles
                         ///personal nivel central
                         //Se llama el metodo para unificar el beneficiario
 
-                        CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario,objPeticion1 ,objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), out respuesta, cuenta);
+                        CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario,objPeticion1 ,objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
                         MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         
                         break;
@@ -349,7 +349,7 @@ namespace EvdaTo.CALMEVIAControles
                         if (TxtRegionalBen.Text == Usuario1.Regional && TxtRegionalBen2.Text == Usuario1.Regional)
                         {                     
                             //Se llama el metodo para unificar el beneficiario
-                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), out respuesta, cuenta);
+                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
                             MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         }
                         else
@@ -362,7 +362,7 @@ namespace EvdaTo.CALMEVIAControles
                         if (TxtSucursalBen.Text == Usuario1.CentroZonal && TxtSucursalBen2.Text == Usuario1.CentroZonal)
                         {
                             //Se llama el metodo para unificar el beneficiario
-                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), out respuesta, cuenta);
+                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
                             MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         }
                         else

@@ -8,8 +8,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Cooperator.Framework.CapaDatosLogin;
-using Cooperator.Framework.Web.Extensions;
 using Microsoft.Reporting.WebForms;
 using JalmeRen;
 

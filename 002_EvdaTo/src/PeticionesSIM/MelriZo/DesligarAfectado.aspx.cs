@@ -6,8 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using JalmeRen;
-using Cooperator.Framework.CapaDatosLogin;
-using Cooperator.Framework.Web.Extensions;
 using System.Security.Principal;
 
 

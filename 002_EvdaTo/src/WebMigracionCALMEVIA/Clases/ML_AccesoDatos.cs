@@ -35,7 +35,7 @@ namespace MigracionML.Clases
             }
             catch (Exception Ex)
             {
-                throw new Exception("Error ejecutando la consulta: " + ML_Utilidades.DarFormatoMensajeError(Ex.Message), Ex);
+                throw new Exception("Error ejecutando la consulta: " + JalmeRen.CALMEVIAUtilidades.DarFormatoMensajeError(Ex.Message), Ex);
             }
             finally
             {

@@ -1,0 +1,238 @@
+// Stand-in for the DevExpress ASP.NET controls (DevExpress.Web, not served): only the types and members
+// that the site's pages, designer files and markup use, built on System.Web's own controls.
+// The grid is a GridView: it shows and pages its rows, edits and deletes through its data source.
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DevExpress.Web.Data;
+
+namespace DevExpress.Web.ASPxGridView
+{
+    public class ASPxGridViewPagerSettings
+    {
+        private readonly ASPxGridView _grid;
+        internal ASPxGridViewPagerSettings(ASPxGridView grid) { _grid = grid; }
+
+        [NotifyParentProperty(true)]
+        public int PageSize
+        {
+            get { return _grid.PageSize; }
+            set { _grid.PageSize = value; _grid.AllowPaging = true; }
+        }
+    }
+
+    public class ASPxGridViewDetailRows
+    {
+        private readonly ASPxGridView _grid;
+        internal ASPxGridViewDetailRows(ASPxGridView grid) { _grid = grid; }
+
+        /// <summary>Rows whose detail is shown: every row, when the grid shows details.</summary>
+        public int VisibleCount
+        {
+            get { return _grid.ShowDetailRows ? _grid.VisibleRowCount : 0; }
+        }
+    }
+
+    public class ASPxGridViewCustomCallbackEventArgs : EventArgs
+    {
+        public ASPxGridViewCustomCallbackEventArgs(string parameters) { Parameters = parameters; }
+        public string Parameters { get; private set; }
+    }
+
+    public delegate void ASPxGridViewCustomCallbackEventHandler(object sender, ASPxGridViewCustomCallbackEventArgs e);
+
+    [ParseChildren(true)]
+    public class ASPxGridView : GridView
+    {
+        private readonly ASPxGridViewPagerSettings _pager;
+        private readonly ASPxGridViewDetailRows _detailRows;
+
+        public ASPxGridView()
+        {
+            _pager = new ASPxGridViewPagerSettings(this);
+            _detailRows = new ASPxGridViewDetailRows(this);
+            AutoGenerateColumns = false;
+        }
+
+        public event ASPxGridViewCustomCallbackEventHandler CustomCallback;
+        public new event ASPxDataUpdatingEventHandler RowUpdating;
+        public new event ASPxDataDeletingEventHandler RowDeleting;
+        public event ASPxDataInsertingEventHandler RowInserting;
+
+        public string KeyFieldName
+        {
+            get { return DataKeyNames.Length > 0 ? DataKeyNames[0] : ""; }
+            set { DataKeyNames = new[] { value }; }
+        }
+
+        [PersistenceMode(PersistenceMode.InnerProperty), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public ASPxGridViewPagerSettings SettingsPager
+        {
+            get { return _pager; }
+        }
+
+        public ASPxGridViewDetailRows DetailRows
+        {
+            get { return _detailRows; }
+        }
+
+        /// <summary>Shows each row's detail (the DetailRow template) under it.</summary>
+        public bool ShowDetailRows { get; set; }
+
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewDetailRowTemplateContainer))]
+        public ITemplate DetailRow { get; set; }
+
+        /// <summary>Rows that the grid's data holds, on every page.</summary>
+        public int VisibleRowCount
+        {
+            get { return ViewState["VisibleRowCount"] == null ? 0 : (int)ViewState["VisibleRowCount"]; }
+            private set { ViewState["VisibleRowCount"] = value; }
+        }
+
+        /// <summary>The key of the master row, for a grid shown in a master row's detail.</summary>
+        public object GetMasterRowKeyValue()
+        {
+            GridViewDetailRowTemplateContainer container = NamingContainer as GridViewDetailRowTemplateContainer;
+            return container == null ? null : container.KeyValue;
+        }
+
+        protected override void PerformDataBinding(IEnumerable data)
+        {
+            int count = 0;
+            if (data != null)
+            {
+                ICollection collection = data as ICollection;
+                if (collection != null) count = collection.Count;
+                else foreach (object item in data) count++;
+            }
+            VisibleRowCount = count;
+            base.PerformDataBinding(data);
+        }
+
+        protected override void OnRowDataBound(GridViewRowEventArgs e)
+        {
+            base.OnRowDataBound(e);
+            if (e.Row.RowType != DataControlRowType.DataRow || !ShowDetailRows || DetailRow == null) return;
+            GridViewDetailRowTemplateContainer container = new GridViewDetailRowTemplateContainer(
+                e.Row.DataItem, DataKeys.Count > e.Row.RowIndex && DataKeyNames.Length > 0 ? DataKeys[e.Row.RowIndex].Value : null);
+            DetailRow.InstantiateIn(container);
+            TableCell cell = e.Row.Cells[e.Row.Cells.Count - 1];
+            cell.Controls.Add(container);
+            container.DataBind();
+        }
+
+        protected override void OnRowUpdating(GridViewUpdateEventArgs e)
+        {
+            base.OnRowUpdating(e);
+            if (RowUpdating == null) return;
+            ASPxDataUpdatingEventArgs args = new ASPxDataUpdatingEventArgs(e.Keys, e.OldValues, e.NewValues);
+            RowUpdating(this, args);
+            e.Cancel = args.Cancel;
+        }
+
+        protected override void OnRowDeleting(GridViewDeleteEventArgs e)
+        {
+            base.OnRowDeleting(e);
+            if (RowDeleting == null) return;
+            ASPxDataDeletingEventArgs args = new ASPxDataDeletingEventArgs(e.Keys, e.Values);
+            RowDeleting(this, args);
+            e.Cancel = args.Cancel;
+        }
+
+        /// <summary>Inserts a row through the data source, after the RowInserting event.</summary>
+        public void InsertRow(IOrderedDictionary values)
+        {
+            ASPxDataInsertingEventArgs args = new ASPxDataInsertingEventArgs(values);
+            if (RowInserting != null) RowInserting(this, args);
+            if (args.Cancel) return;
+            OrderedDictionary named = new OrderedDictionary();
+            foreach (DictionaryEntry entry in args.NewValues) named[entry.Key.ToString()] = entry.Value;
+            GetData().Insert(named, (affected, ex) => { RequiresDataBinding = true; return ex == null; });
+        }
+
+        /// <summary>Postbacks: "CB|parameters" raise CustomCallback, the rest are GridView's own.</summary>
+        protected override void RaisePostBackEvent(string eventArgument)
+        {
+            if (eventArgument != null && eventArgument.StartsWith("CB|"))
+            {
+                if (CustomCallback != null) CustomCallback(this, new ASPxGridViewCustomCallbackEventArgs(eventArgument.Substring(3)));
+                return;
+            }
+            base.RaisePostBackEvent(eventArgument);
+        }
+    }
+
+    public class GridViewDetailRowTemplateContainer : Control, INamingContainer, IDataItemContainer
+    {
+        public GridViewDetailRowTemplateContainer(object dataItem, object keyValue) { DataItem = dataItem; KeyValue = keyValue; }
+        public object DataItem { get; private set; }
+        public object KeyValue { get; private set; }
+        public int DataItemIndex { get { return 0; } }
+        public int DisplayIndex { get { return 0; } }
+    }
+
+    /// <summary>A column that shows a field: FieldName and Caption.</summary>
+    public class GridViewDataTextColumn : BoundField
+    {
+        public string FieldName { get { return DataField; } set { DataField = value; } }
+        public string Caption { get { return HeaderText; } set { HeaderText = value; } }
+        public int VisibleIndex { get; set; }
+    }
+
+    /// <summary>A column with a template for each row (DataItemTemplate).</summary>
+    public class GridViewDataColumn : TemplateField
+    {
+        public string FieldName { get { return SortExpression; } set { SortExpression = value; } }
+        public string Caption { get { return HeaderText; } set { HeaderText = value; } }
+        public int VisibleIndex { get; set; }
+
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewRow))]
+        public ITemplate DataItemTemplate { get { return ItemTemplate; } set { ItemTemplate = value; } }
+    }
+
+    /// <summary>Edit and delete buttons of each row.</summary>
+    public class GridViewCommandColumn : CommandField
+    {
+        public string Caption { get { return HeaderText; } set { HeaderText = value; } }
+        public int VisibleIndex { get; set; }
+    }
+}
+
+namespace DevExpress.Web.Data
+{
+    public class ASPxDataEventArgs : CancelEventArgs
+    {
+        public ASPxDataEventArgs(IOrderedDictionary keys, IOrderedDictionary oldValues, IOrderedDictionary newValues)
+        {
+            Keys = keys ?? new OrderedDictionary();
+            OldValues = oldValues ?? new OrderedDictionary();
+            NewValues = newValues ?? new OrderedDictionary();
+        }
+        public IOrderedDictionary Keys { get; private set; }
+        public IOrderedDictionary OldValues { get; private set; }
+        public IOrderedDictionary NewValues { get; private set; }
+    }
+
+    public class ASPxDataUpdatingEventArgs : ASPxDataEventArgs
+    {
+        public ASPxDataUpdatingEventArgs(IOrderedDictionary keys, IOrderedDictionary oldValues, IOrderedDictionary newValues) : base(keys, oldValues, newValues) { }
+    }
+
+    public class ASPxDataDeletingEventArgs : ASPxDataEventArgs
+    {
+        public ASPxDataDeletingEventArgs(IOrderedDictionary keys, IOrderedDictionary values) : base(keys, values, null) { Values = values; }
+        public IOrderedDictionary Values { get; private set; }
+    }
+
+    public class ASPxDataInsertingEventArgs : ASPxDataEventArgs
+    {
+        public ASPxDataInsertingEventArgs(IOrderedDictionary newValues) : base(null, null, newValues) { }
+    }
+
+    public delegate void ASPxDataUpdatingEventHandler(object sender, ASPxDataUpdatingEventArgs e);
+    public delegate void ASPxDataDeletingEventHandler(object sender, ASPxDataDeletingEventArgs e);
+    public delegate void ASPxDataInsertingEventHandler(object sender, ASPxDataInsertingEventArgs e);
+}
