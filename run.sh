@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # The project's commands:
-#   ./run.sh test    build everything, start PostgreSQL and the SQL Server stand-in, run the tests, stop them
+#   ./run.sh test    build everything, start the site and all it needs, run the tests, stop them
 #   ./run.sh start   build, then start the site at http://127.0.0.1:8080/ with all it needs, until ./run.sh stop
 #   ./run.sh db      start PostgreSQL (db/ loaded) and the SQL Server stand-in, until stopped with ./run.sh stop
 #   ./run.sh stop    stop what the other commands started
@@ -94,7 +94,7 @@ stop() {
 case "${1:-}" in
   test)
     trap stop EXIT
-    db_start; sql_start
+    db_start; sql_start; site_start
     dotnet test EvdaTo.slnx
     ;;
   start)

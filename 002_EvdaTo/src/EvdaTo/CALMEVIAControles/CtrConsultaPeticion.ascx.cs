@@ -147,7 +147,7 @@ namespace EvdaTo.CALMEVIAControles
                 centroZonal = usuario.CentroZonal;
                 regional = usuario.Regional;
             }
-            if (!IsPostBack)
+            if (IsPostBack)
             {
                 objPeticion1 = (CALMEVIAPeticion)Session["objPeticion1"];
                 objPeticion2 = (CALMEVIAPeticion)Session["objPeticion2"];

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace EvdaTo.Tests
+{
+    /// <summary>Uses the running site as a browser would: keeps the cookies and posts Web Forms back with their hidden fields.</summary>
+    public class Navegador
+    {
+        public const string Sitio = "http://127.0.0.1:8080";
+        private readonly HttpClient _http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromMinutes(3) };
+
+        public string Html { get; private set; }
+        public Uri Url { get; private set; }
+
+        public string Abrir(string ruta)
+        {
+            return Responder(_http.GetAsync(Sitio + ruta).Result);
+        }
+
+        private string Responder(HttpResponseMessage respuesta)
+        {
+            Url = respuesta.RequestMessage.RequestUri;
+            Html = respuesta.Content.ReadAsStringAsync().Result;
+            return Html;
+        }
+
+        /// <summary>Posts the current page's form: its hidden fields, its text boxes and selected options, then the given fields.</summary>
+        public string Enviar(params string[] campos)
+        {
+            Dictionary<string, string> datos = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
+            {
+                string name = Atributo(m.Value, "name"), type = Atributo(m.Value, "type") ?? "text";
+                if (name != null && (type == "hidden" || type == "text" || type == "password")) datos[name] = WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? "");
+            }
+            foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match elegido = Regex.Match(m.Groups[2].Value, "<option[^>]*selected=\"selected\"[^>]*value=\"([^\"]*)\"|<option[^>]*value=\"([^\"]*)\"[^>]*selected=\"selected\"");
+                Match primero = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
+                datos[m.Groups[1].Value] = WebUtility.HtmlDecode(elegido.Success ? elegido.Groups[1].Value + elegido.Groups[2].Value : primero.Groups[1].Value);
+            }
+            for (int i = 0; i + 1 < campos.Length; i += 2) datos[campos[i]] = campos[i + 1];
+            string accion = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            return Responder(_http.PostAsync(new Uri(Url, accion), new FormUrlEncodedContent(datos)).Result);
+        }
+
+        private static string Atributo(string etiqueta, string nombre)
+        {
+            Match m = Regex.Match(etiqueta, "\\s" + nombre + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>The text of the element with this id (its HTML, tags removed).</summary>
+        public string Texto(string id)
+        {
+            Match m = Regex.Match(Html, "id=\"" + id + "\"[^>]*>(.*?)</", RegexOptions.Singleline);
+            return WebUtility.HtmlDecode(m.Groups[1].Value).Trim();
+        }
+
+        public static Navegador Ingresar(string usuario, string clave)
+        {
+            Navegador navegador = new Navegador();
+            navegador.Abrir("/Login.aspx");
+            navegador.Enviar("txtUsuario", usuario, "txtContrasena", clave, "btnIngresar.x", "4", "btnIngresar.y", "4");
+            return navegador;
+        }
+    }
+}
