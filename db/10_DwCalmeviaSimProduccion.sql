@@ -62,3 +62,83 @@ INSERT INTO GN_ARBOL (ARB_CONT, ARB_CODI, ARB_NOMB, ARB_NO01, ARB_NI01, ARB_NI02
 INSERT INTO GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil) VALUES
  (1, 'ADMIN', 'Administrador'),
  (2, 'DEFEN', 'Defensor de familia');
+
+-- Document types; the DocsBen appSetting chooses those offered for beneficiaries.
+CREATE TABLE GN_TIPDO (
+    TIP_CODI integer PRIMARY KEY,
+    TIP_NOMB varchar(100) NOT NULL,
+    TIP_ABRE varchar(10) NOT NULL
+);
+
+INSERT INTO GN_TIPDO (TIP_CODI, TIP_NOMB, TIP_ABRE) VALUES
+ (1, 'Cédula de ciudadanía', 'CC'), (2, 'Tarjeta de identidad', 'TI'), (3, 'Registro civil', 'RC'),
+ (4, 'Cédula de extranjería', 'CE'), (5, 'Pasaporte', 'PA'), (6, 'NUIP', 'NUIP'), (7, 'Sin documento', 'SD'), (8, 'NIT', 'NIT');
+
+CREATE TABLE GenPersona (
+    idGenPersona bigint PRIMARY KEY,
+    TIP_CODI integer NOT NULL REFERENCES GN_TIPDO (TIP_CODI),
+    numeroDocIdentificacion varchar(30) NOT NULL,
+    primerNombre varchar(60) NOT NULL,
+    segundoNombre varchar(60) NOT NULL DEFAULT '',
+    primerApellido varchar(60) NOT NULL,
+    segundoApellido varchar(60) NOT NULL DEFAULT '',
+    direccionResidencia varchar(150) NOT NULL DEFAULT '',
+    telefonoResidencia varchar(30) NOT NULL DEFAULT '',
+    sexo char(1) NOT NULL DEFAULT 'F',
+    fechaNacimiento timestamp
+);
+
+-- estado: 'A' active, 'I' inactive (unified into another beneficiary).
+CREATE TABLE BenBeneficiario (
+    idBenBeneficiario bigint PRIMARY KEY,
+    idGenPersona bigint NOT NULL REFERENCES GenPersona (idGenPersona),
+    EMP_CODI integer NOT NULL DEFAULT 1,
+    ARB_SUCU integer NOT NULL REFERENCES GN_ARBOL (ARB_CONT),
+    numeroHistoriaBeneficiario varchar(30) NOT NULL DEFAULT '',
+    estado char(1) NOT NULL DEFAULT 'A',
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    fechaCreacion timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+);
+
+-- Petitions (casos) of a person.
+CREATE TABLE BenCaso (
+    idBenCaso bigint PRIMARY KEY,
+    codigoCaso varchar(30) NOT NULL,
+    idGenPersona bigint NOT NULL REFERENCES GenPersona (idGenPersona),
+    idAcpEstado bigint,
+    fechaRegistro timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    fechaUltimaActuacion timestamp,
+    IDPROPROFESIONAL bigint,
+    idProfesional_Reportado_en bigint,
+    ARB_CONT_REPORTADO_EN integer,
+    ARB_CONT_DIRECCIONADO_A integer,
+    idProProfesionalDirecciono bigint,
+    UsuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    fechaauditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+);
+
+-- Unifies two beneficiaries: the petitions of the leaving one move to the one that stays,
+-- and the leaving one becomes inactive. Tipovalidacion is the role of who asks (1000, 1001, 1002).
+CREATE FUNCTION UnionBeneficiario(id_beneficiarioqueda bigint, id_beneficiariosale bigint, Tipovalidacion varchar,
+                                  INOUT mensajesalida varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+DECLARE
+    queda BenBeneficiario;
+    sale BenBeneficiario;
+BEGIN
+    SELECT * INTO queda FROM BenBeneficiario WHERE idBenBeneficiario = id_beneficiarioqueda;
+    SELECT * INTO sale FROM BenBeneficiario WHERE idBenBeneficiario = id_beneficiariosale;
+    IF queda.idBenBeneficiario IS NULL OR sale.idBenBeneficiario IS NULL THEN
+        mensajesalida := 'NO EXISTE UNO DE LOS BENEFICIARIOS A UNIFICAR';
+    ELSIF queda.idBenBeneficiario = sale.idBenBeneficiario OR queda.idGenPersona = sale.idGenPersona THEN
+        mensajesalida := 'LOS BENEFICIARIOS SON EL MISMO, NO HAY NADA QUE UNIFICAR';
+    ELSIF sale.estado = 'I' OR queda.estado = 'I' THEN
+        mensajesalida := 'UNO DE LOS BENEFICIARIOS YA SE ENCUENTRA INACTIVO';
+    ELSE
+        UPDATE BenCaso SET idGenPersona = queda.idGenPersona, fechaauditoria = LOCALTIMESTAMP WHERE idGenPersona = sale.idGenPersona;
+        UPDATE BenBeneficiario SET estado = 'I', usuarioAuditoria = 'Unificacion ' || Tipovalidacion, fechaAuditoria = LOCALTIMESTAMP
+         WHERE idBenBeneficiario = sale.idBenBeneficiario;
+        mensajesalida := 'BENEFICIARIO UNIFICADO SATISFACTORIAMENTE';
+    END IF;
+END $$;

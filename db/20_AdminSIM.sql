@@ -62,3 +62,35 @@ INSERT INTO Menu (idmenu, NombreMenu, ValorMenu, Direccion, nodopadre) VALUES
  (1040, 'Permisos del menú',              'Permisos',       '~/WebDirectorio/Administracion.aspx', 5),
  (1041, 'Permisos del menú (grilla)',     'PermisosGrilla', '~/WebDirectorio/Administrator.aspx', 5),
  (1042, 'Reportes',                       'Reportes',       '~/Reportes/AdminSIMReport.aspx?ItemPath=/AdminSIM/Peticiones&param=Regional:REGIONAL BOGOTA', 5);
+
+-- Audit of beneficiary unifications.
+CREATE TABLE LogUnificacionBen (
+    IdLogUnificacionBen bigint PRIMARY KEY,
+    IdUsuarioUnificador bigint NOT NULL,
+    FechaUnificacion timestamp NOT NULL
+);
+
+CREATE TABLE LogBeneficiariosUnificados (
+    IdLogBenunificado bigint PRIMARY KEY,
+    IdLogUnificacionBen bigint NOT NULL REFERENCES LogUnificacionBen (IdLogUnificacionBen),
+    idBenbeneficaiario bigint NOT NULL,
+    TIP_ABRE varchar(10),
+    numeroDocIdentificacion varchar(30),
+    primerNombre varchar(60),
+    segundoNombre varchar(60),
+    primerApellido varchar(60),
+    segundoApellido varchar(60),
+    direccionResidencia varchar(150),
+    telefonoResidencia varchar(30),
+    sexo char(1),
+    fechaNacimiento timestamp,
+    ARB_SUCU varchar(100),
+    NumeroHistoriaBen varchar(30),
+    Permanece boolean NOT NULL
+);
+
+CREATE TABLE LogPeticionesBen (
+    IdLogPeticionesBen bigint PRIMARY KEY,
+    IdLogBenunificado bigint NOT NULL REFERENCES LogBeneficiariosUnificados (IdLogBenunificado),
+    CodigoCaso varchar(30) NOT NULL
+);

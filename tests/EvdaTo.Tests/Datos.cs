@@ -34,5 +34,38 @@ namespace EvdaTo.Tests
             CALMEVIAAccesoDatosAdminSIM.EjecutarSentencia("INSERT INTO PermisosMenu (CodigoUsuario, idMenu, idRol) VALUES (@codigo, @menu, @rol)",
                 Parametros("@codigo", codigo, "@menu", idMenu, "@rol", idRol == 0 ? (object)System.DBNull.Value : idRol));
         }
+    
+        private static readonly System.Random Azar = new System.Random();
+
+        /// <summary>A document number no other test row has.</summary>
+        public static string Documento()
+        {
+            lock (Azar) return "9" + Azar.Next(100000000, 999999999);
+        }
+
+        /// <summary>A person with a CC document, a beneficiary of that person in the branch, and petitions of the person; returns idBenBeneficiario.</summary>
+        public static long Beneficiario(string documento, int sucursal, params string[] peticiones)
+        {
+            long id = long.Parse(documento);
+            CALMEVIAAccesoDatos.EjecutarSentencia(
+                "INSERT INTO GenPersona (idGenPersona, TIP_CODI, numeroDocIdentificacion, primerNombre, segundoNombre, primerApellido, segundoApellido, sexo, fechaNacimiento) " +
+                "VALUES (@id, 1, @doc, 'Luz', 'Marina', 'Rojas', 'Diaz', 'F', '2001-03-04')", Parametros("@id", id, "@doc", documento));
+            CALMEVIAAccesoDatos.EjecutarSentencia("INSERT INTO BenBeneficiario (idBenBeneficiario, idGenPersona, ARB_SUCU) VALUES (@id, @id, @sucursal)",
+                Parametros("@id", id, "@sucursal", sucursal));
+            foreach (string codigo in peticiones)
+                CALMEVIAAccesoDatos.EjecutarSentencia("INSERT INTO BenCaso (idBenCaso, codigoCaso, idGenPersona) SELECT COALESCE(MAX(idBenCaso), 0) + 1, @codigo, @id FROM BenCaso",
+                    Parametros("@codigo", codigo, "@id", id));
+            return id;
+        }
+
+        public static System.Data.DataTable Consulta(string sql, params object[] pares)
+        {
+            return CALMEVIAAccesoDatos.EjecutarConsulta(sql, Parametros(pares));
+        }
+
+        public static System.Data.DataTable ConsultaAdminSIM(string sql, params object[] pares)
+        {
+            return CALMEVIAAccesoDatosAdminSIM.EjecutarConsulta(sql, Parametros(pares));
+        }
     }
 }
