@@ -51,13 +51,14 @@ CREATE VIEW VGenPermiso AS
 SELECT p.idGenPermiso, p.idGenPrograma, g.codigoPrograma, g.nombrePrograma, p.idGenPerfil, f.codigoPerfil, f.nombrePerfil, p.esModificado
 FROM GenPermiso p JOIN GenPrograma g ON g.idGenPrograma = p.idGenPrograma JOIN GenPerfil f ON f.idGenPerfil = p.idGenPerfil;
 
-INSERT INTO GN_ARBOL (ARB_CONT, ARB_CODI, ARB_NOMB, ARB_NO01, ARB_NI01, ARB_NI02) VALUES
- (1,   '01',       'SEDE NACIONAL',              'SEDE NACIONAL',      1,   NULL),
- (100, '01.100',   'REGIONAL BOGOTA',            'REGIONAL BOGOTA',    100, NULL),
- (101, '01.100.1', 'CENTRO ZONAL USAQUEN',       'REGIONAL BOGOTA',    100, 101),
- (102, '01.100.2', 'CENTRO ZONAL KENNEDY',       'REGIONAL BOGOTA',    100, 102),
- (200, '01.200',   'REGIONAL ANTIOQUIA',         'REGIONAL ANTIOQUIA', 200, NULL),
- (201, '01.200.1', 'CENTRO ZONAL MEDELLIN NORTE','REGIONAL ANTIOQUIA', 200, 201);
+-- ARB_CODI: the regional's two digits first; TAR_CODI 2 marks a centro zonal (a branch that registers).
+INSERT INTO GN_ARBOL (ARB_CONT, ARB_CODI, ARB_NOMB, ARB_NO01, ARB_NI01, ARB_NI02, TAR_CODI) VALUES
+ (1,   '0',     'SEDE NACIONAL',               'SEDE NACIONAL',      1,   NULL, 0),
+ (100, '11',    'REGIONAL BOGOTA',             'REGIONAL BOGOTA',    100, NULL, 1),
+ (101, '11001', 'CENTRO ZONAL USAQUEN',        'REGIONAL BOGOTA',    100, 101,  2),
+ (102, '11002', 'CENTRO ZONAL KENNEDY',        'REGIONAL BOGOTA',    100, 102,  2),
+ (200, '05',    'REGIONAL ANTIOQUIA',          'REGIONAL ANTIOQUIA', 200, NULL, 1),
+ (201, '05001', 'CENTRO ZONAL MEDELLIN NORTE', 'REGIONAL ANTIOQUIA', 200, 201,  2);
 
 INSERT INTO GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil) VALUES
  (1, 'ADMIN', 'Administrador'),
@@ -115,7 +116,8 @@ CREATE TABLE BenCaso (
     ARB_CONT_DIRECCIONADO_A integer,
     idProProfesionalDirecciono bigint,
     UsuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
-    fechaauditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+    fechaauditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    TipoAuditoria char(1) NOT NULL DEFAULT 'I'
 );
 
 -- Unifies two beneficiaries: the petitions of the leaving one move to the one that stays,
@@ -142,3 +144,102 @@ BEGIN
         mensajesalida := 'BENEFICIARIO UNIFICADO SATISFACTORIAMENTE';
     END IF;
 END $$;
+
+-- Branches that register petitions and actuaciones.
+CREATE VIEW VGenSucursales AS
+SELECT ARB_CONT, ARB_CODI, ARB_NOMB, ARB_NO01, ARB_NI01 FROM GN_ARBOL WHERE TAR_CODI = 2;
+
+CREATE TABLE ProProfesional (
+    idProProfesional bigint PRIMARY KEY,
+    idGenPersona bigint REFERENCES GenPersona (idGenPersona),
+    ARB_CONT integer REFERENCES GN_ARBOL (ARB_CONT),
+    estado char(1) NOT NULL DEFAULT 'A'
+);
+
+-- States of petitions and actuaciones; the heavier state wins when recalculating.
+CREATE TABLE AcpEstado (
+    idAcpEstado bigint PRIMARY KEY,
+    nombreEstado varchar(100) NOT NULL,
+    pesoEstado integer NOT NULL
+);
+
+INSERT INTO AcpEstado (idAcpEstado, nombreEstado, pesoEstado) VALUES
+ (121281787192185, 'Registrada', 1), (121281787192186, 'En trámite', 2), (121281787192187, 'Direccionada', 3),
+ (121281795601556, 'Cerrada', 9), (121281795601557, 'Anulada', 10);
+
+-- indActuacionCambioEstado 'N': the actuación sets the state whatever its weight.
+CREATE TABLE AcpTipoActuacion (
+    idAcpTipoActuacion bigint PRIMARY KEY,
+    codigoTipoActuacion varchar(20) NOT NULL,
+    nombreTipoActuacion varchar(150) NOT NULL,
+    idAcpEstado bigint REFERENCES AcpEstado (idAcpEstado),
+    indActuacionCambioEstado char(1) NOT NULL DEFAULT 'S'
+);
+
+INSERT INTO AcpTipoActuacion (idAcpTipoActuacion, codigoTipoActuacion, nombreTipoActuacion, idAcpEstado, indActuacionCambioEstado) VALUES
+ (100000001, 'AAC-001', 'Registro de la petición',    121281787192185, 'S'),
+ (100000002, 'AAC-002', 'Valoración inicial',         121281787192186, 'S'),
+ (100000003, 'AAC-003', 'Direccionamiento',           121281787192187, 'S'),
+ (100000005, 'AAC-005', 'Registro migrado',           121281787192185, 'S'),
+ (100000009, 'AAC-009', 'Cierre de la petición',      121281795601556, 'S'),
+ (100000010, 'AAC-010', 'Anulación de la petición',   121281795601557, 'S'),
+ (100000011, 'AAC-011', 'Reapertura de la petición',  121281787192186, 'N');
+
+CREATE TABLE AcpActuacion (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idAcpActuacion bigint PRIMARY KEY,
+    idBenCaso bigint NOT NULL REFERENCES BenCaso (idBenCaso),
+    idAcpEstado bigint REFERENCES AcpEstado (idAcpEstado),
+    idProProfesional bigint REFERENCES ProProfesional (idProProfesional),
+    idAcpTipoActuacion bigint NOT NULL REFERENCES AcpTipoActuacion (idAcpTipoActuacion),
+    EMP_CODI integer NOT NULL DEFAULT 1,
+    ARB_SUCU integer REFERENCES GN_ARBOL (ARB_CONT),
+    descripcion varchar(500),
+    fechaActuacion timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    comentarios varchar(1000),
+    documentoAsociado varchar(200),
+    fechaTranscripcion timestamp,
+    indAplicado char(1) DEFAULT 'S',
+    hora varchar(10),
+    claseActuacion varchar(20),
+    profesionalDirecciona bigint
+);
+
+-- Types of actuación that the system registers by itself.
+CREATE TABLE GenActuacionesAutomaticas (
+    idGenActuacionAutomatica bigint PRIMARY KEY,
+    idAcpTipoActuacion bigint NOT NULL REFERENCES AcpTipoActuacion (idAcpTipoActuacion)
+);
+
+INSERT INTO GenActuacionesAutomaticas (idGenActuacionAutomatica, idAcpTipoActuacion) VALUES (1, 100000001), (2, 100000005);
+
+CREATE TABLE AcpValorAtributoActuacion (
+    idAcpValorAtributoActuacion bigint PRIMARY KEY,
+    idAcpAtributo bigint NOT NULL,
+    idAcpActuacion bigint NOT NULL,
+    idBenCaso bigint NOT NULL,
+    valor varchar(1000),
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I'
+);
+
+CREATE TABLE AcpInvolucrado (
+    idAcpInvolucrado bigint PRIMARY KEY,
+    idAcpActuacion bigint NOT NULL,
+    idGenPersona bigint NOT NULL,
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I'
+);
+
+CREATE TABLE AcpDetalleActuacionGrupal (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idAcpDetalleActuacionGrupal bigint PRIMARY KEY,
+    idAcpActuacion bigint NOT NULL,
+    idBenCasoGrupal bigint NOT NULL
+);

@@ -94,3 +94,57 @@ CREATE TABLE LogPeticionesBen (
     IdLogBenunificado bigint NOT NULL REFERENCES LogBeneficiariosUnificados (IdLogBenunificado),
     CodigoCaso varchar(30) NOT NULL
 );
+
+-- Reached from BorrarActuaciones only, not shown in the menu (tipo 'O').
+INSERT INTO Menu (idmenu, NombreMenu, ValorMenu, Direccion, tipo, nodopadre) VALUES
+ (1005, 'Detalle de actuación', 'DetalleAct', '~/WebDirectorio/DetalleActuacion.aspx', 'O', 1004);
+
+-- Audit of deleted and edited actuaciones, and of state recalculations.
+CREATE TABLE LogAcpActuacionEliminada (
+    idLogAcp bigint PRIMARY KEY,
+    fechaAuditoria timestamp, usuarioAuditoria varchar(50), tipoAuditoria char(1),
+    idAcpActuacion bigint NOT NULL, idBenCaso bigint, idAcpEstado bigint, idProProfesional bigint, idAcpTipoActuacion bigint,
+    EMP_CODI integer, ARB_SUCU integer, descripcion varchar(500), fechaActuacion timestamp, comentarios varchar(1000),
+    documentoAsociado varchar(200), fechaTranscripcion timestamp, indAplicado char(1), hora varchar(10), claseActuacion varchar(20),
+    profesionalDirecciona bigint,
+    Servicio varchar(20) NOT NULL
+);
+
+CREATE TABLE LogAcpValorAtributoActuacionEliminado (
+    idAcpValorAtributoActuacion bigint, idAcpAtributo bigint, idAcpActuacion bigint, idBenCaso bigint, valor varchar(1000),
+    fechaAuditoria timestamp, usuarioAuditoria varchar(50), tipoAuditoria char(1)
+);
+
+CREATE TABLE LogAcpInvolucradoEliminado (
+    idAcpInvolucrado bigint, idAcpActuacion bigint, idGenPersona bigint,
+    fechaAuditoria timestamp, usuarioAuditoria varchar(50), tipoAuditoria char(1)
+);
+
+CREATE TABLE LogAcpDetalleActuacionGrupal (
+    fechaAuditoria timestamp, usuarioAuditoria varchar(50), tipoAuditoria char(1),
+    idAcpDetalleActuacionGrupal bigint, idAcpActuacion bigint, idBenCasoGrupal bigint
+);
+
+CREATE TABLE EliminarActuaciones (
+    IdLogActEliminada bigint NOT NULL,
+    CopiaRegistroPetActualizada text,
+    CopiaActupdateEstado text,
+    Ticket varchar(50),
+    FechaEjecución timestamp NOT NULL,
+    UsuarioEjecuto varchar(50) NOT NULL,
+    idLogAcp bigint,
+    idcaso bigint
+);
+
+CREATE TABLE RecalculoEstados (
+    IdRecalculo bigint NOT NULL,
+    IdCaso varchar(30) NOT NULL,
+    Ticket varchar(50),
+    FechaEjecución timestamp NOT NULL,
+    UsuarioEjecuto varchar(50) NOT NULL
+);
+
+-- Users that registered migrated petitions.
+CREATE TABLE Usuario_Migracion (
+    Usuario_Auditoria varchar(50) PRIMARY KEY
+);

@@ -131,7 +131,7 @@ namespace EvdaTo
 
                     CALMEVIAUsuario usuario_direccionador = (CALMEVIAUsuario)Session["Usuario"];
 
-                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref sucursalbd, ref regional, ref sucursal, ref idAcpactuacioncheck);
+                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref regional, ref sucursalbd, ref idAcpactuacioncheck, ref sucursal);
 
 
                     if (perfil == "1000")
@@ -169,7 +169,7 @@ namespace EvdaTo
                 {
                     perfil = HiddenField2.Value;
 
-                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref sucursalbd,ref regional,ref sucursal,ref idAcpactuacioncheck);
+                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref regional, ref sucursalbd, ref idAcpactuacioncheck, ref sucursal);
 
                     if (perfil == "1000")
                     {

@@ -83,7 +83,7 @@ namespace SqlServerStandIn
                     if (end < 0) end = sql.Length - 1;
                     string name = sql.Substring(i + 1, end - i - 1).Replace("]]", "]");
                     i = end + 1;
-                    tokens.Add(Regex.IsMatch(name, "^[A-Za-z_][A-Za-z0-9_]*$") ? new Token(Kind.Word, name) : new Token(Kind.Word, "\"" + name.Replace("\"", "\"\"") + "\""));
+                    tokens.Add(Regex.IsMatch(name, @"^[\p{L}_][\p{L}\p{N}_]*$") ? new Token(Kind.Word, name) : new Token(Kind.Word, "\"" + name.Replace("\"", "\"\"") + "\""));
                 }
                 else if (c == '"')
                 {
@@ -199,6 +199,7 @@ namespace SqlServerStandIn
                     t.RemoveRange(i, Closing(t, next) - i + 1);
                     t.Insert(i, new Token(Kind.Word, "LOCALTIMESTAMP"));
                 }
+                else if (token.Is("DELETE") && next >= 0 && !t[next].Is("FROM")) t.Insert(i + 1, new Token(Kind.Word, " FROM"));
                 else if (token.Is("ISNULL")) token.Text = "COALESCE";
                 else if (token.Is("LEN")) token.Text = "length";
                 else if (token.Is("LIKE")) token.Text = "ILIKE";

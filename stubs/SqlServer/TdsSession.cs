@@ -342,7 +342,7 @@ namespace SqlServerStandIn
         private async Task Execute(string sql, List<Parameter> parameters, byte doneToken)
         {
             Dictionary<string, object> values = new Dictionary<string, object>();
-            foreach (Parameter p in parameters) values[p.Name.TrimStart('@').ToLowerInvariant()] = p.Value;
+            foreach (Parameter p in parameters) values[p.Name.TrimStart('@').Trim().ToLowerInvariant()] = p.Value;
             List<Statement> statements;
             try
             {
@@ -453,7 +453,7 @@ namespace SqlServerStandIn
             List<string> arguments = new List<string>();
             foreach (Parameter p in parameters)
             {
-                string bare = p.Name.TrimStart('@').ToLowerInvariant();
+                string bare = p.Name.TrimStart('@').Trim().ToLowerInvariant();
                 values[bare] = p.Value;
                 statement.Parameters.Add(bare);
                 arguments.Add($"{bare} => ${statement.Parameters.Count}");

@@ -67,5 +67,28 @@ namespace EvdaTo.Tests
         {
             return CALMEVIAAccesoDatosAdminSIM.EjecutarConsulta(sql, Parametros(pares));
         }
+    
+        /// <summary>A petition of a new beneficiary, registered by a new professional of the branch, with actuaciones
+        /// of the given types one day apart (in that order) in the branch; returns the ids of the actuaciones.</summary>
+        public static long[] Peticion(string codigo, int sucursal, params long[] tiposActuacion)
+        {
+            long id = long.Parse(Documento());
+            CALMEVIAAccesoDatos.EjecutarSentencia(
+                "INSERT INTO GenPersona (idGenPersona, TIP_CODI, numeroDocIdentificacion, primerNombre, primerApellido) VALUES (@id, 1, @doc, 'Pablo', 'Profesional'), (@id2, 1, @doc2, 'Bea', 'Beneficiaria'); " +
+                "INSERT INTO ProProfesional (idProProfesional, idGenPersona, ARB_CONT) VALUES (@id, @id, @sucursal); " +
+                "INSERT INTO GenUsuario (idGenUsuario, codigoUsuario, nombresUsuario, clave, ARB_SUCU, idGenPerfil, idGenPersona, idProProfesional) VALUES (@id, @usuario, 'Pablo Profesional', '-', @sucursal, 2, @id, @id); " +
+                "INSERT INTO BenCaso (idBenCaso, codigoCaso, idGenPersona, idAcpEstado, idProfesional_Reportado_en, ARB_CONT_REPORTADO_EN) VALUES (@id, @codigo, @id2, 121281787192185, @id, @sucursal)",
+                Parametros("@id", id, "@id2", id + 1, "@doc", id.ToString(), "@doc2", (id + 1).ToString(), "@sucursal", sucursal, "@usuario", "prof" + id, "@codigo", codigo));
+            long[] actuaciones = new long[tiposActuacion.Length];
+            for (int i = 0; i < tiposActuacion.Length; i++)
+            {
+                actuaciones[i] = id * 10 + i;
+                CALMEVIAAccesoDatos.EjecutarSentencia(
+                    "INSERT INTO AcpActuacion (idAcpActuacion, idBenCaso, idAcpEstado, idProProfesional, idAcpTipoActuacion, ARB_SUCU, descripcion, fechaActuacion) " +
+                    "SELECT @act, @id, idAcpEstado, @id, idAcpTipoActuacion, @sucursal, 'actuación', @fecha FROM AcpTipoActuacion WHERE idAcpTipoActuacion = @tipo",
+                    Parametros("@act", actuaciones[i], "@id", id, "@sucursal", sucursal, "@fecha", new System.DateTime(2026, 1, 1).AddDays(i), "@tipo", tiposActuacion[i]));
+            }
+            return actuaciones;
+        }
     }
 }
