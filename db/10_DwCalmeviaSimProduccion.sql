@@ -62,7 +62,8 @@ INSERT INTO GN_ARBOL (ARB_CONT, ARB_CODI, ARB_NOMB, ARB_NO01, ARB_NI01, ARB_NI02
 
 INSERT INTO GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil) VALUES
  (1, 'ADMIN', 'Administrador'),
- (2, 'DEFEN', 'Defensor de familia');
+ (2, 'DEFEN', 'Defensor de familia'),
+ (3, 'CoordCenZon', 'Coordinador de centro zonal');
 
 -- Document types; the DocsBen appSetting chooses those offered for beneficiaries.
 CREATE TABLE GN_TIPDO (
@@ -117,7 +118,8 @@ CREATE TABLE BenCaso (
     idProProfesionalDirecciono bigint,
     UsuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
     fechaauditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
-    TipoAuditoria char(1) NOT NULL DEFAULT 'I'
+    TipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    tipoPeticion varchar(100) NOT NULL DEFAULT 'Restablecimiento de derechos'
 );
 
 -- Unifies two beneficiaries: the petitions of the leaving one move to the one that stays,
@@ -243,3 +245,34 @@ CREATE TABLE AcpDetalleActuacionGrupal (
     idAcpActuacion bigint NOT NULL,
     idBenCasoGrupal bigint NOT NULL
 );
+
+-- Petitions with their beneficiary; dates as MM/DD/YYYY text, as the code converts them.
+CREATE VIEW VwBenPeticion AS
+SELECT c.idBenCaso AS IdCaso, c.codigoCaso AS NumeroPeticion, b.idBenBeneficiario AS IdBeneficiario, p.idGenPersona AS IdGenPersona,
+       p.numeroDocIdentificacion AS NumeroDocumento,
+       p.primerNombre || ' ' || p.segundoNombre || ' ' || p.primerApellido || ' ' || p.segundoApellido AS NombreBeneficiario,
+       t.TIP_ABRE AS TipoIdentificacion, c.UsuarioAuditoria AS usuarioAuditoriaPeticion, b.usuarioAuditoria AS usuarioAuditoriaBen,
+       to_char(c.fechaRegistro, 'MM/DD/YYYY') AS fechaRegistroPeticion, to_char(b.fechaCreacion, 'MM/DD/YYYY') AS fechaCreacion,
+       t.TIP_CODI, c.tipoPeticion AS nombreTipoPeticion, e.nombreEstado, to_char(p.fechaNacimiento, 'MM/DD/YYYY') AS fechaNacimiento,
+       b.numeroHistoriaBeneficiario, a.ARB_NOMB, b.fechaAuditoria AS fechaAuditoriaBen, p.sexo
+FROM BenCaso c
+JOIN GenPersona p ON p.idGenPersona = c.idGenPersona
+JOIN BenBeneficiario b ON b.idGenPersona = p.idGenPersona
+JOIN GN_TIPDO t ON t.TIP_CODI = p.TIP_CODI
+LEFT JOIN AcpEstado e ON e.idAcpEstado = c.idAcpEstado
+LEFT JOIN GN_ARBOL a ON a.ARB_CONT = b.ARB_SUCU;
+
+-- Changes the registration date of a petition (and of its registration actuación); returns the petitions changed.
+CREATE FUNCTION sp_ActualizarFechaRegPeticion(fechaRegPet timestamp, idBenCaso bigint, CodigoCaso varchar, idBen bigint, usuario varchar)
+RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE cambiadas integer;
+BEGIN
+    UPDATE BenCaso c SET fechaRegistro = fechaRegPet, UsuarioAuditoria = usuario, fechaauditoria = LOCALTIMESTAMP, TipoAuditoria = 'M'
+     WHERE c.idBenCaso = sp_ActualizarFechaRegPeticion.idBenCaso AND c.codigoCaso = sp_ActualizarFechaRegPeticion.CodigoCaso
+       AND EXISTS (SELECT 1 FROM BenBeneficiario b WHERE b.idBenBeneficiario = idBen AND b.idGenPersona = c.idGenPersona);
+    GET DIAGNOSTICS cambiadas = ROW_COUNT;
+    UPDATE AcpActuacion a SET fechaActuacion = fechaRegPet, usuarioAuditoria = usuario, fechaAuditoria = LOCALTIMESTAMP, tipoAuditoria = 'M'
+     WHERE a.idBenCaso = sp_ActualizarFechaRegPeticion.idBenCaso AND cambiadas > 0
+       AND a.idAcpTipoActuacion IN (SELECT idAcpTipoActuacion FROM AcpTipoActuacion WHERE codigoTipoActuacion = 'AAC-001');
+    RETURN cambiadas;
+END $$;

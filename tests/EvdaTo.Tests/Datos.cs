@@ -17,15 +17,15 @@ namespace EvdaTo.Tests
             return lista;
         }
 
-        /// <summary>A user of the SIM (signs in with codigo + password), without menu entries.</summary>
-        public static void Usuario(string codigo, string password, int sucursal)
+        /// <summary>A user of the SIM (signs in with codigo + password) with the profile (1 ADMIN, 2 DEFEN, 3 CoordCenZon), without menu entries.</summary>
+        public static void Usuario(string codigo, string password, int sucursal, int perfil = 1)
         {
             CALMEVIAAccesoDatos.EjecutarSentencia("DELETE FROM GenUsuario WHERE codigoUsuario = @codigo", Parametros("@codigo", codigo));
             CALMEVIAAccesoDatosAdminSIM.EjecutarSentencia("DELETE FROM PermisosMenu WHERE CodigoUsuario = @codigo", Parametros("@codigo", codigo));
             CALMEVIAAccesoDatos.EjecutarSentencia(
                 "INSERT INTO GenUsuario (idGenUsuario, codigoUsuario, nombresUsuario, clave, ARB_SUCU, idGenPerfil) " +
-                "SELECT COALESCE(MAX(idGenUsuario), 0) + 1, @codigo, 'Usuario ' + @codigo, @clave, @sucursal, 1 FROM GenUsuario",
-                Parametros("@codigo", codigo, "@clave", CALMEVIAUtilidades.CalcularHashSHA1(codigo + password), "@sucursal", sucursal));
+                "SELECT COALESCE(MAX(idGenUsuario), 0) + 1, @codigo, 'Usuario ' + @codigo, @clave, @sucursal, @perfil FROM GenUsuario",
+                Parametros("@codigo", codigo, "@clave", CALMEVIAUtilidades.CalcularHashSHA1(codigo + password), "@sucursal", sucursal, "@perfil", perfil));
         }
 
         /// <summary>Gives the user a menu entry with a role (0: none).</summary>
@@ -89,6 +89,24 @@ namespace EvdaTo.Tests
                     Parametros("@act", actuaciones[i], "@id", id, "@sucursal", sucursal, "@fecha", new System.DateTime(2026, 1, 1).AddDays(i), "@tipo", tiposActuacion[i]));
             }
             return actuaciones;
+        }
+    
+        /// <summary>A beneficiary registered by the user, with one petition registered on the date; returns the beneficiary's document.</summary>
+        public static string PeticionDeUsuario(string codigo, string usuario, System.DateTime registro)
+        {
+            string documento = Documento();
+            long id = Beneficiario(documento, 101, codigo);
+            CALMEVIAAccesoDatos.EjecutarSentencia("UPDATE BenBeneficiario SET usuarioAuditoria = @u WHERE idBenBeneficiario = @id; UPDATE BenCaso SET fechaRegistro = @f WHERE codigoCaso = @c",
+                Parametros("@u", usuario, "@id", id, "@f", registro, "@c", codigo));
+            return documento;
+        }
+
+        /// <summary>A migration id of the regional, free to use.</summary>
+        public static long IdMigracion()
+        {
+            long id = long.Parse(Documento());
+            CALMEVIAAccesoDatosAdminSIM.EjecutarSentencia("INSERT INTO CALMEVIA_ACTPET_IDMIGRACION (Id, Regional) VALUES (@id, 'REGIONAL BOGOTA')", Parametros("@id", id));
+            return id;
         }
     }
 }
