@@ -28,7 +28,8 @@ db_start() {
   local sum; sum=$(cat db/*.sql | md5sum | cut -d' ' -f1)
   if [ "$(cat "$run/db.sum" 2>/dev/null)" != "$sum" ]; then
     psql="psql -h 127.0.0.1 -p $pgport -U postgres -v ON_ERROR_STOP=1 -q"
-    $psql -d postgres -c "DROP DATABASE IF EXISTS evdato" -c "DROP ROLE IF EXISTS evdato" \
+    export PGOPTIONS="-c client_min_messages=warning"
+    $psql -d postgres -c "DROP DATABASE IF EXISTS evdato WITH (FORCE)" -c "DROP ROLE IF EXISTS evdato" \
       -c "CREATE ROLE evdato LOGIN PASSWORD 'evdato'" -c "CREATE DATABASE evdato OWNER evdato"
     for f in db/*.sql; do PGPASSWORD=evdato psql -h 127.0.0.1 -p $pgport -U evdato -d evdato -v ON_ERROR_STOP=1 -q -f "$f" >/dev/null; done
     echo "$sum" > "$run/db.sum"
@@ -50,7 +51,7 @@ site_start() {
   dotnet build 002_EvdaTo/EvdaTo.csproj -v q -nologo >/dev/null
   local web="$root/002_EvdaTo/web"
   if [ ! -f "$run/fastcgi.pid" ] || ! kill -0 "$(cat "$run/fastcgi.pid")" 2>/dev/null; then
-    nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1 &
+    (cd "$run" && exec nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1) &
     echo $! > "$run/fastcgi.pid"
   fi
   mkdir -p "$run/nginx"

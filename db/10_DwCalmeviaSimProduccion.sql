@@ -112,7 +112,7 @@ CREATE TABLE BenCaso (
     fechaRegistro timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
     fechaUltimaActuacion timestamp,
     IDPROPROFESIONAL bigint,
-    idProfesional_Reportado_en bigint,
+    idProfesional_Reportado_en bigint,       -- 0 or NULL: no registering professional
     ARB_CONT_REPORTADO_EN integer,
     ARB_CONT_DIRECCIONADO_A integer,
     idProProfesionalDirecciono bigint,
@@ -179,11 +179,11 @@ CREATE TABLE AcpTipoActuacion (
 );
 
 INSERT INTO AcpTipoActuacion (idAcpTipoActuacion, codigoTipoActuacion, nombreTipoActuacion, idAcpEstado, indActuacionCambioEstado) VALUES
- (100000001, 'AAC-001', 'Registro de la petición',    121281787192185, 'S'),
+ (121390025714085, 'AAC-001', 'Registro de la petición',    121281787192185, 'S'),
  (100000002, 'AAC-002', 'Valoración inicial',         121281787192186, 'S'),
- (100000003, 'AAC-003', 'Direccionamiento',           121281787192187, 'S'),
+ (121281828348457, 'AAC-003', 'Direccionamiento',           121281787192187, 'S'),
  (100000005, 'AAC-005', 'Registro migrado',           121281787192185, 'S'),
- (100000009, 'AAC-009', 'Cierre de la petición',      121281795601556, 'S'),
+ (121281887053114, 'AAC-009', 'Cierre de la petición',      121281795601556, 'S'),
  (100000010, 'AAC-010', 'Anulación de la petición',   121281795601557, 'S'),
  (100000011, 'AAC-011', 'Reapertura de la petición',  121281787192186, 'N');
 
@@ -206,7 +206,7 @@ CREATE TABLE AcpActuacion (
     indAplicado char(1) DEFAULT 'S',
     hora varchar(10),
     claseActuacion varchar(20),
-    profesionalDirecciona bigint
+    profesionalDirecciona varchar(200)
 );
 
 -- Types of actuación that the system registers by itself.
@@ -215,7 +215,7 @@ CREATE TABLE GenActuacionesAutomaticas (
     idAcpTipoActuacion bigint NOT NULL REFERENCES AcpTipoActuacion (idAcpTipoActuacion)
 );
 
-INSERT INTO GenActuacionesAutomaticas (idGenActuacionAutomatica, idAcpTipoActuacion) VALUES (1, 100000001), (2, 100000005);
+INSERT INTO GenActuacionesAutomaticas (idGenActuacionAutomatica, idAcpTipoActuacion) VALUES (1, 121390025714085), (2, 100000005);
 
 CREATE TABLE AcpValorAtributoActuacion (
     idAcpValorAtributoActuacion bigint PRIMARY KEY,

@@ -106,7 +106,7 @@ CREATE TABLE LogAcpActuacionEliminada (
     idAcpActuacion bigint NOT NULL, idBenCaso bigint, idAcpEstado bigint, idProProfesional bigint, idAcpTipoActuacion bigint,
     EMP_CODI integer, ARB_SUCU integer, descripcion varchar(500), fechaActuacion timestamp, comentarios varchar(1000),
     documentoAsociado varchar(200), fechaTranscripcion timestamp, indAplicado char(1), hora varchar(10), claseActuacion varchar(20),
-    profesionalDirecciona bigint,
+    profesionalDirecciona varchar(200),
     Servicio varchar(20) NOT NULL
 );
 
@@ -225,3 +225,11 @@ RETURNS void LANGUAGE sql AS $$
     INSERT INTO CALMEVIA_ACTPET_IDMIGRACION (Id, NumPeticion, Regional, CentroZonal, CreadoPor, FechaCreado, Motivo)
     VALUES ($5, $7, $3, $2, $1, $4, $6)
 $$;
+
+-- Changes of the registering professional of a petition.
+CREATE TABLE LogCambiarProfRegpet (
+    FechaAuditoria timestamp NOT NULL,
+    UsuarioAuditoria varchar(50) NOT NULL,
+    Numeroticket varchar(50),
+    CodigoCaso varchar(30) NOT NULL
+);

@@ -40,7 +40,7 @@ namespace EvdaTo.WebDirectorio
        }
         protected void ActualizaProRegPetmasivo(DataTable PetActprofNulo)
         {
-            int RowCount=2;
+            int RowCount=0;
             foreach (DataRow petProfNulo in PetActprofNulo.Rows )
             {
                 DataTable PetProfReg = CALMEVIAPeticionDAO.BuscarPetProfReg(petProfNulo["NroPetición"].ToString());

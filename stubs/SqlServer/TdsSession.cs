@@ -80,6 +80,7 @@ namespace SqlServerStandIn
         private async Task Reset()
         {
             if (_transaction != null) { await _transaction.RollbackAsync(); _transaction = null; }
+            if (_pg.FullState != System.Data.ConnectionState.Open) await Connect();
             _out.EnvChange(18, new byte[0], new byte[0]);
         }
 
@@ -109,10 +110,7 @@ namespace SqlServerStandIn
             bool extension = (data[27] & 0x10) != 0;
             try
             {
-                _pg = new NpgsqlConnection(_postgreSql);
-                await _pg.OpenAsync();
-                using (NpgsqlCommand command = new NpgsqlCommand($"SET search_path TO \"{_database.ToLowerInvariant()}\", public", _pg))
-                    await command.ExecuteNonQueryAsync();
+                await Connect();
             }
             catch (Exception ex)
             {
@@ -130,6 +128,16 @@ namespace SqlServerStandIn
             _out.EnvChange(4, _packetSize.ToString(), "4096");
             if (extension) { _out.Byte(0xAE); _out.Byte(0xFF); }
             _out.Done(0xFD, 0, 0);
+        }
+
+        /// <summary>Opens the PostgreSQL connection of this session, its search path on the login's database.</summary>
+        private async Task Connect()
+        {
+            if (_pg != null) await _pg.DisposeAsync();
+            _pg = new NpgsqlConnection(_postgreSql);
+            await _pg.OpenAsync();
+            using NpgsqlCommand command = new NpgsqlCommand($"SET search_path TO \"{_database.ToLowerInvariant()}\", public", _pg);
+            await command.ExecuteNonQueryAsync();
         }
 
         private static int SkipHeaders(byte[] data) => BitConverter.ToInt32(data, 0);
@@ -435,7 +443,8 @@ namespace SqlServerStandIn
             {
                 TdsColumn column = ColumnType(reader.GetDataTypeName(i), rows, i);
                 string name = reader.GetName(i);
-                column.Name = name == "?column?" ? "" : spellings.TryGetValue(name, out string s) ? s : Spellings.Schema.TryGetValue(name, out s) ? s : name;
+                string key = name.ToLowerInvariant();
+                column.Name = name == "?column?" ? "" : spellings.TryGetValue(key, out string s) ? s : Spellings.Schema.TryGetValue(key, out s) ? s : name;
                 columns.Add(column);
             }
             _out.ColumnMetadata(columns);

@@ -6,7 +6,7 @@ namespace EvdaTo.Tests
 {
     public class ActuacionesTests
     {
-        private const long Registro = 100000001, Valoracion = 100000002, Direccionamiento = 100000003, Cierre = 100000009, Anulacion = 100000010, Reapertura = 100000011;
+        private const long Registro = 121390025714085, Valoracion = 100000002, Direccionamiento = 121281828348457, Cierre = 121281887053114, Anulacion = 100000010, Reapertura = 100000011;
         private const long Registrada = 121281787192185, EnTramite = 121281787192186, Cerrada = 121281795601556;
 
         private static Navegador Buscar(string usuario, int sucursal, long rol, string codigo)

@@ -108,5 +108,38 @@ namespace EvdaTo.Tests
             CALMEVIAAccesoDatosAdminSIM.EjecutarSentencia("INSERT INTO CALMEVIA_ACTPET_IDMIGRACION (Id, Regional) VALUES (@id, 'REGIONAL BOGOTA')", Parametros("@id", id));
             return id;
         }
+    
+        /// <summary>The professional with this CC document, user of the branch (made once); returns idProProfesional.</summary>
+        public static long Profesional(string documento, int sucursal)
+        {
+            const string Buscar = "SELECT u.idProProfesional FROM GenUsuario u JOIN GenPersona p ON p.idGenPersona = u.idGenPersona WHERE p.numeroDocIdentificacion = @doc AND u.idProProfesional IS NOT NULL";
+            System.Data.DataTable existente = Consulta(Buscar, "@doc", documento);
+            if (existente.Rows.Count > 0) return System.Convert.ToInt64(existente.Rows[0][0]);
+            long id = long.Parse(documento);
+            CALMEVIAAccesoDatos.EjecutarSentencia(
+                "INSERT INTO GenPersona (idGenPersona, TIP_CODI, numeroDocIdentificacion, primerNombre, primerApellido) VALUES (@id, 1, @doc, 'Rosa', 'Directora'); " +
+                "INSERT INTO ProProfesional (idProProfesional, idGenPersona, ARB_CONT) VALUES (@id, @id, @sucursal); " +
+                "INSERT INTO GenUsuario (idGenUsuario, codigoUsuario, nombresUsuario, clave, ARB_SUCU, idGenPerfil, idGenPersona, idProProfesional) SELECT COALESCE(MAX(idGenUsuario), 0) + 1, @usuario, 'Rosa Directora', '-', @sucursal, 2, @id, @id FROM GenUsuario",
+                Parametros("@id", id, "@doc", documento, "@sucursal", sucursal, "@usuario", "prof" + documento));
+            return id;
+        }
+
+        /// <summary>Petitions with these codes (again, if a test made them before), routed to a professional of Usaquén,
+        /// with the registering professional given (null: none) and their registration actuación.</summary>
+        public static void PeticionesConCodigo(object registra, params string[] codigos)
+        {
+            long asignado = Profesional("71000009", 101);
+            foreach (string codigo in codigos)
+            {
+                CALMEVIAAccesoDatos.EjecutarSentencia("DELETE FROM AcpActuacion WHERE idBenCaso IN (SELECT idBenCaso FROM BenCaso WHERE codigoCaso = @c); DELETE FROM BenCaso WHERE codigoCaso = @c",
+                    Parametros("@c", codigo));
+                long id = long.Parse(Documento());
+                Beneficiario(id.ToString(), 101, codigo);
+                CALMEVIAAccesoDatos.EjecutarSentencia(
+                    "UPDATE BenCaso SET IDPROPROFESIONAL = @asignado, ARB_CONT_DIRECCIONADO_A = 101, ARB_CONT_REPORTADO_EN = 101, idProfesional_Reportado_en = @registra WHERE codigoCaso = @c; " +
+                    "INSERT INTO AcpActuacion (idAcpActuacion, idBenCaso, idAcpEstado, idAcpTipoActuacion, ARB_SUCU) SELECT @id, idBenCaso, 121281787192185, 121390025714085, 101 FROM BenCaso WHERE codigoCaso = @c",
+                    Parametros("@asignado", asignado, "@registra", registra ?? System.DBNull.Value, "@c", codigo, "@id", id));
+            }
+        }
     }
 }

@@ -30,6 +30,25 @@ namespace EvdaTo.Tests
         /// <summary>Posts the current page's form: its hidden fields, its text boxes and selected options, then the given fields.</summary>
         public string Enviar(params string[] campos)
         {
+            return Responder(_http.PostAsync(Accion(), new FormUrlEncodedContent(Formulario(campos))).Result);
+        }
+
+        /// <summary>The same, as multipart/form-data with a file in the named input.</summary>
+        public string EnviarArchivo(string entrada, string nombre, byte[] contenido, params string[] campos)
+        {
+            MultipartFormDataContent datos = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> campo in Formulario(campos)) datos.Add(new StringContent(campo.Value), campo.Key);
+            datos.Add(new ByteArrayContent(contenido), entrada, nombre);
+            return Responder(_http.PostAsync(Accion(), datos).Result);
+        }
+
+        private Uri Accion()
+        {
+            return new Uri(Url, WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value));
+        }
+
+        private Dictionary<string, string> Formulario(string[] campos)
+        {
             Dictionary<string, string> datos = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
             {
@@ -43,8 +62,7 @@ namespace EvdaTo.Tests
                 datos[m.Groups[1].Value] = WebUtility.HtmlDecode(elegido.Success ? elegido.Groups[1].Value + elegido.Groups[2].Value : primero.Groups[1].Value);
             }
             for (int i = 0; i + 1 < campos.Length; i += 2) datos[campos[i]] = campos[i + 1];
-            string accion = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
-            return Responder(_http.PostAsync(new Uri(Url, accion), new FormUrlEncodedContent(datos)).Result);
+            return datos;
         }
 
         private static string Atributo(string etiqueta, string nombre)
