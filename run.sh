@@ -36,14 +36,16 @@ db_start() {
   fi
 }
 
-# The SQL Server stand-in on 127.0.0.1:1433.
+# The SQL Server stand-in on 127.0.0.1:1433 (started again, so that it runs the last build).
 sql_start() {
   dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo >/dev/null
-  if ! (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; then
-    nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll > "$run/sqlserver.log" 2>&1 &
-    echo $! > "$run/sqlserver.pid"
-    for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
+  if [ -f "$run/sqlserver.pid" ]; then
+    kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
+    for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null || break; sleep 0.1; done
   fi
+  nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll > "$run/sqlserver.log" 2>&1 &
+  echo $! > "$run/sqlserver.pid"
+  for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
 }
 
 # The site: fastcgi-mono-server4 on 127.0.0.1:9000 behind nginx on 127.0.0.1:8080.

@@ -16,9 +16,14 @@ CREATE TABLE GN_ARBOL (
 );
 
 CREATE TABLE GenPerfil (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I',
     idGenPerfil bigint PRIMARY KEY,
     codigoPerfil varchar(20) NOT NULL,
-    nombrePerfil varchar(100) NOT NULL
+    nombrePerfil varchar(100) NOT NULL,
+    tipoPerfil varchar(20) NOT NULL DEFAULT 'U',
+    descripcion varchar(300) NOT NULL DEFAULT ''
 );
 
 CREATE TABLE GenUsuario (
@@ -37,14 +42,25 @@ CREATE TABLE GenUsuario (
 CREATE TABLE GenPrograma (
     idGenPrograma bigint PRIMARY KEY,
     codigoPrograma varchar(50) NOT NULL,
-    nombrePrograma varchar(150) NOT NULL
+    nombrePrograma varchar(150) NOT NULL,
+    descripcion varchar(300) NOT NULL DEFAULT '',
+    tipoPrograma varchar(20) NOT NULL DEFAULT 'P',
+    opcionDefecto char(1) NOT NULL DEFAULT 'N',
+    generaLog char(1) NOT NULL DEFAULT 'N'
 );
 
 CREATE TABLE GenPermiso (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I',
     idGenPermiso bigint PRIMARY KEY,
     idGenPrograma bigint NOT NULL REFERENCES GenPrograma (idGenPrograma),
     idGenPerfil bigint NOT NULL REFERENCES GenPerfil (idGenPerfil),
-    esModificado integer NOT NULL DEFAULT 0
+    esModificado integer NOT NULL DEFAULT 0,
+    permiteInsertar char(1) NOT NULL DEFAULT 'S',
+    permiteModificar char(1) NOT NULL DEFAULT 'S',
+    permiteConsultar char(1) NOT NULL DEFAULT 'S',
+    permiteEliminar char(1) NOT NULL DEFAULT 'N'
 );
 
 CREATE VIEW VGenPermiso AS
@@ -171,11 +187,26 @@ INSERT INTO AcpEstado (idAcpEstado, nombreEstado, pesoEstado) VALUES
 
 -- indActuacionCambioEstado 'N': the actuación sets the state whatever its weight.
 CREATE TABLE AcpTipoActuacion (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin',
+    tipoAuditoria char(1) NOT NULL DEFAULT 'I',
     idAcpTipoActuacion bigint PRIMARY KEY,
+    idAcpClaseActuacion bigint NOT NULL DEFAULT 1,
+    idAcpEstado bigint REFERENCES AcpEstado (idAcpEstado),
+    idAcpPlantilla bigint NOT NULL DEFAULT 0,
+    IdBenActividadAreaDerecho bigint NOT NULL DEFAULT 0,
+    idAcpTipoActuacionPre bigint NOT NULL DEFAULT 0,
     codigoTipoActuacion varchar(20) NOT NULL,
     nombreTipoActuacion varchar(150) NOT NULL,
-    idAcpEstado bigint REFERENCES AcpEstado (idAcpEstado),
-    indActuacionCambioEstado char(1) NOT NULL DEFAULT 'S'
+    descripcion varchar(300) NOT NULL DEFAULT '',
+    indActivo char(1) NOT NULL DEFAULT 'S',
+    indActuacionCambioEstado char(1) NOT NULL DEFAULT 'S',
+    actuacionReplica char(1) NOT NULL DEFAULT 'N',
+    plantillaObligatoria char(1) NOT NULL DEFAULT 'N',
+    conteoNumeroActuaciones char(1) NOT NULL DEFAULT 'N',
+    numeroActuacionesPermitidas integer NOT NULL DEFAULT 0,
+    respetaEstado char(1) NOT NULL DEFAULT 'S',
+    seguimiento char(1) NOT NULL DEFAULT 'N'
 );
 
 INSERT INTO AcpTipoActuacion (idAcpTipoActuacion, codigoTipoActuacion, nombreTipoActuacion, idAcpEstado, indActuacionCambioEstado) VALUES
@@ -276,3 +307,74 @@ BEGIN
        AND a.idAcpTipoActuacion IN (SELECT idAcpTipoActuacion FROM AcpTipoActuacion WHERE codigoTipoActuacion = 'AAC-001');
     RETURN cambiadas;
 END $$;
+
+-- Templates of actuaciones: a template has folders, a folder attributes, an attribute its allowed values.
+CREATE TABLE AcpPlantilla (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    IdAcpPlantilla bigint PRIMARY KEY,
+    NombrePlantilla varchar(150) NOT NULL,
+    clase varchar(50) NOT NULL DEFAULT '',
+    descripcion varchar(300) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE AcpCarpeta (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idAcpCarpeta bigint PRIMARY KEY,
+    nombreCarpeta varchar(150) NOT NULL,
+    idAcpPlantilla bigint NOT NULL REFERENCES AcpPlantilla (IdAcpPlantilla)
+);
+
+CREATE TABLE AcpAtributo (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idAcpAtributo bigint PRIMARY KEY,
+    idAcpCarpeta bigint NOT NULL REFERENCES AcpCarpeta (idAcpCarpeta),
+    nombreAtributo varchar(150) NOT NULL,
+    tipoDato varchar(20) NOT NULL DEFAULT 'T',
+    obligatorio char(1) NOT NULL DEFAULT 'N',
+    rangoInferior varchar(50) NOT NULL DEFAULT '',
+    rangoSuperior varchar(50) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE AcpValorPermitidoLista (
+    idAcpValorPermitidoLista bigint PRIMARY KEY,
+    idAcpAtributo bigint NOT NULL REFERENCES AcpAtributo (idAcpAtributo),
+    valorInterno varchar(50) NOT NULL,
+    nombreValorPermitidoLista varchar(150) NOT NULL,
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I'
+);
+
+-- Actuaciones registered by themselves after another (hija after padre).
+CREATE TABLE AcpActuacionAutomatica (
+    idAcpActuacionAutomatica bigint PRIMARY KEY,
+    idAcpTipoActuacionPadre bigint NOT NULL,
+    idAcpTipoActuacionHija bigint NOT NULL,
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I'
+);
+
+-- Professional profiles and the actuaciones each may register.
+CREATE TABLE ProPerfilProfesional (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idProPerfilProfesional bigint PRIMARY KEY,
+    codigoPerfilProfesional varchar(30) NOT NULL,
+    nombrePerfilProfesional varchar(150) NOT NULL,
+    descripcionPerfil varchar(300) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE ProTipoActuacionAutorizada (
+    fechaAuditoria timestamp NOT NULL DEFAULT LOCALTIMESTAMP, usuarioAuditoria varchar(50) NOT NULL DEFAULT 'Admin', tipoAuditoria char(1) NOT NULL DEFAULT 'I',
+    idProTipoActuacionAutorizada bigint PRIMARY KEY,
+    idProPerfilProfesional bigint NOT NULL REFERENCES ProPerfilProfesional (idProPerfilProfesional),
+    idAcpTipoActuacion bigint NOT NULL REFERENCES AcpTipoActuacion (idAcpTipoActuacion),
+    tipoAutorizacion char(1) NOT NULL DEFAULT 'R'
+);
+
+INSERT INTO AcpPlantilla (IdAcpPlantilla, NombrePlantilla) VALUES (100000100, 'Plantilla de registro');
+INSERT INTO AcpCarpeta (idAcpCarpeta, nombreCarpeta, idAcpPlantilla) VALUES (100000100, 'Datos del registro', 100000100);
+INSERT INTO AcpAtributo (idAcpAtributo, idAcpCarpeta, nombreAtributo) VALUES (100000100, 100000100, 'Motivo');
+INSERT INTO AcpValorPermitidoLista (idAcpValorPermitidoLista, idAcpAtributo, valorInterno, nombreValorPermitidoLista) VALUES (100000100, 100000100, '1', 'Maltrato');
+INSERT INTO AcpActuacionAutomatica (idAcpActuacionAutomatica, idAcpTipoActuacionPadre, idAcpTipoActuacionHija) VALUES (100000100, 121390025714085, 100000002);
+INSERT INTO ProPerfilProfesional (idProPerfilProfesional, codigoPerfilProfesional, nombrePerfilProfesional) VALUES (100, 'DEFENSOR', 'Defensor de familia');
+INSERT INTO ProTipoActuacionAutorizada (idProTipoActuacionAutorizada, idProPerfilProfesional, idAcpTipoActuacion) VALUES (100, 100, 121390025714085);
+INSERT INTO GenPrograma (idGenPrograma, codigoPrograma, nombrePrograma) VALUES
+ (1, 'BEN', 'Beneficiarios'), (2, 'PET', 'Peticiones'), (3, 'ACT', 'Actuaciones'), (4, 'REP', 'Reportes');
+INSERT INTO GenPermiso (idGenPermiso, idGenPrograma, idGenPerfil) VALUES (1, 1, 1), (2, 2, 1), (3, 3, 1), (4, 4, 1);

@@ -289,9 +289,9 @@ namespace JalmeRen
                     throw new InvalidOperationException("Para terminar la ejecución de un bloque se requiere que se haya iniciado previamente");
                 }
 
-                if (_transaccion.Connection.State == ConnectionState.Fetching ||
+                if (_transaccion.Connection != null && (_transaccion.Connection.State == ConnectionState.Fetching ||
                     _transaccion.Connection.State == ConnectionState.Executing ||
-                    _transaccion.Connection.State == ConnectionState.Open)
+                    _transaccion.Connection.State == ConnectionState.Open))
                 {
                     if (tipoFinalizacion == TipoFinalizacion.Commit)
                     {

@@ -182,6 +182,7 @@ namespace SqlServerStandIn
 
             Names(t);
             Exec(t);
+            DeleteJoin(t);
             for (int i = 0; i < t.Count; i++)
             {
                 Token token = t[i];
@@ -275,6 +276,23 @@ namespace SqlServerStandIn
                     t.RemoveRange(i + 2, 2);
                 }
             }
+        }
+
+        /// <summary>DELETE FROM T FROM joins WHERE c -> DELETE FROM T WHERE ctid IN (SELECT T.ctid FROM joins WHERE c)</summary>
+        private static void DeleteJoin(List<Token> t)
+        {
+            int delete = Next(t, -1);
+            if (delete < 0 || !t[delete].Is("DELETE")) return;
+            int from = Next(t, delete);
+            if (from < 0 || !t[from].Is("FROM")) return;
+            int target = Next(t, from), second = Next(t, target);
+            if (second < 0 || !t[second].Is("FROM")) return;
+            string table = t[target].Text;
+            List<Token> rest = t.GetRange(second, t.Count - second);
+            t.RemoveRange(second, t.Count - second);
+            t.Add(new Token(Kind.Word, " WHERE ctid IN (SELECT " + table + ".ctid "));
+            t.AddRange(rest);
+            t.Add(new Token(Kind.Symbol, ")"));
         }
 
         /// <summary>EXEC proc @a = x, y -> SELECT * FROM proc(a => x, y)</summary>

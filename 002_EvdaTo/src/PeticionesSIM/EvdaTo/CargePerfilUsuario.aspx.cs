@@ -28,6 +28,7 @@ namespace EvdaTo
 
         protected void IbtAgregarperfil_Click(object sender, ImageClickEventArgs e)
         {
+            Int64 IdPerfilUsuario = 0;
             try
             {
 
@@ -35,7 +36,7 @@ namespace EvdaTo
                 DataTable DtConsultapermisosPerfil = CALMEVIAOperacionesPerfilUsuario.ConsultapermisosPerfil(Convert.ToInt64(CBoxPerfil.SelectedValue.ToString()));
 
 
-                Int64 IdPerfilUsuario = CALMEVIAOperacionesPerfilUsuario.CopiarPerfilUsuario(DtConsultaPerfilUsuario);
+                IdPerfilUsuario = CALMEVIAOperacionesPerfilUsuario.CopiarPerfilUsuario(DtConsultaPerfilUsuario);
 
                 String Result = CALMEVIAOperacionesPerfilUsuario.CopiarPermisosUsuario(DtConsultapermisosPerfil,IdPerfilUsuario);
                 if (IdPerfilUsuario >0 && Result == "programas Autorizados a perfil Cargadas En SIM Producción")
@@ -47,7 +48,7 @@ namespace EvdaTo
                 {
                     if (IdPerfilUsuario > 0)
                     {
-                        CALMEVIAOperacionesPerfilProfesional.BorraPerfil(IdPerfilUsuario);
+                        CALMEVIAOperacionesPerfilUsuario.BorraPerfilUsuario(IdPerfilUsuario);
                         MsgBox1.ShowAlert("Error Cargando perfiles Usuario y/o programas  permitidos. Consulte con el Administrador del Sistema", "AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Warning);
                     }
 
@@ -57,6 +58,7 @@ namespace EvdaTo
             }
             catch (Exception ex)
             {
+                if (IdPerfilUsuario > 0) CALMEVIAOperacionesPerfilUsuario.BorraPerfilUsuario(IdPerfilUsuario);
                 MsgBox1.ShowAlert("Error Cargando perfiles Usuario y/o programas permitidos: !" + ex.Message, " AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Warning);
             }
 
