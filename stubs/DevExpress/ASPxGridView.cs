@@ -142,6 +142,55 @@ namespace DevExpress.Web.ASPxGridView
             e.Cancel = args.Cancel;
         }
 
+        /// <summary>The grid shows an empty row to fill in (the command column's New button).</summary>
+        public bool IsNewRowEditing
+        {
+            get { return ViewState["IsNewRowEditing"] != null && (bool)ViewState["IsNewRowEditing"]; }
+            set { ViewState["IsNewRowEditing"] = value; ShowFooter = value; }
+        }
+
+        /// <summary>The new row: a text box per data column, and Insert / Cancel in the command column.</summary>
+        protected override void OnRowCreated(GridViewRowEventArgs e)
+        {
+            base.OnRowCreated(e);
+            if (e.Row.RowType == DataControlRowType.Header)
+                for (int i = 0; i < Columns.Count; i++)
+                    if (Columns[i] is GridViewCommandColumn && ((GridViewCommandColumn)Columns[i]).ShowNewButton)
+                        e.Row.Cells[i].Controls.Add(new LinkButton { Text = "Nuevo", CommandName = "NewRow", CausesValidation = false });
+            if (e.Row.RowType != DataControlRowType.Footer || !IsNewRowEditing) return;
+            for (int i = 0; i < Columns.Count; i++)
+            {
+                GridViewDataTextColumn column = Columns[i] as GridViewDataTextColumn;
+                if (column != null && !column.ReadOnly && column.Visible)
+                    e.Row.Cells[i].Controls.Add(new TextBox { ID = "Nuevo_" + column.FieldName });
+                else if (Columns[i] is GridViewCommandColumn)
+                {
+                    e.Row.Cells[i].Controls.Add(new LinkButton { Text = "Insertar", CommandName = "InsertRow", CausesValidation = false });
+                    e.Row.Cells[i].Controls.Add(new LiteralControl(" "));
+                    e.Row.Cells[i].Controls.Add(new LinkButton { Text = "Cancelar", CommandName = "CancelNewRow", CausesValidation = false });
+                }
+            }
+        }
+
+        protected override void OnRowCommand(GridViewCommandEventArgs e)
+        {
+            base.OnRowCommand(e);
+            if (e.CommandName == "NewRow") { IsNewRowEditing = true; EditIndex = -1; RequiresDataBinding = true; }
+            else if (e.CommandName == "CancelNewRow") { IsNewRowEditing = false; RequiresDataBinding = true; }
+            else if (e.CommandName == "InsertRow")
+            {
+                OrderedDictionary values = new OrderedDictionary();
+                foreach (DataControlField field in Columns)
+                {
+                    GridViewDataTextColumn column = field as GridViewDataTextColumn;
+                    TextBox box = column == null ? null : FooterRow.FindControl("Nuevo_" + column.FieldName) as TextBox;
+                    if (box != null) values[column.FieldName] = box.Text;
+                }
+                IsNewRowEditing = false;
+                InsertRow(values);
+            }
+        }
+
         /// <summary>Inserts a row through the data source, after the RowInserting event.</summary>
         public void InsertRow(IOrderedDictionary values)
         {
@@ -193,9 +242,10 @@ namespace DevExpress.Web.ASPxGridView
         public ITemplate DataItemTemplate { get { return ItemTemplate; } set { ItemTemplate = value; } }
     }
 
-    /// <summary>Edit and delete buttons of each row.</summary>
+    /// <summary>Edit and delete buttons of each row; New in the header.</summary>
     public class GridViewCommandColumn : CommandField
     {
+        public bool ShowNewButton { get; set; }
         public string Caption { get { return HeaderText; } set { HeaderText = value; } }
         public int VisibleIndex { get; set; }
     }

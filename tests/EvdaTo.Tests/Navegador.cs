@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -53,7 +54,8 @@ namespace EvdaTo.Tests
             foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
             {
                 string name = Atributo(m.Value, "name"), type = Atributo(m.Value, "type") ?? "text";
-                if (name != null && (type == "hidden" || type == "text" || type == "password")) datos[name] = WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? "");
+                if (name != null && (type == "hidden" || type == "text" || type == "password" || (type == "checkbox" && m.Value.Contains("checked=\"checked\""))))
+                    datos[name] = WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? "on");
             }
             foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {
@@ -61,7 +63,8 @@ namespace EvdaTo.Tests
                 Match primero = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
                 datos[m.Groups[1].Value] = WebUtility.HtmlDecode(elegido.Success ? elegido.Groups[1].Value + elegido.Groups[2].Value : primero.Groups[1].Value);
             }
-            for (int i = 0; i + 1 < campos.Length; i += 2) datos[campos[i]] = campos[i + 1];
+            for (int i = 0; i + 1 < campos.Length; i += 2)
+                if (campos[i + 1] == null) datos.Remove(campos[i]); else datos[campos[i]] = campos[i + 1];
             return datos;
         }
 
@@ -69,6 +72,34 @@ namespace EvdaTo.Tests
         {
             Match m = Regex.Match(etiqueta, "\\s" + nombre + "=\"([^\"]*)\"");
             return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>The name prefix (...$ctl05$) of the controls in the table row that shows the text.</summary>
+        public string Fila(string texto)
+        {
+            foreach (Match fila in Regex.Matches(Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline))
+                if (fila.Value.Contains(texto))
+                {
+                    Match nombre = Regex.Match(fila.Value, "name=\"([^\"]*\\$ctl\\d+\\$)");
+                    if (nombre.Success) return nombre.Groups[1].Value;
+                }
+            return null;
+        }
+
+        /// <summary>Clicks the postback link with this text, in the table row that shows the other text (or anywhere).</summary>
+        public string Pulsar(string texto, string enFila = null, params string[] campos)
+        {
+            string donde = enFila == null ? Html : Regex.Matches(Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Last(f => f.Value.Contains(enFila)).Value;
+            Match enlace = Regex.Match(donde, "__doPostBack\\((?:'|&#39;)([^'&]*)(?:'|&#39;),(?:'|&#39;)([^'&]*)(?:'|&#39;)\\)\"[^>]*>" + Regex.Escape(WebUtility.HtmlEncode(texto)) + "<");
+            return Enviar(campos.Concat(new[] { "__EVENTTARGET", enlace.Groups[1].Value, "__EVENTARGUMENT", enlace.Groups[2].Value }).ToArray());
+        }
+
+        /// <summary>The names of the text boxes inside the element with this id, in order.</summary>
+        public string[] Cajas(string id)
+        {
+            int desde = Html.IndexOf("id=\"" + id + "\"");
+            return Regex.Matches(Html.Substring(desde), "<input[^>]*type=\"text\"[^>]*>").Cast<Match>().Select(m => Atributo(m.Value, "name"))
+                .TakeWhile(n => n.StartsWith(id.Replace("_", "$"))).ToArray();
         }
 
         /// <summary>The text of the element with this id (its HTML, tags removed).</summary>

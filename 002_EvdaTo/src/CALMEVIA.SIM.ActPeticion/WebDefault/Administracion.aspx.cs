@@ -58,7 +58,7 @@ namespace EvdaTo
                             CALMEVIASeguridad.Eliminarpermiso(long.Parse(dtPermisosmenu.Rows[i]["idPerfilesPermitidos"].ToString()));
                         }
                     }
-                    if (chkPermisomenu.Checked & dtPermisosmenu.Rows[i]["idRol"].ToString() != ddlRoldelmenu.SelectedValue)
+                    else if (chkPermisomenu.Checked & dtPermisosmenu.Rows[i]["idRol"].ToString() != ddlRoldelmenu.SelectedValue)
                     {
                         if (long.Parse(ddlRoldelmenu.SelectedValue) != 0)
                         {
