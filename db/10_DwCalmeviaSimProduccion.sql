@@ -89,8 +89,9 @@ CREATE TABLE GN_TIPDO (
 );
 
 INSERT INTO GN_TIPDO (TIP_CODI, TIP_NOMB, TIP_ABRE) VALUES
- (1, 'Cédula de ciudadanía', 'CC'), (2, 'Tarjeta de identidad', 'TI'), (3, 'Registro civil', 'RC'),
- (4, 'Cédula de extranjería', 'CE'), (5, 'Pasaporte', 'PA'), (6, 'NUIP', 'NUIP'), (7, 'Sin documento', 'SD'), (8, 'NIT', 'NIT');
+ (1, 'Cédula de ciudadanía', 'CC'), (2, 'Tarjeta de identidad', 'TI'), (12, 'Registro civil', 'RC'),
+ (4, 'Cédula de extranjería', 'CE'), (5, 'Pasaporte', 'PA'), (10, 'NUIP', 'NUIP'), (7, 'Sin documento', 'SD'), (8, 'NIT', 'NIT'),
+ (9, 'Permiso especial de permanencia', 'PEP');
 
 CREATE TABLE GenPersona (
     idGenPersona bigint PRIMARY KEY,

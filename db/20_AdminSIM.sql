@@ -233,3 +233,44 @@ CREATE TABLE LogCambiarProfRegpet (
     Numeroticket varchar(50),
     CodigoCaso varchar(30) NOT NULL
 );
+
+-- SIM beneficiaries as the Línea Base comparison sees them (BENSIMllenar fills it from SIM production).
+CREATE TABLE BENSIM (
+    idGenPersona bigint PRIMARY KEY,
+    TIP_ABRE varchar(10), numeroDocIdentificacion varchar(30),
+    primerNombre varchar(60), segundoNombre varchar(60), primerApellido varchar(60), segundoApellido varchar(60),
+    fechaNacimiento timestamp
+);
+
+CREATE FUNCTION BENSIMllenar() RETURNS void LANGUAGE sql AS $$
+    DELETE FROM AdminSIM.BENSIM;
+    INSERT INTO AdminSIM.BENSIM
+    SELECT p.idGenPersona, t.TIP_ABRE, p.numeroDocIdentificacion, p.primerNombre, p.segundoNombre, p.primerApellido, p.segundoApellido, p.fechaNacimiento
+    FROM DwCalmeviaSimProduccion.GenPersona p JOIN DwCalmeviaSimProduccion.GN_TIPDO t ON t.TIP_CODI = p.TIP_CODI;
+$$;
+
+-- A Línea Base beneficiary looked up in SIM. TipoBusqueda 0: same document and names (reconciled), 1: same type and
+-- number of document, 2: same number, 3: same names; these answer how many (ExisteSIM). 5, 6 and 7 answer the SIM
+-- people found as 1, 2 and 3 do.
+CREATE FUNCTION BuscarBeneficiario(NumDoc varchar, TipDoc varchar, TipoBusqueda integer, primerNombre varchar, segundoNombre varchar,
+                                   primerApellido varchar, segundoApellido varchar, MensajeError varchar DEFAULT NULL)
+RETURNS TABLE (ExisteSIM integer, Idgenpersona bigint, TIP_ABRE varchar, numeroDocIdentificacion varchar, primerNombreSIM varchar,
+               segundoNombreSIM varchar, primerApellidoSIM varchar, segundoApellidoSIM varchar, fechaNacimiento timestamp)
+LANGUAGE sql STABLE AS $$
+    WITH lb AS (SELECT upper(trim($1)) AS num, upper(trim($2)) AS tip,
+                       upper(trim(coalesce($4, '')) || ' ' || trim(coalesce($5, '')) || ' ' || trim(coalesce($6, '')) || ' ' || trim(coalesce($7, ''))) AS nombres),
+    sim AS (SELECT p.idGenPersona, t.TIP_ABRE, p.numeroDocIdentificacion, p.primerNombre, p.segundoNombre, p.primerApellido, p.segundoApellido, p.fechaNacimiento,
+                   upper(trim(p.numeroDocIdentificacion)) AS num, upper(trim(t.TIP_ABRE)) AS tip,
+                   upper(trim(p.primerNombre) || ' ' || trim(p.segundoNombre) || ' ' || trim(p.primerApellido) || ' ' || trim(p.segundoApellido)) AS nombres
+            FROM DwCalmeviaSimProduccion.GenPersona p JOIN DwCalmeviaSimProduccion.GN_TIPDO t ON t.TIP_CODI = p.TIP_CODI),
+    hallados AS (SELECT sim.* FROM sim, lb WHERE CASE $3 % 4
+                   WHEN 0 THEN sim.num = lb.num AND sim.tip = lb.tip AND sim.nombres = lb.nombres
+                   WHEN 1 THEN sim.num = lb.num AND sim.tip = lb.tip
+                   WHEN 2 THEN sim.num = lb.num
+                   ELSE sim.nombres = lb.nombres END)
+    SELECT count(*)::integer, NULL::bigint, NULL::varchar, NULL::varchar, NULL::varchar, NULL::varchar, NULL::varchar, NULL::varchar, NULL::timestamp
+    FROM hallados HAVING $3 < 4
+    UNION ALL
+    SELECT 1, idGenPersona, TIP_ABRE, numeroDocIdentificacion, primerNombre, segundoNombre, primerApellido, segundoApellido, fechaNacimiento
+    FROM hallados WHERE $3 >= 4
+$$;

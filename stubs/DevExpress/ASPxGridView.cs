@@ -3,7 +3,9 @@
 // The grid is a GridView: it shows and pages its rows, edits and deletes through its data source.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.ComponentModel;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -200,6 +202,41 @@ namespace DevExpress.Web.ASPxGridView
             OrderedDictionary named = new OrderedDictionary();
             foreach (DictionaryEntry entry in args.NewValues) named[entry.Key.ToString()] = entry.Value;
             GetData().Insert(named, (affected, ex) => { RequiresDataBinding = true; return ex == null; });
+        }
+
+        /// <summary>The header and the rows of the grid's data columns as shown, for the exporter.</summary>
+        public List<string[]> ExportRows()
+        {
+            List<DataControlField> fields = Columns.Cast<DataControlField>().Where(f => f.Visible && (f is BoundField || f is GridViewDataColumn && ((GridViewDataColumn)f).FieldName != "")).ToList();
+            List<string[]> rows = new List<string[]> { fields.Select(f => f.HeaderText != "" ? f.HeaderText : Field(f)).ToArray() };
+            IEnumerable data = DataSource is IListSource ? ((IListSource)DataSource).GetList() : DataSource as IEnumerable;
+            if (data == null && DataSourceID != "")
+                GetData().Select(DataSourceSelectArguments.Empty, result => data = result);
+            foreach (object item in data ?? new object[0])
+                rows.Add(fields.Select(f => Convert.ToString(DataBinder.Eval(item, Field(f)))).ToArray());
+            return rows;
+        }
+
+        private static string Field(DataControlField field)
+        {
+            return field is BoundField ? ((BoundField)field).DataField : ((GridViewDataColumn)field).FieldName;
+        }
+
+        /// <summary>The grid's client object (ClientInstanceName): PerformCallback(parameters) raises CustomCallback.</summary>
+        public string ClientInstanceName { get; set; }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (string.IsNullOrEmpty(ClientInstanceName)) return;
+            Page.ClientScript.GetPostBackEventReference(this, "");
+            Page.ClientScript.RegisterStartupScript(typeof(ASPxGridView), ClientID, "window['" + ClientInstanceName + "'] = { PerformCallback: function (p) { __doPostBack('"
+                + UniqueID + "', 'CB|' + p); } };", true);
+        }
+
+        /// <summary>Pages by itself when bound to a DataSource: the page's PageIndexChanged rebinds it.</summary>
+        protected override void OnPageIndexChanging(GridViewPageEventArgs e)
+        {
         }
 
         /// <summary>Postbacks: "CB|parameters" raise CustomCallback, the rest are GridView's own.</summary>

@@ -16,9 +16,32 @@ namespace DevExpress.Web.ASPxEditors
     {
     }
 
+    public class EditClientSideEvents
+    {
+        /// <summary>function (s, e) run when the selection changes; s.GetValue() is the new value.</summary>
+        [NotifyParentProperty(true)]
+        public string SelectedIndexChanged { get; set; }
+    }
+
     /// <summary>A drop-down list; Value is the selected value, TextField/ValueField name the data fields.</summary>
     public class ASPxComboBox : DropDownList
     {
+        private readonly EditClientSideEvents _clientSideEvents = new EditClientSideEvents();
+
+        [PersistenceMode(PersistenceMode.InnerProperty), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public EditClientSideEvents ClientSideEvents
+        {
+            get { return _clientSideEvents; }
+        }
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            if (!string.IsNullOrEmpty(_clientSideEvents.SelectedIndexChanged))
+                Attributes["onchange"] = "(" + _clientSideEvents.SelectedIndexChanged + ")({ GetValue: function () { return document.getElementById('"
+                    + ClientID + "').value; } }, {});";
+            base.AddAttributesToRender(writer);
+        }
+
         public object Value
         {
             get { return SelectedItem == null ? null : SelectedItem.Value; }
@@ -90,7 +113,7 @@ namespace DevExpress.Web.ASPxPopupControl
 
     public delegate void PopupWindowCallbackEventHandler(object source, PopupWindowCallbackArgs e);
 
-    /// <summary>A window over the page, shown when ShowOnPageLoad is set; "CB|parameter" postbacks raise WindowCallback.</summary>
+    /// <summary>A window of the page, shown when ShowOnPageLoad is set; "CB|parameter" postbacks raise WindowCallback.</summary>
     public class ASPxPopupControl : Panel, IPostBackEventHandler
     {
         public event PopupWindowCallbackEventHandler WindowCallback;
@@ -115,8 +138,7 @@ namespace DevExpress.Web.ASPxPopupControl
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
-            Style["position"] = "fixed"; Style["top"] = "80px"; Style["left"] = "20%"; Style["background"] = "#fff";
-            Style["border"] = "1px solid #666"; Style["padding"] = "8px"; Style["z-index"] = "500";
+            Style["border"] = "1px solid #666"; Style["padding"] = "8px"; Style["margin"] = "6px 0";
             if (!ShowOnPageLoad) Style["display"] = "none";
             base.AddAttributesToRender(writer);
         }

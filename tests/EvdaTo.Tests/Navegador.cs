@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace EvdaTo.Tests
@@ -14,6 +15,13 @@ namespace EvdaTo.Tests
         private readonly HttpClient _http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromMinutes(3) };
 
         public string Html { get; private set; }
+        public byte[] Bytes { get; private set; }
+
+        /// <summary>Goes back to a page already seen (its form is posted next).</summary>
+        public void AbrirHtml(string html)
+        {
+            Html = html;
+        }
         public Uri Url { get; private set; }
 
         public string Abrir(string ruta)
@@ -24,7 +32,8 @@ namespace EvdaTo.Tests
         private string Responder(HttpResponseMessage respuesta)
         {
             Url = respuesta.RequestMessage.RequestUri;
-            Html = respuesta.Content.ReadAsStringAsync().Result;
+            Bytes = respuesta.Content.ReadAsByteArrayAsync().Result;
+            Html = Encoding.UTF8.GetString(Bytes);
             return Html;
         }
 
@@ -55,7 +64,7 @@ namespace EvdaTo.Tests
             {
                 string name = Atributo(m.Value, "name"), type = Atributo(m.Value, "type") ?? "text";
                 if (name != null && (type == "hidden" || type == "text" || type == "password" || (type == "checkbox" && m.Value.Contains("checked=\"checked\""))))
-                    datos[name] = WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? "on");
+                    datos[name] = WebUtility.HtmlDecode(Atributo(m.Value, "value") ?? (type == "checkbox" ? "on" : ""));
             }
             foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {
