@@ -59,7 +59,7 @@ public static int ActualizaProfRegpet(long idproprofesional, long idbencaso, int
              SQL = new StringBuilder();
              SQL.Append("SELECT IdBeneficiario ,IdGenPersona,NumeroDocumento ,NombreBeneficiario ,TipoIdentificacion,");
              SQL.Append(" fechaCreacion, TIP_CODI,  ");
-             SQL.Append(" fechaNacimiento, numeroHistoriaBeneficiario, ARB_NOMB,usuarioAuditoriaBen, fechaAuditoriaBen");
+             SQL.Append(" fechaNacimiento, numeroHistoriaBeneficiario, ARB_NOMB,usuarioAuditoriaBen, fechaAuditoriaBen, sexo");
              SQL.Append(" FROM VwBenPeticion");
              SQL.Append(" where TipoIdentificacion=@TipoIdent and ");
              if (tipodoc == "SD")
