@@ -48,6 +48,16 @@ sql_start() {
   for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
 }
 
+# Stand-ins started beside the site, each a net10.0 program: the report server (Reportes_URL).
+stubs_start() {
+  for stub in ReportServer; do
+    dotnet build "stubs/$stub/$stub.csproj" -v q -nologo >/dev/null
+    [ -f "$run/$stub.pid" ] && kill "$(cat "$run/$stub.pid")" 2>/dev/null && sleep 0.3 || true
+    nohup dotnet "stubs/$stub/bin/Debug/net10.0/$stub.dll" > "$run/$stub.log" 2>&1 &
+    echo $! > "$run/$stub.pid"
+  done
+}
+
 # The site: fastcgi-mono-server4 on 127.0.0.1:9000 behind nginx on 127.0.0.1:8080.
 site_start() {
   dotnet build 002_EvdaTo/EvdaTo.csproj -v q -nologo >/dev/null
@@ -86,6 +96,7 @@ CONF
 }
 
 stop() {
+  for pid in "$run"/ReportServer.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null; rm -f "$pid"; done
   [ -f "$run/nginx/nginx.pid" ] && kill "$(cat "$run/nginx/nginx.pid")" 2>/dev/null || true
   [ -f "$run/fastcgi.pid" ] && kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
   rm -f "$run/fastcgi.pid"
@@ -97,11 +108,11 @@ stop() {
 case "${1:-}" in
   test)
     trap stop EXIT
-    db_start; sql_start; site_start
+    db_start; sql_start; stubs_start; site_start
     dotnet test EvdaTo.slnx
     ;;
   start)
-    db_start; sql_start; site_start
+    db_start; sql_start; stubs_start; site_start
     echo "Site at http://127.0.0.1:8080/ (./run.sh stop to stop)"
     ;;
   db)

@@ -61,7 +61,7 @@ INSERT INTO Menu (idmenu, NombreMenu, ValorMenu, Direccion, nodopadre) VALUES
  (1033, 'Migración Medicina Legal',       'MigracionML',    '~/WebDirectorio/MigracionML.aspx', 4),
  (1040, 'Permisos del menú',              'Permisos',       '~/WebDirectorio/Administracion.aspx', 5),
  (1041, 'Permisos del menú (grilla)',     'PermisosGrilla', '~/WebDirectorio/Administrator.aspx', 5),
- (1042, 'Reportes',                       'Reportes',       '~/Reportes/AdminSIMReport.aspx?ItemPath=/AdminSIM/Peticiones&param=Regional:REGIONAL BOGOTA', 5);
+ (1042, 'Reportes',                       'Reportes',       '~/Reportes/AdminSIMReport.aspx?ItemPath=/AdminSIM/PeticionesPorRegional&Regional=REGIONAL BOGOTA&Anio=2014', 5);
 
 -- Audit of beneficiary unifications.
 CREATE TABLE LogUnificacionBen (
