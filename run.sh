@@ -48,12 +48,14 @@ sql_start() {
   for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
 }
 
-# Stand-ins started beside the site, each a net10.0 program: the report server (Reportes_URL).
+# Stand-ins started beside the site, each a net10.0 program in the site's working directory (.run):
+# the report server (Reportes_URL) and the migration web service (ServicioMigracionML.ServicioMigracionML).
 stubs_start() {
-  for stub in ReportServer; do
+  mkdir -p "$run/MigracionML"
+  for stub in ReportServer ServicioMigracionML; do
     dotnet build "stubs/$stub/$stub.csproj" -v q -nologo >/dev/null
     [ -f "$run/$stub.pid" ] && kill "$(cat "$run/$stub.pid")" 2>/dev/null && sleep 0.3 || true
-    nohup dotnet "stubs/$stub/bin/Debug/net10.0/$stub.dll" > "$run/$stub.log" 2>&1 &
+    (cd "$run" && exec nohup dotnet "$root/stubs/$stub/bin/Debug/net10.0/$stub.dll" > "$run/$stub.log" 2>&1) &
     echo $! > "$run/$stub.pid"
   done
 }
@@ -96,7 +98,7 @@ CONF
 }
 
 stop() {
-  for pid in "$run"/ReportServer.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null; rm -f "$pid"; done
+  for pid in "$run"/ReportServer.pid "$run"/ServicioMigracionML.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null; rm -f "$pid"; done
   [ -f "$run/nginx/nginx.pid" ] && kill "$(cat "$run/nginx/nginx.pid")" 2>/dev/null || true
   [ -f "$run/fastcgi.pid" ] && kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
   rm -f "$run/fastcgi.pid"

@@ -222,6 +222,15 @@ namespace DevExpress.Web.ASPxGridView
             return field is BoundField ? ((BoundField)field).DataField : ((GridViewDataColumn)field).FieldName;
         }
 
+        /// <summary>Raised before the grid asks its data source for rows (a detail grid takes its master's key here).</summary>
+        public event EventHandler BeforePerformDataSelect;
+
+        protected override void PerformSelect()
+        {
+            if (BeforePerformDataSelect != null) BeforePerformDataSelect(this, EventArgs.Empty);
+            base.PerformSelect();
+        }
+
         /// <summary>The grid's client object (ClientInstanceName): PerformCallback(parameters) raises CustomCallback.</summary>
         public string ClientInstanceName { get; set; }
 
