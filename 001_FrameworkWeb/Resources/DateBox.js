@@ -70,3 +70,11 @@ var g_Calendar = {
         this.div.style.display = 'block';
     }
 };
+
+// The DateValidator names NDSDateValidator in an attribute, which only Internet Explorer showed as a property: make it
+// the property the validation script calls.
+document.addEventListener('DOMContentLoaded', function () {
+    var validators = document.querySelectorAll('span[evaluationfunction]');
+    for (var i = 0; i < validators.length; i++)
+        if (typeof (validators[i].evaluationfunction) != 'function') validators[i].evaluationfunction = window[validators[i].getAttribute('evaluationfunction')];
+});

@@ -632,7 +632,7 @@ namespace Cooperator.Framework.Web.Controls
             ItemToSearch = TextBuffer[0].Remove(0, 13);
             TextToSearch = TextBuffer[1].Remove(0, 13);
 
-            RaiseCallBackQueryAndPrepareComboContent(TextToSearch, ItemToSearch);
+            RaiseCallBackQueryAndPrepareComboContent(ItemToSearch, TextToSearch);
         }
 
         private void RaiseCallBackQueryAndPrepareComboContent(string itemToSearch, string textToSearch)
