@@ -85,5 +85,28 @@ namespace EvdaTo.Tests
             Assert.StartsWith("Error ejecutando la sentencia: ", error.Message);
             Assert.Contains("tablaquenoexiste", error.Message);
         }
+
+        [Fact]
+        public void ProgramPermissionsAndMigratedPetitionsGoByProfile()
+        {
+            Assert.True(CALMEVIASeguridad.ValidarPermisosPrograma(1, "ACT"));
+            Assert.False(CALMEVIASeguridad.ValidarPermisosPrograma(2, "ACT"));
+
+            string codigo = "MIG-" + Datos.Documento();
+            long actuacion = Datos.Peticion(codigo, 101, 100000005)[0];
+            Assert.Equal(101, Convert.ToInt32(CALMEVIAPeticionDAO.buscaSucursalprofesional(actuacion / 10).Rows[0]["ARB_CONT"]));
+            string usuario = "MenPGE_" + actuacion;
+            Datos.Consulta("UPDATE AcpActuacion SET usuarioAuditoria = @u WHERE idAcpActuacion = @a; SELECT 1", "@u", usuario, "@a", actuacion);
+            string bandera = "", error = "", perfil = "1001";
+            CALMEVIAOperacionesActuaciones.Validacion_usuario_migracion(codigo, "prof", ref bandera, ref error, ref perfil);
+            Assert.Equal("1", bandera);
+            Datos.ConsultaAdminSIM("INSERT INTO Usuario_Migracion (Usuario_Auditoria) VALUES (@u); SELECT 1", "@u", usuario);
+            CALMEVIAOperacionesActuaciones.Validacion_usuario_migracion(codigo, "prof", ref bandera, ref error, ref perfil);
+            Assert.Equal("0", bandera);
+            Assert.Equal(" La Peticion es migrada por lo cual solo puede ser modificada por un administrador", error);
+            perfil = "1000";
+            CALMEVIAOperacionesActuaciones.Validacion_usuario_migracion(codigo, "admin", ref bandera, ref error, ref perfil);
+            Assert.Equal("1", bandera);
+        }
     }
 }
