@@ -23,9 +23,12 @@ function NDSDateFormatter(id, allowNull) {
     if (text == null) { alert('Fecha no válida: ' + box.value); box.value = ''; } else box.value = text;
 }
 
+// Marks the validator itself, as the validation script's own evaluation functions do, so that its message shows.
 function NDSDateValidator(val) {
     var box = document.getElementById(val.controltovalidate || val.getAttribute('controltovalidate'));
-    return box.value == '' || NDSDateText(box.value) == box.value;
+    var valid = box.value == '' || NDSDateText(box.value) == box.value;
+    if (window.ValidatorFailed) (valid ? ValidatorSucceeded : ValidatorFailed)(val);
+    return valid;
 }
 
 function calendarTimeout() {

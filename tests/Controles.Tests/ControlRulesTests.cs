@@ -83,6 +83,7 @@ namespace Controles.Tests
 
             box.ShowAlert("Guardado \"ok\"", "clave", AlertOption.Ok, AlertType.Info);
             string alert = Render(box);
+            Assert.StartsWith("<script type=\"text/javascript\">window.addEventListener('load', function () { window.setTimeout(", alert);
             Assert.Contains("alert(\"Guardado \\\"ok\\\"\");__doPostBack('MsgBox1', \"Ok:clave\");", alert);
             box.ShowAlert("Listo", "clave", AlertOption.None, AlertType.None);
             Assert.DoesNotContain("__doPostBack", Render(box));

@@ -47,6 +47,8 @@ namespace EvdaTo.Tests
             Datos.PeticionesConCodigo(5, conProfesional);
             Datos.PeticionesConCodigo(0, sinProfesional);
             Navegador web = Abrir("cambiaprof2", 1021, "CambioProfRegPet.aspx");
+            web.Enviar(P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");
+            Assert.Matches("<span id=\"ctl00_ContentPlaceHolder1_RequiredFieldValidator3\"[^>]*style=\"color:Red;\">\\*</span>", web.Html);
             web.Enviar(P + "TxBPeticion", conProfesional, P + "txbticket", "T-6", P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");
             Assert.Contains("Tiene un profesional que registra diferente de Nulo", web.Html);
             web.Enviar(P + "TxBPeticion", sinProfesional, P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");

@@ -89,8 +89,9 @@ namespace Cooperator.Framework.Web.Controls
 
         protected override void Render(HtmlTextWriter writer)
         {
+            // A full page: the message waits until the page and its scripts have loaded, so that the answer posts the whole form.
             if (_script != null)
-                writer.Write("<script type=\"text/javascript\">" + Script + "</script>");
+                writer.Write("<script type=\"text/javascript\">window.addEventListener('load', function () { " + Script + " });</script>");
         }
     }
 }

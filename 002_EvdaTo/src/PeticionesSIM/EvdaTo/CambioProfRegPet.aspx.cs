@@ -25,6 +25,7 @@ namespace EvdaTo
 
         protected void IbtBuscarPet_Click(object sender, ImageClickEventArgs e)
         {
+            if (!Page.IsValid) return;
             buscarpet();
         }
 
@@ -99,6 +100,7 @@ namespace EvdaTo
 
         protected void IbtBuscarProfRegPet_Click(object sender, ImageClickEventArgs e)
         {
+            if (!Page.IsValid) return;
             DataTable DtProfesional = CALMEVIAPeticionDAO.BuscarIdProfesional(TxbDocProf.Text);
             if (DtProfesional != null)
             {
