@@ -26,6 +26,13 @@ namespace DevExpress.Web.ASPxGridView
         }
     }
 
+    public class ASPxGridViewDetailSettings
+    {
+        /// <summary>Shows each row's detail (the DetailRow template) under it.</summary>
+        [NotifyParentProperty(true)]
+        public bool ShowDetailRow { get; set; }
+    }
+
     public class ASPxGridViewDetailRows
     {
         private readonly ASPxGridView _grid;
@@ -34,7 +41,7 @@ namespace DevExpress.Web.ASPxGridView
         /// <summary>Rows whose detail is shown: every row, when the grid shows details.</summary>
         public int VisibleCount
         {
-            get { return _grid.ShowDetailRows ? _grid.VisibleRowCount : 0; }
+            get { return _grid.SettingsDetail.ShowDetailRow ? _grid.VisibleRowCount : 0; }
         }
     }
 
@@ -51,6 +58,7 @@ namespace DevExpress.Web.ASPxGridView
     {
         private readonly ASPxGridViewPagerSettings _pager;
         private readonly ASPxGridViewDetailRows _detailRows;
+        private readonly ASPxGridViewDetailSettings _detail = new ASPxGridViewDetailSettings();
 
         public ASPxGridView()
         {
@@ -81,8 +89,11 @@ namespace DevExpress.Web.ASPxGridView
             get { return _detailRows; }
         }
 
-        /// <summary>Shows each row's detail (the DetailRow template) under it.</summary>
-        public bool ShowDetailRows { get; set; }
+        [PersistenceMode(PersistenceMode.InnerProperty), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public ASPxGridViewDetailSettings SettingsDetail
+        {
+            get { return _detail; }
+        }
 
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewDetailRowTemplateContainer))]
         public ITemplate DetailRow { get; set; }
@@ -117,7 +128,7 @@ namespace DevExpress.Web.ASPxGridView
         protected override void OnRowDataBound(GridViewRowEventArgs e)
         {
             base.OnRowDataBound(e);
-            if (e.Row.RowType != DataControlRowType.DataRow || !ShowDetailRows || DetailRow == null) return;
+            if (e.Row.RowType != DataControlRowType.DataRow || !SettingsDetail.ShowDetailRow || DetailRow == null) return;
             GridViewDetailRowTemplateContainer container = new GridViewDetailRowTemplateContainer(
                 e.Row.DataItem, DataKeys.Count > e.Row.RowIndex && DataKeyNames.Length > 0 ? DataKeys[e.Row.RowIndex].Value : null);
             DetailRow.InstantiateIn(container);
@@ -225,10 +236,24 @@ namespace DevExpress.Web.ASPxGridView
         /// <summary>Raised before the grid asks its data source for rows (a detail grid takes its master's key here).</summary>
         public event EventHandler BeforePerformDataSelect;
 
+        /// <summary>Grids selecting now, on this thread.</summary>
+        [ThreadStatic]
+        private static int _selecting;
+
         protected override void PerformSelect()
         {
             if (BeforePerformDataSelect != null) BeforePerformDataSelect(this, EventArgs.Empty);
-            base.PerformSelect();
+            _selecting++;
+            try { base.PerformSelect(); }
+            finally { _selecting--; }
+        }
+
+        /// <summary>What a select itself changes in its data source's parameters is no new data: the detail grids of all the
+        /// rows share one data source and each selects with its own master row's key (rebinding on that, each would rebind
+        /// the others, endlessly), and a grid's first select on a page changes its session parameters' values.</summary>
+        protected override void OnDataSourceViewChanged(object sender, EventArgs e)
+        {
+            if (_selecting == 0) base.OnDataSourceViewChanged(sender, e);
         }
 
         /// <summary>The grid's client object (ClientInstanceName): PerformCallback(parameters) raises CustomCallback.</summary>

@@ -14,8 +14,9 @@ namespace EvdaTo.Tests
         /// <summary>Where the site saves the upload (RutaArchivoOrigenMigracion, under the site's working directory .run).</summary>
         private static readonly string Archivo = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", ".run", "MigracionML", "basedatosCalmevia.mdb");
 
-        /// <summary>Signs in and starts a new migration from a page with none in process; returns its id.</summary>
-        private static Navegador Nueva(out string id)
+        /// <summary>Signs in, starts a new migration from a page with none in process, puts the cases that the service would
+        /// load (two persons each) and processes the file; returns its id.</summary>
+        private static Navegador Nueva(out string id, int casos = 0)
         {
             Datos.ConsultaAdminSIM("UPDATE PreMigracionPGE.ML_Migracion SET Estado = 'Cancelado' WHERE Estado = 'En proceso'; SELECT 1");
             Datos.Usuario("migrador", "clave1", 101);
@@ -24,6 +25,10 @@ namespace EvdaTo.Tests
             web.Abrir(Pagina);
             web.Enviar(P + "Migraciones_Realizadas1$Butt_Nueva_Migracion", "Nueva migración");
             id = Datos.ConsultaAdminSIM("SELECT Id FROM PreMigracionPGE.ML_Migracion WHERE Estado = 'En proceso'").Rows[0][0].ToString();
+            for (int caso = 1; caso <= casos; caso++)
+                Datos.ConsultaAdminSIM("INSERT INTO PreMigracionPGE.ML_Casos_Cargados (NumIntIML, Id_Migracion_ML) VALUES (@caso, @id); " +
+                    "INSERT INTO PreMigracionPGE.ML_Personas_Caso (NumIntIML, Documento) VALUES (@caso, @a), (@caso, @b); SELECT 1",
+                    "@caso", long.Parse(id) * 100 + caso, "@id", id, "@a", "A" + id + caso, "@b", "B" + id + caso);
             web.Abrir(Pagina);
             web.EnviarArchivo(P + "Subir_Archivo_Plano1$dulSubirArchivo", "basedatosCalmevia.mdb", Encoding.ASCII.GetBytes("Standard Jet DB"),
                 P + "Subir_Archivo_Plano1$lbSelectionMode1", "Marzo", P + "Subir_Archivo_Plano1$lbSelectionMode2", "2014",
@@ -42,11 +47,13 @@ namespace EvdaTo.Tests
         [Fact]
         public void MigrationRunsEveryStepThroughTheService()
         {
-            Navegador web = Nueva(out string id);
+            Navegador web = Nueva(out string id, 2);
             Assert.Equal("Ok", web.Texto("ctl00_ctl00_ContentPlaceHolder1_ContentPlaceHolder1_Subir_Archivo_Plano1_Seleccion_casos"));
             Assert.Equal("Standard Jet DB", File.ReadAllText(Archivo));
+            string casos = ">" + id + "01<.*>A" + id + "1<.*>B" + id + "1<.*>" + id + "02<.*>A" + id + "2<.*>B" + id + "2<";
+            Assert.Matches(new Regex(casos, RegexOptions.Singleline), web.Html);
 
-            web.Abrir(Pagina);
+            Assert.Matches(new Regex(casos, RegexOptions.Singleline), web.Abrir(Pagina));
             web.Enviar(P + "Premigracion1$Butt_ejecucion_pre", "Ejecutar la premigración");
             Assert.Equal("OK", web.Texto("ctl00_ctl00_ContentPlaceHolder1_ContentPlaceHolder1_Premigracion1_Label_Premigracion"));
             web.Abrir(Pagina);

@@ -1,7 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="MigracionML.Migraciones_Realizadas" %>
 <dxrp:ASPxRoundPanel ID="PanelMigraciones" runat="server" HeaderText="Migraciones en proceso">
     <asp:Label ID="label_Error" runat="server" ForeColor="Red" />
-    <dxwgv:ASPxGridView ID="grid_Migraciones_enproceso" runat="server" DataSourceID="SqlDataSource1" KeyFieldName="Id" ShowDetailRows="true">
+    <dxwgv:ASPxGridView ID="grid_Migraciones_enproceso" runat="server" DataSourceID="SqlDataSource1" KeyFieldName="Id">
+        <SettingsDetail ShowDetailRow="true" />
         <Columns>
             <dxwgv:GridViewDataTextColumn FieldName="Id" Caption="Migración" />
             <dxwgv:GridViewDataTextColumn FieldName="Fecha_Inicio" Caption="Inicio" />

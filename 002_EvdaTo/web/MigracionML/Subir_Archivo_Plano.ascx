@@ -17,7 +17,8 @@
             <asp:Label ID="Label2" runat="server" Text="Carga del archivo: " Visible="false" /><asp:Label ID="Carga_archivo" runat="server" Visible="false" /><br />
             <asp:Label ID="Label1" runat="server" Text="Selección de casos: " Visible="false" /><asp:Label ID="Seleccion_casos" runat="server" Visible="false" />
         </dxrp:ASPxRoundPanel>
-        <dxwgv:ASPxGridView ID="grid" runat="server" DataSourceID="masterDataSource" KeyFieldName="NumIntIML" ShowDetailRows="true" Visible="false">
+        <dxwgv:ASPxGridView ID="grid" runat="server" DataSourceID="masterDataSource" KeyFieldName="NumIntIML" Visible="false">
+            <SettingsDetail ShowDetailRow="true" />
             <Columns>
                 <dxwgv:GridViewDataTextColumn FieldName="NumIntIML" Caption="Caso" />
                 <dxwgv:GridViewDataTextColumn FieldName="Fecha_Hecho" Caption="Fecha del hecho" />
