@@ -42,6 +42,29 @@ namespace DevExpress.Web.ASPxEditors
             base.AddAttributesToRender(writer);
         }
 
+        /// <summary>Nothing is chosen until the user or the code chooses (a DropDownList would choose its first item): the list
+        /// then shows an empty choice, so that choosing the first item raises SelectedIndexChanged.</summary>
+        public override int SelectedIndex
+        {
+            get
+            {
+                for (int i = 0; i < Items.Count; i++)
+                    if (Items[i].Selected) return i;
+                return -1;
+            }
+            set { base.SelectedIndex = value; }
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            if (SelectedIndex < 0 && Items.FindByValue("") == null)
+            {
+                Page.ClientScript.RegisterForEventValidation(UniqueID, "");
+                writer.Write("<option selected=\"selected\" value=\"\"></option>");
+            }
+            base.RenderContents(writer);
+        }
+
         public object Value
         {
             get { return SelectedItem == null ? null : SelectedItem.Value; }

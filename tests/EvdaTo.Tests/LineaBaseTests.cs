@@ -71,6 +71,28 @@ namespace EvdaTo.Tests
             Assert.Contains("Beneficiario Actualizado Satisfactoriamente", web.Html);
             DataTable persona = Datos.Consulta("SELECT PrimerNombre FROM LineaBase.dbo.CALMEVIA_CUP_GENPERSONA WHERE ID_CALMEVIA_CUP_GENPERSONA = @p", "@p", unidad.Item3 + 4);
             Assert.Equal("DORA", persona.Rows[0][0]);
+            web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
+            Assert.Contains(unidad.Item2, web.Html);
+        }
+
+        [Fact]
+        public void ListsWithoutCandidatesShowNoButtonAndTheDetailPageShowsTheChosenList()
+        {
+            var unidad = Unidad();
+            Navegador web = Comparar();
+            string fila = web.Fila(unidad.Item2);
+            web.Enviar(fila + "ASPxBTNSIM", "1");
+            Assert.Contains(">Eva<", web.Html);
+            Assert.DoesNotContain("Ver en SIM", web.Html);
+            web.Enviar(fila + "ASPxBConciliados", "1");
+            Assert.Contains(">Ana<", web.Html);
+            Assert.DoesNotContain("Ver en SIM", web.Html);
+
+            web.Enviar(fila + "ASPxBT", "1");
+            web.Abrir("/WebDirectorio/DetalleBen_SIM_Vs_LB.aspx");
+            Assert.Contains(">Dorotea<", web.Html);
+            web.Enviar(web.Fila(">Dorotea<") + "ASPxBtBenSIM", "Ver en SIM");
+            Assert.Contains(">DORA<", web.Html);
         }
 
         [Fact]

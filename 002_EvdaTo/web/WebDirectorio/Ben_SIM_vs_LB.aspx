@@ -77,6 +77,7 @@
                 <dxwgv:GridViewDataTextColumn FieldName="SegundoNombre" Caption="Segundo nombre" />
                 <dxwgv:GridViewDataTextColumn FieldName="PrimerApellido" Caption="Primer apellido" />
                 <dxwgv:GridViewDataTextColumn FieldName="SegundoApellido" Caption="Segundo apellido" />
+                <dxwgv:GridViewDataTextColumn FieldName="BENEFICIARIO" Caption="Beneficiario" />
                 <dxwgv:GridViewDataTextColumn FieldName="FechaNacimiento" Caption="Nacimiento" />
                 <dxwgv:GridViewDataTextColumn FieldName="Rubro" Caption="Rubro" />
                 <dxwgv:GridViewDataTextColumn FieldName="Modalidad" Caption="Modalidad" />
@@ -84,10 +85,6 @@
                 <dxwgv:GridViewDataColumn Caption="SIM">
                     <DataItemTemplate>
                         <dxe:ASPxButton ID="ASPxBtBenSIM" runat="server" Text="Ver en SIM" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBtBenSIM_Command" />
-                    </DataItemTemplate>
-                </dxwgv:GridViewDataColumn>
-                <dxwgv:GridViewDataColumn Caption="Actualizar">
-                    <DataItemTemplate>
                         <dxe:ASPxButton ID="ASPxBActualizarLB" runat="server" Text="LB desde SIM" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBActualizarLB_Command" />
                         <dxe:ASPxButton ID="ASPxBActualizarSIM" runat="server" Text="SIM desde LB" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBActualizarSIM_Command" />
                     </DataItemTemplate>

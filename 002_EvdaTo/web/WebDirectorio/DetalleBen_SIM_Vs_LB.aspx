@@ -16,6 +16,7 @@
                 <dxwgv:GridViewDataTextColumn FieldName="SegundoNombre" Caption="Segundo nombre" />
                 <dxwgv:GridViewDataTextColumn FieldName="PrimerApellido" Caption="Primer apellido" />
                 <dxwgv:GridViewDataTextColumn FieldName="SegundoApellido" Caption="Segundo apellido" />
+                <dxwgv:GridViewDataTextColumn FieldName="BENEFICIARIO" Caption="Beneficiario" />
                 <dxwgv:GridViewDataTextColumn FieldName="FechaNacimiento" Caption="Nacimiento" />
                 <dxwgv:GridViewDataTextColumn FieldName="Rubro" Caption="Rubro" />
                 <dxwgv:GridViewDataTextColumn FieldName="Modalidad" Caption="Modalidad" />
@@ -23,10 +24,6 @@
                 <dxwgv:GridViewDataColumn Caption="SIM">
                     <DataItemTemplate>
                         <dxe:ASPxButton ID="ASPxBtBenSIM" runat="server" Text="Ver en SIM" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBtBenSIM_Command" />
-                    </DataItemTemplate>
-                </dxwgv:GridViewDataColumn>
-                <dxwgv:GridViewDataColumn Caption="Actualizar">
-                    <DataItemTemplate>
                         <dxe:ASPxButton ID="ASPxBActualizarLB" runat="server" Text="LB desde SIM" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBActualizarLB_Command" />
                         <dxe:ASPxButton ID="ASPxBActualizarSIM" runat="server" Text="SIM desde LB" CommandArgument='<%# Eval("ID_CALMEVIA_CUP_GENPERSONA") %>' OnCommand="ASPxBActualizarSIM_Command" />
                     </DataItemTemplate>
@@ -47,7 +44,7 @@
                 </dxwgv:ASPxGridView>
             </dxrp:ASPxRoundPanel>
             <dxrp:ASPxRoundPanel ID="ASPxRoundPanel3" runat="server" HeaderText="Beneficiarios en SIM">
-                <dxwgv:ASPxGridView ID="ASPxGridView1" runat="server" DataSourceID="SqlDataSourceBenSIM" KeyFieldName="idGenPersona" OnRowUpdating="ASPxGridView1_RowUpdating">
+                <dxwgv:ASPxGridView ID="ASPxGridView1" runat="server" DataSourceID="SqlDataSourceBenSIM" KeyFieldName="idGenPersona">
                     <Columns>
                         <dxwgv:GridViewDataTextColumn FieldName="idGenPersona" Caption="Id SIM" />
                         <dxwgv:GridViewDataTextColumn FieldName="TIP_ABRE" Caption="Tipo doc." />
