@@ -280,6 +280,37 @@ namespace JalmeRen
             return resultado;
         }
 
+        public static DataTable EjecutarConsultaBloque(string query, List<SqlParameter> parametros)
+        {
+            DataTable tabla = new DataTable();
+            try
+            {
+                if (_conexion == null || _transaccion == null)
+                {
+                    throw new InvalidOperationException("Para la ejecución de una consulta en bloque se requiere que se haya iniciado previamente el bloque");
+                }
+
+                SqlCommand comando = new SqlCommand(query, _conexion, _transaccion);
+                if (parametros != null)
+                {
+                    foreach (SqlParameter parametro in parametros)
+                    {
+                        comando.Parameters.Add(parametro);
+                    }
+                }
+
+                SqlDataAdapter adaptador = new SqlDataAdapter(comando);
+                adaptador.Fill(tabla);
+            }
+            catch (Exception ex)
+            {
+                TerminarEjecucionBloque(TipoFinalizacion.Rollback);
+                throw new Exception("Error ejecutando la consulta en bloque: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
+            }
+
+            return tabla;
+        }
+
         public static bool TerminarEjecucionBloque(TipoFinalizacion tipoFinalizacion)
         {
             try

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using JalmeRen;
 using Xunit;
 
@@ -33,23 +34,38 @@ namespace EvdaTo.Tests
                 CALMEVIAOperacionesActuaciones.BorraPlantilla(Convert.ToInt64(p[0]));
         }
 
+        /// <summary>A type of the test environment (SimLocal) whose template has two folders, three attributes, three allowed
+        /// values, and two automatic actuaciones.</summary>
+        private static void TipoConVariasFilas()
+        {
+            Datos.Consulta("DELETE FROM SimLocal.dbo.AcpValorPermitidoLista WHERE idAcpAtributo BETWEEN 400 AND 402; DELETE FROM SimLocal.dbo.AcpAtributo WHERE idAcpCarpeta IN (400, 401); " +
+                "DELETE FROM SimLocal.dbo.AcpCarpeta WHERE idAcpPlantilla = 400; DELETE FROM SimLocal.dbo.AcpPlantilla WHERE IdAcpPlantilla = 400; " +
+                "DELETE FROM SimLocal.dbo.AcpActuacionAutomatica WHERE idAcpTipoActuacionPadre = 302; DELETE FROM SimLocal.dbo.AcpTipoActuacion WHERE idAcpTipoActuacion = 302; " +
+                "INSERT INTO SimLocal.dbo.AcpPlantilla (IdAcpPlantilla, NombrePlantilla) VALUES (400, 'Plantilla seguimiento'); " +
+                "INSERT INTO SimLocal.dbo.AcpCarpeta (idAcpCarpeta, nombreCarpeta, idAcpPlantilla) VALUES (400, 'Familia', 400), (401, 'Colegio', 400); " +
+                "INSERT INTO SimLocal.dbo.AcpAtributo (idAcpAtributo, idAcpCarpeta, nombreAtributo, tipoDato) VALUES (400, 400, 'Convive con', 'L'), (401, 400, 'Observación', 'T'), (402, 401, 'Asiste', 'L'); " +
+                "INSERT INTO SimLocal.dbo.AcpValorPermitidoLista (idAcpValorPermitidoLista, idAcpAtributo, valorInterno, nombreValorPermitidoLista) VALUES (400, 400, 'M', 'Madre'), (401, 400, 'P', 'Padre'), (402, 402, 'S', 'Sí'); " +
+                "INSERT INTO SimLocal.dbo.AcpTipoActuacion (idAcpTipoActuacion, idAcpEstado, idAcpPlantilla, codigoTipoActuacion, nombreTipoActuacion) VALUES (302, 121281787192186, 400, 'AAC-022', 'Seguimiento familiar'); " +
+                "INSERT INTO SimLocal.dbo.AcpActuacionAutomatica (idAcpActuacionAutomatica, idAcpTipoActuacionPadre, idAcpTipoActuacionHija) VALUES (400, 302, 100000002), (401, 302, 121281828348457); SELECT 1");
+        }
+
         [Fact]
         public void LoadAnActuacionTypeWithItsTemplateOrRollBack()
         {
-            QuitarTipo("AAC-020", "Plantilla visita domiciliaria");
+            QuitarTipo("AAC-022", "Plantilla seguimiento");
             QuitarTipo("AAC-021", "Plantilla revisión");
+            TipoConVariasFilas();
 
-            Assert.Contains("Actuación Cargada Con Exito en SIM Producción", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "300").Html);
-            DataRow tipo = Produccion("SELECT t.idAcpTipoActuacion, t.nombreTipoActuacion, c.nombreCarpeta, a.nombreAtributo, v.nombreValorPermitidoLista FROM AcpTipoActuacion t " +
+            Assert.Contains("Actuación Cargada Con Exito en SIM Producción", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "302").Html);
+            DataTable tipo = Produccion("SELECT t.idAcpTipoActuacion, c.nombreCarpeta, a.nombreAtributo, v.nombreValorPermitidoLista FROM AcpTipoActuacion t " +
                 "JOIN AcpPlantilla p ON p.IdAcpPlantilla = t.idAcpPlantilla JOIN AcpCarpeta c ON c.idAcpPlantilla = p.IdAcpPlantilla JOIN AcpAtributo a ON a.idAcpCarpeta = c.idAcpCarpeta " +
-                "JOIN AcpValorPermitidoLista v ON v.idAcpAtributo = a.idAcpAtributo WHERE t.codigoTipoActuacion = @v", "AAC-020").Rows[0];
-            Assert.Equal("Visita domiciliaria", tipo["nombreTipoActuacion"]);
-            Assert.Equal("Resultado de la visita", tipo["nombreCarpeta"]);
-            Assert.Equal("Hallazgo", tipo["nombreAtributo"]);
-            Assert.Equal("Riesgo alto", tipo["nombreValorPermitidoLista"]);
-            Assert.Equal(2, Datos.Consulta("SELECT * FROM AcpActuacionAutomatica WHERE idAcpTipoActuacionPadre = @t", "@t", tipo["idAcpTipoActuacion"]).Rows.Count);
+                "LEFT JOIN AcpValorPermitidoLista v ON v.idAcpAtributo = a.idAcpAtributo WHERE t.codigoTipoActuacion = @v ORDER BY c.nombreCarpeta, a.nombreAtributo, v.nombreValorPermitidoLista", "AAC-022");
+            Assert.Equal(new[] { "Colegio Asiste Sí", "Familia Convive con Madre", "Familia Convive con Padre", "Familia Observación " },
+                tipo.Rows.Cast<DataRow>().Select(r => r["nombreCarpeta"] + " " + r["nombreAtributo"] + " " + r["nombreValorPermitidoLista"]).ToArray());
+            Assert.NotEqual(302L, tipo.Rows[0]["idAcpTipoActuacion"]);
+            Assert.Equal(2, Datos.Consulta("SELECT * FROM AcpActuacionAutomatica WHERE idAcpTipoActuacionPadre = @t", "@t", tipo.Rows[0]["idAcpTipoActuacion"]).Rows.Count);
 
-            Assert.Contains("Actuación ya existe en Producción", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "300").Html);
+            Assert.Contains("Actuación ya existe en Producción", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "302").Html);
             Assert.Contains("Error Cargando el Tipo de Actuación", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "301").Html);
             Assert.Empty(Produccion("SELECT * FROM AcpPlantilla WHERE NombrePlantilla = @v", "Plantilla revisión").Rows);
             Assert.Empty(Produccion("SELECT * FROM AcpTipoActuacion WHERE codigoTipoActuacion = @v", "AAC-021").Rows);

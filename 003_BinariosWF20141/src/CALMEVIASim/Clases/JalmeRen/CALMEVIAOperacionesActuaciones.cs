@@ -182,7 +182,7 @@ namespace JalmeRen
             string campoSeguro = "[" + Campo.Replace("]", "]]") + "]";
             string tablaSegura = "[" + tabla.Replace("]", "]]") + "]";
             consulta = "select 'max' = case WHEN max (" + campoSeguro + ") is NOT NULL THEN  max (" + campoSeguro + ")+1 WHEN max (" + campoSeguro + ") is NULL THEN  100000000 end from " + tablaSegura;
-            id = Convert.ToInt64(CALMEVIAAccesoDatos.EjecutarConsulta(consulta, null).Rows[0][0].ToString());
+            id = Convert.ToInt64(CALMEVIAAccesoDatos.EjecutarConsultaBloque(consulta, null).Rows[0][0].ToString());
             if (id > 0)
                 return id + 1;
             else
