@@ -64,10 +64,13 @@ stubs_start() {
 site_start() {
   dotnet build 002_EvdaTo/EvdaTo.csproj -v q -nologo >/dev/null
   local web="$root/002_EvdaTo/web"
-  if [ ! -f "$run/fastcgi.pid" ] || ! kill -0 "$(cat "$run/fastcgi.pid")" 2>/dev/null; then
-    (cd "$run" && exec nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1) &
-    echo $! > "$run/fastcgi.pid"
+  # Started again with the SQL Server stand-in: the pooled connections of a running site would point at the old one.
+  if [ -f "$run/fastcgi.pid" ]; then
+    kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
+    for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/9000) 2>/dev/null || break; sleep 0.1; done
   fi
+  (cd "$run" && exec nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1) &
+  echo $! > "$run/fastcgi.pid"
   mkdir -p "$run/nginx"
   cat > "$run/nginx/nginx.conf" <<CONF
 pid $run/nginx/nginx.pid;
