@@ -17,7 +17,6 @@ CREATE TABLE GenPrograma (LIKE DwCalmeviaSimProduccion.GenPrograma INCLUDING ALL
 CREATE TABLE GenPermiso (LIKE DwCalmeviaSimProduccion.GenPermiso INCLUDING ALL);
 
 INSERT INTO AcpEstado SELECT * FROM DwCalmeviaSimProduccion.AcpEstado;
-INSERT INTO AcpEstado (idAcpEstado, nombreEstado, pesoEstado) VALUES (999, 'En revisión (solo pruebas)', 5);
 INSERT INTO AcpTipoActuacion SELECT * FROM DwCalmeviaSimProduccion.AcpTipoActuacion;
 
 -- A new type with its template, folder, attribute, allowed value and two automatic actuaciones.
@@ -29,20 +28,11 @@ INSERT INTO AcpTipoActuacion (idAcpTipoActuacion, idAcpEstado, idAcpPlantilla, c
  (300, 121281787192186, 200, 'AAC-020', 'Visita domiciliaria', 'Visita al hogar del beneficiario', 100000002);
 INSERT INTO AcpActuacionAutomatica (idAcpActuacionAutomatica, idAcpTipoActuacionPadre, idAcpTipoActuacionHija) VALUES (200, 300, 100000002), (201, 300, 121281828348457);
 
--- A type whose state production does not have: its load fails and is rolled back.
-INSERT INTO AcpPlantilla (IdAcpPlantilla, NombrePlantilla) VALUES (201, 'Plantilla revisión');
-INSERT INTO AcpTipoActuacion (idAcpTipoActuacion, idAcpEstado, idAcpPlantilla, codigoTipoActuacion, nombreTipoActuacion) VALUES
- (301, 999, 201, 'AAC-021', 'Revisión de expediente');
-
--- Professional profiles: one whose actuaciones production has, one with an actuación it lacks.
+-- A professional profile and a user profile to load.
 INSERT INTO ProPerfilProfesional (idProPerfilProfesional, codigoPerfilProfesional, nombrePerfilProfesional, descripcionPerfil) VALUES
- (10, 'PSICOLOGO', 'Psicólogo', 'Profesional en psicología'), (11, 'REVISOR', 'Revisor de expedientes', '');
+ (10, 'PSICOLOGO', 'Psicólogo', 'Profesional en psicología');
 INSERT INTO ProTipoActuacionAutorizada (idProTipoActuacionAutorizada, idProPerfilProfesional, idAcpTipoActuacion, tipoAutorizacion) VALUES
- (10, 10, 121390025714085, 'R'), (11, 10, 100000002, 'R'), (12, 11, 100000002, 'R'), (13, 11, 301, 'R');
-
--- User profiles: one whose programs production has, one with a program it lacks.
-INSERT INTO GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil, descripcion) VALUES
- (20, 'CONSULTA', 'Consulta de peticiones', 'Solo consulta'), (21, 'AUDITOR', 'Auditor', '');
-INSERT INTO GenPrograma (idGenPrograma, codigoPrograma, nombrePrograma) VALUES (1, 'BEN', 'Beneficiarios'), (2, 'PET', 'Peticiones'), (9, 'AUD', 'Auditoría');
-INSERT INTO GenPermiso (idGenPermiso, idGenPrograma, idGenPerfil, permiteInsertar, permiteEliminar) VALUES
- (20, 1, 20, 'N', 'N'), (21, 2, 20, 'N', 'N'), (22, 2, 21, 'N', 'N'), (23, 9, 21, 'N', 'N');
+ (10, 10, 121390025714085, 'R'), (11, 10, 100000002, 'R');
+INSERT INTO GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil, descripcion) VALUES (20, 'CONSULTA', 'Consulta de peticiones', 'Solo consulta');
+INSERT INTO GenPrograma (idGenPrograma, codigoPrograma, nombrePrograma) VALUES (1, 'BEN', 'Beneficiarios'), (2, 'PET', 'Peticiones');
+INSERT INTO GenPermiso (idGenPermiso, idGenPrograma, idGenPerfil, permiteInsertar, permiteEliminar) VALUES (20, 1, 20, 'N', 'N'), (21, 2, 20, 'N', 'N');

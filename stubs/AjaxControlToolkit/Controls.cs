@@ -67,12 +67,9 @@ namespace AjaxControlToolkit
             set { ViewState["ActiveTabIndex"] = value; }
         }
 
-        public event EventHandler ActiveTabChanged;
-
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
             ActiveTabIndex = int.Parse(eventArgument);
-            if (ActiveTabChanged != null) ActiveTabChanged(this, EventArgs.Empty);
         }
 
         protected override void RenderContents(HtmlTextWriter writer)

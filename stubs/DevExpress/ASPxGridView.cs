@@ -299,7 +299,6 @@ namespace DevExpress.Web.ASPxGridView
     {
         public string FieldName { get { return DataField; } set { DataField = value; } }
         public string Caption { get { return HeaderText; } set { HeaderText = value; } }
-        public int VisibleIndex { get; set; }
     }
 
     /// <summary>A column with a template for each row (DataItemTemplate).</summary>
@@ -307,7 +306,6 @@ namespace DevExpress.Web.ASPxGridView
     {
         public string FieldName { get { return SortExpression; } set { SortExpression = value; } }
         public string Caption { get { return HeaderText; } set { HeaderText = value; } }
-        public int VisibleIndex { get; set; }
 
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewRow))]
         public ITemplate DataItemTemplate { get { return ItemTemplate; } set { ItemTemplate = value; } }
@@ -317,8 +315,6 @@ namespace DevExpress.Web.ASPxGridView
     public class GridViewCommandColumn : CommandField
     {
         public bool ShowNewButton { get; set; }
-        public string Caption { get { return HeaderText; } set { HeaderText = value; } }
-        public int VisibleIndex { get; set; }
     }
 }
 
@@ -344,8 +340,7 @@ namespace DevExpress.Web.Data
 
     public class ASPxDataDeletingEventArgs : ASPxDataEventArgs
     {
-        public ASPxDataDeletingEventArgs(IOrderedDictionary keys, IOrderedDictionary values) : base(keys, values, null) { Values = values; }
-        public IOrderedDictionary Values { get; private set; }
+        public ASPxDataDeletingEventArgs(IOrderedDictionary keys, IOrderedDictionary values) : base(keys, values, null) { }
     }
 
     public class ASPxDataInsertingEventArgs : ASPxDataEventArgs

@@ -130,14 +130,12 @@ namespace DevExpress.Web.ASPxPopupControl
 {
     public class PopupWindowCallbackArgs : EventArgs
     {
-        public PopupWindowCallbackArgs(string parameter) { Parameter = parameter; }
-        public string Parameter { get; private set; }
     }
 
     public delegate void PopupWindowCallbackEventHandler(object source, PopupWindowCallbackArgs e);
 
-    /// <summary>A window of the page, shown when ShowOnPageLoad is set; "CB|parameter" postbacks raise WindowCallback.</summary>
-    public class ASPxPopupControl : Panel, IPostBackEventHandler
+    /// <summary>A window of the page, shown when ShowOnPageLoad is set. Nothing in the site calls back to it.</summary>
+    public class ASPxPopupControl : Panel
     {
         public event PopupWindowCallbackEventHandler WindowCallback;
 
@@ -151,12 +149,6 @@ namespace DevExpress.Web.ASPxPopupControl
         {
             get { return ViewState["ShowOnPageLoad"] != null && (bool)ViewState["ShowOnPageLoad"]; }
             set { ViewState["ShowOnPageLoad"] = value; }
-        }
-
-        void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
-        {
-            if (eventArgument != null && eventArgument.StartsWith("CB|") && WindowCallback != null)
-                WindowCallback(this, new PopupWindowCallbackArgs(eventArgument.Substring(3)));
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
@@ -189,7 +181,6 @@ namespace DevExpress.Web.ASPxMenu
     {
         private readonly MenuItemCollection _items = new MenuItemCollection();
 
-        public MenuItem() { }
         public MenuItem(string text, string name, string imageUrl, string navigateUrl)
         {
             Text = text; Name = name; ImageUrl = imageUrl; NavigateUrl = navigateUrl;
@@ -288,7 +279,6 @@ namespace DevExpress.Web.ASPxUploadControl
         internal UploadedFile(HttpPostedFile file) { _file = file; }
 
         public bool IsValid { get { return _file != null && _file.ContentLength > 0; } }
-        public string FileName { get { return _file == null ? "" : Path.GetFileName(_file.FileName); } }
         public void SaveAs(string fileName) { _file.SaveAs(fileName); }
     }
 

@@ -12,17 +12,10 @@ namespace System.Data.OleDb
 {
     public class OleDbParameter
     {
-        public string ParameterName { get; set; }
-        public object Value { get; set; }
     }
 
     public class OleDbParameterCollection : List<OleDbParameter>
     {
-        public new OleDbParameter Add(OleDbParameter parameter)
-        {
-            base.Add(parameter);
-            return parameter;
-        }
     }
 
     public class OleDbConnection : IDisposable

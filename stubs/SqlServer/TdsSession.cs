@@ -251,7 +251,7 @@ namespace SqlServerStandIn
                 case 0xE7: case 0xEF: case 0x63:
                     return Encoding.Unicode.GetString(bytes);
                 case 0xA7: case 0xAF: case 0x23:
-                    return TdsWriter.Latin1.GetString(bytes);
+                    return Encoding.Latin1.GetString(bytes);
                 default:
                     return bytes;
             }

@@ -8,18 +8,16 @@ namespace SqlServerStandIn
     public class TdsColumn
     {
         public string Name;
-        public byte Type;          // TDS type (INTN, BITN, FLTN, DECIMALN, DATETIMN, NVARCHAR, BIGVARBINARY, BIGVARCHAR)
+        public byte Type;          // TDS type (INTN, BITN, FLTN, DECIMALN, DATETIMN, NVARCHAR, BIGVARBINARY)
         public int Length;         // INTN, FLTN, DATETIMN length
         public byte Precision = 38, Scale;
     }
 
     public class TdsWriter
     {
-        public const byte INTN = 0x26, BITN = 0x68, FLTN = 0x6D, DECIMALN = 0x6A, NUMERICN = 0x6C, DATETIMN = 0x6F,
-            NVARCHAR = 0xE7, BIGVARCHAR = 0xA7, BIGVARBINARY = 0xA5, MONEYN = 0x6E;
+        public const byte INTN = 0x26, BITN = 0x68, FLTN = 0x6D, DECIMALN = 0x6A, DATETIMN = 0x6F, NVARCHAR = 0xE7, BIGVARBINARY = 0xA5;
         public const ushort DoneMore = 0x1, DoneError = 0x2, DoneCount = 0x10, DoneAttention = 0x20;
         public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-        public static readonly Encoding Latin1 = Encoding.Latin1;
 
         private readonly MemoryStream _buffer = new MemoryStream();
 
@@ -80,11 +78,11 @@ namespace SqlServerStandIn
             Byte(column.Type);
             switch (column.Type)
             {
-                case INTN: case FLTN: case DATETIMN: case BITN: case MONEYN:
+                case INTN: case FLTN: case DATETIMN: case BITN:
                     Byte((byte)column.Length); break;
-                case DECIMALN: case NUMERICN:
+                case DECIMALN:
                     Byte(17); Byte(column.Precision); Byte(column.Scale); break;
-                case NVARCHAR: case BIGVARCHAR:
+                case NVARCHAR:
                     UShort(0xFFFF); Bytes(Collation); break;
                 case BIGVARBINARY:
                     UShort(0xFFFF); break;
@@ -140,7 +138,7 @@ namespace SqlServerStandIn
                     if (column.Length == 4) { Byte(4); Bytes(BitConverter.GetBytes(Convert.ToSingle(value))); }
                     else { Byte(8); Bytes(BitConverter.GetBytes(Convert.ToDouble(value))); }
                     break;
-                case DECIMALN: case NUMERICN:
+                case DECIMALN:
                     if (isNull) { Byte(0); break; }
                     decimal dec = Math.Round(Convert.ToDecimal(value), column.Scale);
                     BigInteger scaled = new BigInteger(dec * (decimal)Math.Pow(10, column.Scale));
@@ -155,11 +153,9 @@ namespace SqlServerStandIn
                     Int((date.Date - new DateTime(1900, 1, 1)).Days);
                     Int((int)Math.Round(date.TimeOfDay.Ticks / (TimeSpan.TicksPerSecond / 300.0)));
                     break;
-                case NVARCHAR: case BIGVARCHAR: case BIGVARBINARY:
+                case NVARCHAR: case BIGVARBINARY:
                     if (isNull) { Long(-1); break; }
-                    byte[] data = value is byte[] raw ? raw
-                        : column.Type == BIGVARCHAR ? Latin1.GetBytes(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture))
-                        : Encoding.Unicode.GetBytes(Text(value));
+                    byte[] data = value is byte[] raw ? raw : Encoding.Unicode.GetBytes(Text(value));
                     Long(data.Length);
                     if (data.Length > 0) { Int(data.Length); Bytes(data); }
                     Int(0);

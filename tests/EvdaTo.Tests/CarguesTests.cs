@@ -34,19 +34,28 @@ namespace EvdaTo.Tests
                 CALMEVIAOperacionesActuaciones.BorraPlantilla(Convert.ToInt64(p[0]));
         }
 
-        /// <summary>A type of the test environment (SimLocal) whose template has two folders, three attributes, three allowed
-        /// values, and two automatic actuaciones.</summary>
-        private static void TipoConVariasFilas()
+        /// <summary>What the tests load from the test environment (SimLocal): a type whose template has two folders, three
+        /// attributes, three allowed values, and two automatic actuaciones; a type whose state production lacks; a professional
+        /// profile with that type and a user profile with a program that production lacks.</summary>
+        static CarguesTests()
         {
             Datos.Consulta("DELETE FROM SimLocal.dbo.AcpValorPermitidoLista WHERE idAcpAtributo BETWEEN 400 AND 402; DELETE FROM SimLocal.dbo.AcpAtributo WHERE idAcpCarpeta IN (400, 401); " +
-                "DELETE FROM SimLocal.dbo.AcpCarpeta WHERE idAcpPlantilla = 400; DELETE FROM SimLocal.dbo.AcpPlantilla WHERE IdAcpPlantilla = 400; " +
-                "DELETE FROM SimLocal.dbo.AcpActuacionAutomatica WHERE idAcpTipoActuacionPadre = 302; DELETE FROM SimLocal.dbo.AcpTipoActuacion WHERE idAcpTipoActuacion = 302; " +
-                "INSERT INTO SimLocal.dbo.AcpPlantilla (IdAcpPlantilla, NombrePlantilla) VALUES (400, 'Plantilla seguimiento'); " +
+                "DELETE FROM SimLocal.dbo.AcpCarpeta WHERE idAcpPlantilla = 400; DELETE FROM SimLocal.dbo.AcpPlantilla WHERE IdAcpPlantilla IN (400, 201); " +
+                "DELETE FROM SimLocal.dbo.AcpActuacionAutomatica WHERE idAcpTipoActuacionPadre = 302; DELETE FROM SimLocal.dbo.AcpTipoActuacion WHERE idAcpTipoActuacion IN (302, 301); " +
+                "DELETE FROM SimLocal.dbo.ProTipoActuacionAutorizada WHERE idProPerfilProfesional = 11; DELETE FROM SimLocal.dbo.ProPerfilProfesional WHERE idProPerfilProfesional = 11; " +
+                "DELETE FROM SimLocal.dbo.GenPermiso WHERE idGenPerfil = 21; DELETE FROM SimLocal.dbo.GenPerfil WHERE idGenPerfil = 21; DELETE FROM SimLocal.dbo.GenPrograma WHERE idGenPrograma = 9; " +
+                "INSERT INTO SimLocal.dbo.AcpPlantilla (IdAcpPlantilla, NombrePlantilla) VALUES (400, 'Plantilla seguimiento'), (201, 'Plantilla revisión'); " +
                 "INSERT INTO SimLocal.dbo.AcpCarpeta (idAcpCarpeta, nombreCarpeta, idAcpPlantilla) VALUES (400, 'Familia', 400), (401, 'Colegio', 400); " +
                 "INSERT INTO SimLocal.dbo.AcpAtributo (idAcpAtributo, idAcpCarpeta, nombreAtributo, tipoDato) VALUES (400, 400, 'Convive con', 'L'), (401, 400, 'Observación', 'T'), (402, 401, 'Asiste', 'L'); " +
                 "INSERT INTO SimLocal.dbo.AcpValorPermitidoLista (idAcpValorPermitidoLista, idAcpAtributo, valorInterno, nombreValorPermitidoLista) VALUES (400, 400, 'M', 'Madre'), (401, 400, 'P', 'Padre'), (402, 402, 'S', 'Sí'); " +
-                "INSERT INTO SimLocal.dbo.AcpTipoActuacion (idAcpTipoActuacion, idAcpEstado, idAcpPlantilla, codigoTipoActuacion, nombreTipoActuacion) VALUES (302, 121281787192186, 400, 'AAC-022', 'Seguimiento familiar'); " +
-                "INSERT INTO SimLocal.dbo.AcpActuacionAutomatica (idAcpActuacionAutomatica, idAcpTipoActuacionPadre, idAcpTipoActuacionHija) VALUES (400, 302, 100000002), (401, 302, 121281828348457); SELECT 1");
+                "INSERT INTO SimLocal.dbo.AcpTipoActuacion (idAcpTipoActuacion, idAcpEstado, idAcpPlantilla, codigoTipoActuacion, nombreTipoActuacion) VALUES " +
+                "(302, 121281787192186, 400, 'AAC-022', 'Seguimiento familiar'), (301, 999, 201, 'AAC-021', 'Revisión de expediente'); " +
+                "INSERT INTO SimLocal.dbo.AcpActuacionAutomatica (idAcpActuacionAutomatica, idAcpTipoActuacionPadre, idAcpTipoActuacionHija) VALUES (400, 302, 100000002), (401, 302, 121281828348457); " +
+                "INSERT INTO SimLocal.dbo.ProPerfilProfesional (idProPerfilProfesional, codigoPerfilProfesional, nombrePerfilProfesional, descripcionPerfil) VALUES (11, 'REVISOR', 'Revisor de expedientes', ''); " +
+                "INSERT INTO SimLocal.dbo.ProTipoActuacionAutorizada (idProTipoActuacionAutorizada, idProPerfilProfesional, idAcpTipoActuacion, tipoAutorizacion) VALUES (12, 11, 100000002, 'R'), (13, 11, 301, 'R'); " +
+                "INSERT INTO SimLocal.dbo.GenPerfil (idGenPerfil, codigoPerfil, nombrePerfil, descripcion) VALUES (21, 'AUDITOR', 'Auditor', ''); " +
+                "INSERT INTO SimLocal.dbo.GenPrograma (idGenPrograma, codigoPrograma, nombrePrograma) VALUES (9, 'AUD', 'Auditoría'); " +
+                "INSERT INTO SimLocal.dbo.GenPermiso (idGenPermiso, idGenPrograma, idGenPerfil, permiteInsertar, permiteEliminar) VALUES (22, 2, 21, 'N', 'N'), (23, 9, 21, 'N', 'N'); SELECT 1");
         }
 
         [Fact]
@@ -54,7 +63,6 @@ namespace EvdaTo.Tests
         {
             QuitarTipo("AAC-022", "Plantilla seguimiento");
             QuitarTipo("AAC-021", "Plantilla revisión");
-            TipoConVariasFilas();
 
             Assert.Contains("Actuación Cargada Con Exito en SIM Producción", Cargar("CargueActuaciones.aspx", 1030, "CBoxactuaciones", "IbtAgregarActuacion", "302").Html);
             DataTable tipo = Produccion("SELECT t.idAcpTipoActuacion, c.nombreCarpeta, a.nombreAtributo, v.nombreValorPermitidoLista FROM AcpTipoActuacion t " +
@@ -72,7 +80,7 @@ namespace EvdaTo.Tests
         }
 
         [Fact]
-        public void LoadAProfessionalProfileOrRemoveItWhenAnActuacionIsMissing()
+        public void LoadAProfessionalProfileOrShowTheActuacionItLacks()
         {
             foreach (string codigo in new[] { "PSICOLOGO", "REVISOR" })
                 foreach (DataRow perfil in Produccion("SELECT idProPerfilProfesional FROM ProPerfilProfesional WHERE codigoPerfilProfesional = @v", codigo).Rows)
@@ -82,11 +90,10 @@ namespace EvdaTo.Tests
             Assert.Equal(2, Produccion("SELECT a.* FROM ProTipoActuacionAutorizada a JOIN ProPerfilProfesional p ON p.idProPerfilProfesional = a.idProPerfilProfesional WHERE p.codigoPerfilProfesional = @v", "PSICOLOGO").Rows.Count);
 
             Assert.Contains("Actuación AAC-021 No Existe en SIM Producción", Cargar("CargarPerfiles.aspx", 1031, "CBoxPerfil", "IbtAgregarperfil", "11").Html);
-            Assert.Empty(Produccion("SELECT * FROM ProPerfilProfesional WHERE codigoPerfilProfesional = @v", "REVISOR").Rows);
         }
 
         [Fact]
-        public void LoadAUserProfileOrRemoveItWhenAProgramIsMissing()
+        public void LoadAUserProfileOrShowTheProgramItLacks()
         {
             foreach (string codigo in new[] { "CONSULTA", "AUDITOR" })
                 foreach (DataRow perfil in Produccion("SELECT idGenPerfil FROM GenPerfil WHERE codigoPerfil = @v", codigo).Rows)
@@ -96,7 +103,6 @@ namespace EvdaTo.Tests
             Assert.Equal(2, Produccion("SELECT p.* FROM GenPermiso p JOIN GenPerfil f ON f.idGenPerfil = p.idGenPerfil WHERE f.codigoPerfil = @v", "CONSULTA").Rows.Count);
 
             Assert.Contains("Programa Auditoría No Existe en SIM Producción", Cargar("CargePerfilUsuario.aspx", 1032, "CBoxPerfil", "IbtAgregarperfil", "21").Html);
-            Assert.Empty(Produccion("SELECT * FROM GenPerfil WHERE codigoPerfil = @v", "AUDITOR").Rows);
         }
     }
 }

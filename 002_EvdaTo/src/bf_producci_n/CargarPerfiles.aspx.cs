@@ -23,12 +23,11 @@ namespace EvdaTo.WebDirectorio
 
         protected void IbtAgregarperfil_Click(object sender, ImageClickEventArgs e)
         {
-            long resultadoCargaPerfil = 0;
             try
             {
                 var dr = CALMEVIAOperacionesPerfilProfesional.ConsultaPerfil(Convert.ToInt64(CBoxPerfil.SelectedValue.ToString())).Rows[0];
                 var dtPermisos = CALMEVIAOperacionesPerfilProfesional.ConsultaActuacionesAutPerfil(Convert.ToInt64(CBoxPerfil.SelectedValue.ToString())); 
-                resultadoCargaPerfil =CALMEVIAOperacionesPerfilProfesional.CopiarPerfil(dr);
+                var resultadoCargaPerfil =CALMEVIAOperacionesPerfilProfesional.CopiarPerfil(dr);
                 var resultadoCargaPermisos = CALMEVIAOperacionesPerfilProfesional.CopiarActuacionesAutPerfil(dtPermisos, resultadoCargaPerfil);
                 if (resultadoCargaPerfil > 0 && resultadoCargaPermisos == "Actuaciones Autorizadas a perfil Cargadas En SIM Producción")
                 {
@@ -45,7 +44,6 @@ namespace EvdaTo.WebDirectorio
             }
             catch (Exception ex)
             {
-                if (resultadoCargaPerfil > 0) CALMEVIAOperacionesPerfilProfesional.BorraPerfil(resultadoCargaPerfil);
                 MsgBox1.ShowAlert("Error Cargando perfiles y/o actuaciones permitidas: !" + ex.Message, " AlertPerfil", AlertOption.YesNo, AlertType.Success);
             }
         }

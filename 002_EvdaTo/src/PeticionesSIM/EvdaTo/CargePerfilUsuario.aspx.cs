@@ -28,7 +28,6 @@ namespace EvdaTo
 
         protected void IbtAgregarperfil_Click(object sender, ImageClickEventArgs e)
         {
-            Int64 IdPerfilUsuario = 0;
             try
             {
 
@@ -36,7 +35,7 @@ namespace EvdaTo
                 DataTable DtConsultapermisosPerfil = CALMEVIAOperacionesPerfilUsuario.ConsultapermisosPerfil(Convert.ToInt64(CBoxPerfil.SelectedValue.ToString()));
 
 
-                IdPerfilUsuario = CALMEVIAOperacionesPerfilUsuario.CopiarPerfilUsuario(DtConsultaPerfilUsuario);
+                Int64 IdPerfilUsuario = CALMEVIAOperacionesPerfilUsuario.CopiarPerfilUsuario(DtConsultaPerfilUsuario);
 
                 String Result = CALMEVIAOperacionesPerfilUsuario.CopiarPermisosUsuario(DtConsultapermisosPerfil,IdPerfilUsuario);
                 if (IdPerfilUsuario >0 && Result == "programas Autorizados a perfil Cargadas En SIM Producción")
@@ -58,7 +57,6 @@ namespace EvdaTo
             }
             catch (Exception ex)
             {
-                if (IdPerfilUsuario > 0) CALMEVIAOperacionesPerfilUsuario.BorraPerfilUsuario(IdPerfilUsuario);
                 MsgBox1.ShowAlert("Error Cargando perfiles Usuario y/o programas permitidos: !" + ex.Message, " AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Warning);
             }
 
