@@ -55,6 +55,12 @@ namespace DevExpress.Web.ASPxEditors
             set { base.SelectedIndex = value; }
         }
 
+        /// <summary>An empty value posted while nothing is chosen (the browser shows and posts the first item) is no choice.</summary>
+        protected override bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+        {
+            return (SelectedIndex >= 0 || postCollection[postDataKey] != "") && base.LoadPostData(postDataKey, postCollection);
+        }
+
         protected override void RenderContents(HtmlTextWriter writer)
         {
             if (SelectedIndex < 0 && Items.FindByValue("") == null)

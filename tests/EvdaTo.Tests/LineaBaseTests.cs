@@ -65,6 +65,10 @@ namespace EvdaTo.Tests
             string fila = web.Fila(unidad.Item2);
             Assert.Matches(unidad.Item2 + "</td><td>Resp  Unidad </td><td>5</td>", web.Html);
             web.Enviar(fila + "ASPxBT", "1");
+            web.Enviar(P + "ASPxButtonConfirmar", "Confirmar");
+            Assert.Contains("Error Actualizando Beneficiario", web.Html);
+            web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
+            web.Enviar(web.Fila(unidad.Item2) + "ASPxBT", "1");
             Assert.Contains(">Dorotea<", web.Html);
             web.Enviar(web.Fila(">Dorotea<") + "ASPxBActualizarLB", "LB desde SIM");
             web.Enviar(P + "ASPxComboBox1", (unidad.Item3 + 4).ToString(), P + "ASPxButtonConfirmar", "Confirmar");
@@ -72,7 +76,7 @@ namespace EvdaTo.Tests
             DataTable persona = Datos.Consulta("SELECT PrimerNombre FROM LineaBase.dbo.CALMEVIA_CUP_GENPERSONA WHERE ID_CALMEVIA_CUP_GENPERSONA = @p", "@p", unidad.Item3 + 4);
             Assert.Equal("DORA", persona.Rows[0][0]);
             web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
-            Assert.Contains(unidad.Item2, web.Html);
+            Assert.Contains(unidad.Item2 + "</td><td>Resp  Unidad </td>", web.Html);
         }
 
         [Fact]
