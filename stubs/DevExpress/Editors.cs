@@ -1,7 +1,6 @@
 // Part of the DevExpress stand-in (see ASPxGridView.cs): editors, panels, popups, menu, upload, page control.
 using System;
 using System.ComponentModel;
-using System.IO;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
