@@ -14,13 +14,13 @@
 
     protected void Departamento_ItemChanged(object sender, ItemChangedEventArgs e)
     {
-        Resultado.Text = "Departamento elegido: " + e.NewValue + " " + e.NewText;
+        Resultado.Text = Server.HtmlEncode("Departamento elegido: " + e.NewValue + " " + e.NewText);
     }
 
     protected void Aceptar_Click(object sender, EventArgs e)
     {
         if (IsValid)
-            Resultado.Text = string.Format("Fecha {0:yyyy-MM-dd}, hora {1:HH:mm}, factura {2}, departamento {3}", Fecha.Value, Hora.Value, Factura.Text, Departamento.SelectedText);
+            Resultado.Text = string.Format("Fecha {0:yyyy-MM-dd}, hora {1:HH:mm}, factura {2}, departamento {3}", Fecha.Value, Hora.Value, Factura.Text, Server.HtmlEncode(Departamento.SelectedText));
     }
 
     protected void Limpiar_Click(object sender, EventArgs e)

@@ -19,6 +19,8 @@ namespace Controles.Tests
             Assert.Equal(new DateTime(2013, 12, 25), box.Value);
             box.Text = "";
             Assert.Equal(DateTime.MinValue, box.Value);
+            box.Text = "7-3";
+            Assert.Equal(DateTime.MinValue, box.Value);
             Assert.Throws<ArgumentNullException>(() => box.Value = DateTime.MinValue);
             box.AllowNull = true;
             box.Value = DateTime.MinValue;
@@ -35,6 +37,7 @@ namespace Controles.Tests
             box.TimeFormat = TimeBox.Time.AmPm;
             box.Value = new DateTime(1, 1, 1, 14, 5, 9);
             Assert.Equal("02:05:09pm", box.Text);
+            Assert.Contains("maxlength=\"10\"", Render(box));
             Assert.Equal(new DateTime(1, 1, 1, 14, 5, 9), box.Value);
             box.Text = "12:30am";
             Assert.Equal(new DateTime(1, 1, 1, 0, 30, 0), box.Value);
@@ -73,6 +76,16 @@ namespace Controles.Tests
         }
 
         [Fact]
+        public void ButtonConfirmationKeepsAnApostropheInsideItsMessage()
+        {
+            Button button = new Button();
+            button.ID = "Guardar";
+            button.ShowConfirmDialog = true;
+            button.Message = "¿Guardar el caso de O'Brien?";
+            Assert.Contains("NDSConfirmButton(&#39;¿Guardar el caso de O\\u0027Brien?&#39;, ", Render(button));
+        }
+
+        [Fact]
         public void MsgBoxRendersAlertAndConfirmAndRaisesTheChosenButton()
         {
             Page page = new Page();
@@ -103,6 +116,19 @@ namespace Controles.Tests
             handler.RaisePostBackEvent("No:conf");
             handler.RaisePostBackEvent("Ok:clave");
             Assert.Equal("yes:conf;no:conf;ok:clave;", raised);
+        }
+
+        [Fact]
+        public void ComboBoxCallbackEncodesItemsAndKeepsTheSkinStyle()
+        {
+            ComboBox combo = new ComboBox();
+            combo.ID = "Depto";
+            combo.Width = System.Web.UI.WebControls.Unit.Pixel(120);
+            combo.CallBackQuery += (s, e) => e.ComboBoxItemList.AddItem("1&2", "Norte & Sur");
+            ICallbackEventHandler handler = combo;
+            handler.RaiseCallbackEvent("ItemToSearch=Nombre&TextToSearch=No&");
+            string result = handler.GetCallbackResult();
+            Assert.Contains(" style=\"display:inline-block;width:120px;\" tabindex=\"0\"><option value=\"1&amp;2\"  selected=\"selected\">Norte &amp; Sur</option>", result);
         }
     }
 }

@@ -45,5 +45,17 @@ namespace EvdaTo.Tests
             web.Enviar("__CALLBACKID", "Departamento", "__CALLBACKPARAM", "ItemToSearch=Nombre&TextToSearch=Bo'&");
             Assert.Contains("<option value=\"-1\">Caracter no permitido", web.Html);
         }
+
+        [Fact]
+        public void ComboBoxKeepsAChosenTextWithSeparatorCharactersAndQuotes()
+        {
+            Navegador web = Ejemplo();
+            web.Enviar("Fecha", "07-03-2014", "DepartamentoHiddenBox", "17[{_|!+]Nombre[{_|!+]0[{_|!+]0[{_|!+]Caldas_Norte+Sur \"Viejo\"",
+                "DepartamentoTextToSearch", "Cal \"N\"", "Aceptar", "Aceptar");
+            Assert.EndsWith("departamento Caldas_Norte+Sur \"Viejo\"", web.Texto("Resultado"));
+            Assert.Contains("value=\"17[{_|!+]Nombre[{_|!+]0[{_|!+]0[{_|!+]Caldas_Norte+Sur &quot;Viejo&quot;\"", web.Html);
+            Assert.Contains("<option value=\"-1\">Caldas_Norte+Sur &quot;Viejo&quot;</option>", web.Html);
+            Assert.Contains("value=\"Cal &quot;N&quot;\"", web.Html);
+        }
     }
 }

@@ -60,7 +60,7 @@ namespace Cooperator.Framework.Web.Controls
                 {
                     Value = DateTime.Parse(base.Text.Substring(base.Text.Length - 4) + "-" + base.Text.Substring(3, 2) + "-" + base.Text.Substring(0, 2));
                 }
-                catch (FormatException)
+                catch (Exception ex) when (ex is FormatException || ex is ArgumentOutOfRangeException)
                 {
                     Value = DateTime.MinValue;
                 }
@@ -103,6 +103,7 @@ namespace Cooperator.Framework.Web.Controls
 
         #region [INTERNAL METHODS]
 
+        [ThreadStatic]
         private static object _mypage;
 
         private bool IsClientScriptResourceRegistered(string key)

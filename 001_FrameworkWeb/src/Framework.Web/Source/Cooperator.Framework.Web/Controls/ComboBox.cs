@@ -110,7 +110,7 @@ namespace Cooperator.Framework.Web.Controls
         /// Separator for the information stored in the HdnBox.
         /// </summary>
         internal const string HiddenBoxSeparator = "[{_|!+]";
-        private static char[] HiddenBoxSeparatorArray = new char[] { '[', '{', '_', '|', '!', '+', ']' };
+        private static string[] HiddenBoxSeparatorArray = new string[] { HiddenBoxSeparator };
 
         /// <summary>
         /// Template for the ComboBox control.
@@ -433,10 +433,10 @@ namespace Cooperator.Framework.Web.Controls
                     {
                         string[] HiddenBoxData = HiddenBox.Split(HiddenBoxSeparatorArray, StringSplitOptions.None);
                         this._selectedValue = HiddenBoxData[0];
-                        this._itemToSearch = HiddenBoxData[7];
-                        this._selectedIndex = Convert.ToInt32(HiddenBoxData[14]);
-                        this._comboSearchSelectedIndex = Convert.ToInt32(HiddenBoxData[21]);
-                        this._selectedText = HiddenBoxData[28];
+                        this._itemToSearch = HiddenBoxData[1];
+                        this._selectedIndex = Convert.ToInt32(HiddenBoxData[2]);
+                        this._comboSearchSelectedIndex = Convert.ToInt32(HiddenBoxData[3]);
+                        this._selectedText = HiddenBoxData[4];
 
                         if (this._selectedValue == null)
                             this._selectedValue = "-1";
@@ -667,8 +667,8 @@ namespace Cooperator.Framework.Web.Controls
                         }
 
                         TextToInyect.AppendFormat("<option value=\"{0}\" {1}>",
-                        e.ComboBoxItemList[i].Value, selected);
-                        TextToInyect.Append(e.ComboBoxItemList[i].Text);
+                        System.Web.HttpUtility.HtmlAttributeEncode(e.ComboBoxItemList[i].Value), selected);
+                        TextToInyect.Append(System.Web.HttpUtility.HtmlAttributeEncode(e.ComboBoxItemList[i].Text));
                         TextToInyect.Append("</option>");
                     }
 
@@ -794,7 +794,7 @@ namespace Cooperator.Framework.Web.Controls
                     if (PosStyle != -1 && PosWidth != -1)
                     {
                         string styleToRemplace = Data.ToString().Substring(PosStyle, PosWidth - PosStyle);
-                        Data.Replace(styleToRemplace, String.Format(";width:{0};\"", width.ToString()));
+                        Data.Replace(styleToRemplace, String.Format(";width:{0}", width.ToString()));
                     }
                 }
             }
@@ -958,15 +958,15 @@ namespace Cooperator.Framework.Web.Controls
             SrchBox.Replace("{TxtSearchOnFocus}", TxtSearchOnFocus);
             SrchBox.Replace("{TxtSearchAutoComplete}", TxtSearchAutoComplete);
 
-            SrchBox.Replace("{TextToSearch}", _textToSearch);
+            SrchBox.Replace("{TextToSearch}", System.Web.HttpUtility.HtmlAttributeEncode(_textToSearch));
 
             SrchBox.Replace("{HiddenBoxTemplate}", HiddenBoxTemplate);
-            SrchBox.Replace("{HiddenBoxInitvalue}", HiddenBoxValue);
+            SrchBox.Replace("{HiddenBoxInitvalue}", System.Web.HttpUtility.HtmlAttributeEncode(HiddenBoxValue));
             SrchBox.Replace("{HiddenBoxMustRaiseQueryTemplate}", MustRaiseQueryHiddenBoxTemplate);
             SrchBox.Replace("{HiddenBoxMustRaiseQuery}", _mustRaiseQuery.ToString());
 
             SrchBox.Replace("{TabIndex}", TabIndex.ToString());
-            SrchBox.Replace("{InitialText}", _selectedText);
+            SrchBox.Replace("{InitialText}", System.Web.HttpUtility.HtmlAttributeEncode(_selectedText));
 
             SrchBox.Replace("{ImageShow}", ImageShowTemplate);
             SrchBox.Replace("{ImageShowUrl}", GetImageShowUrl());

@@ -123,7 +123,7 @@ namespace Cooperator.Framework.Web.Controls {
         s.Append(e);
       }
       s.Replace("<CONTROLNAME>", ClientID);
-      s.Replace("<MESSAGE>", _Message);
+      s.Replace("<MESSAGE>", System.Web.HttpUtility.JavaScriptStringEncode(_Message));
       s.Replace("<CHECKVALIDATORS>", _CheckValidators.ToString().ToLower());
       s.Replace("<DEFAULTBUTTON>", Convert.ToInt32(_DefaultSelectedButton).ToString());
       s.Replace("<DISPLAYMODE>", Convert.ToInt32(_DialogDisplayStyle).ToString());
@@ -170,9 +170,9 @@ namespace Cooperator.Framework.Web.Controls {
     protected override void Render(HtmlTextWriter writer) {
 
       if (_ShowConfirmDialog) {
-        Attributes.Add("onmouseup", string.Format("if (NDSConfirmButton('{0}', {1}, '{2}', '{3}') == true) this.click();", _Message, _CheckValidators.ToString().ToLower(),
+        Attributes.Add("onmouseup", string.Format("if (NDSConfirmButton('{0}', {1}, '{2}', '{3}') == true) this.click();", System.Web.HttpUtility.JavaScriptStringEncode(_Message), _CheckValidators.ToString().ToLower(),
             Convert.ToInt32(_DefaultSelectedButton).ToString(), Convert.ToInt32(_DialogDisplayStyle).ToString()));
-        Attributes.Add("onkeypress", string.Format("if (NDSConfirmButton('{0}', {1}, '{2}', '{3}') == true) this.click();", _Message, _CheckValidators.ToString().ToLower(),
+        Attributes.Add("onkeypress", string.Format("if (NDSConfirmButton('{0}', {1}, '{2}', '{3}') == true) this.click();", System.Web.HttpUtility.JavaScriptStringEncode(_Message), _CheckValidators.ToString().ToLower(),
             Convert.ToInt32(_DefaultSelectedButton).ToString(), Convert.ToInt32(_DialogDisplayStyle).ToString()));
       }
 

@@ -76,7 +76,7 @@ namespace Cooperator.Framework.Web.Controls
     /// </summary>
     public override int MaxLength {
       get {
-        return 8;
+        return 10;
       }
     }
     #endregion
