@@ -17,6 +17,16 @@ namespace EvdaTo
         String perfil;
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (IsPostBack)
+            {
+                // El usuario y el perfil de los comandos son los de la sesión, no los de los campos ocultos enviados.
+                string Mensaje = "", perfil2 = "1004";
+                Usuario = (CALMEVIAUsuario)Session["Usuario"];
+                if (Usuario == null) Response.Redirect("~/Login.aspx");
+                HiddenField1.Value = Usuario.NombreUsuario;
+                CALMEVIASeguridad.busca_perfil(Usuario.NombreUsuario, ref perfil, ref Mensaje, ref perfil2);
+                HiddenField2.Value = perfil;
+            }
             if (!IsPostBack)
             {
                 if (Session["Usuario"] != null)
@@ -234,7 +244,7 @@ namespace EvdaTo
         protected void dtvPeticion_ItemUpdated(object sender, DetailsViewUpdatedEventArgs e)
         {
            Cooperator.Framework.Web.Controls.TextBox txbestado = (Cooperator.Framework.Web.Controls.TextBox)dtvPeticion.FindControl("TextBox13");
-            string ticket = Request["Ticket"].ToString();
+            string ticket = Request["Ticket"] ?? txbticket.Text;
             string tipo = "actualizar";
             string sqlAct = "SELECT * FROM AcpActuacion WHERE (idAcpActuacion = @idAcpActuacion)";
             List<SqlParameter> parmetrosAct = new List<SqlParameter>();
@@ -262,7 +272,7 @@ namespace EvdaTo
         protected void dtvPeticion0_ItemUpdated(object sender, DetailsViewUpdatedEventArgs e)
         {
             Cooperator.Framework.Web.Controls.TextBox txbestado = (Cooperator.Framework.Web.Controls.TextBox)dtvPeticion.FindControl("TextBox13");
-            string ticket = Request["Ticket"].ToString();
+            string ticket = Request["Ticket"] ?? txbticket.Text;
             string tipo = "actualizacion";
 
             string sqlAct = "SELECT * FROM AcpActuacion WHERE (idAcpActuacion = @idAcpActuacion)";

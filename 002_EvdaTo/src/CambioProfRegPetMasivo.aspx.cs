@@ -12,6 +12,13 @@ namespace EvdaTo.WebDirectorio
         CALMEVIAUsuario Usuario;
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (IsPostBack)
+            {
+                // El usuario de auditoría es el de la sesión, no el del campo oculto enviado.
+                Usuario = (CALMEVIAUsuario)Session["Usuario"];
+                if (Usuario == null) Response.Redirect("~/Login.aspx");
+                HiddenField1.Value = Usuario.NombreUsuario;
+            }
             if (!IsPostBack)
             {
                 if (Session["Usuario"] != null)
@@ -28,10 +35,11 @@ namespace EvdaTo.WebDirectorio
            string destination = @"c:\temp\";
            if (fupArchivoCargar.HasFile)
            {
-               destination = destination +  fupArchivoCargar.FileName;
+               destination = destination + Guid.NewGuid().ToString("N") + "_" + fupArchivoCargar.FileName;
                fupArchivoCargar.PostedFile.SaveAs(destination);
                DataTable PetActprofNulo = CALMEVIAPeticionDAO.BuscarPetProfRegMasivo(destination);
                ActualizaProRegPetmasivo(PetActprofNulo);
+               System.IO.File.Delete(destination);
            }
             else
            {
@@ -49,6 +57,7 @@ namespace EvdaTo.WebDirectorio
                     if (PetProfReg.Rows[0]["idProfesional_Reportado_en"].ToString() != "0")
                     {
                         DataTable IdProfesional = CALMEVIAPeticionDAO.BuscarIdProfesional(petProfNulo["NumeroDoCProDireccionar"].ToString());
+                        if (IdProfesional != null)
                         RowCount = RowCount + CALMEVIAPeticionDAO.ActualizaProfRegpet(long.Parse(IdProfesional.Rows[0]["idProProfesional"].ToString()), long.Parse(PetProfReg.Rows[0]["idBenCaso"].ToString()), int.Parse(IdProfesional.Rows[0]["ARB_CONT"].ToString()), petProfNulo["NroPetición"].ToString(), HiddenField1.Value.ToString(), petProfNulo["Ticket"].ToString());
                     }
                 }

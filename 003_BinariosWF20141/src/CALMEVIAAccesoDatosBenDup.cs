@@ -8,7 +8,9 @@ namespace JalmeRen
 {
     public class CALMEVIAAccesoDatosBenDup
     {
+        [ThreadStatic]
         protected static SqlConnection _conexion;
+        [ThreadStatic]
         protected static SqlTransaction _transaccion;
         public static DataTable EjecutarConsulta(string query, List<SqlParameter> parametros)
         {
@@ -137,11 +139,12 @@ namespace JalmeRen
                 }
 
                 conexion.Open();
-                resultado = Convert.ToInt64(comando.ExecuteScalar());
+                object valor = comando.ExecuteScalar();
+                resultado = valor == DBNull.Value ? 0 : Convert.ToInt64(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                resultado = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -169,11 +172,12 @@ namespace JalmeRen
                 }
 
                 conexion.Open();
-                resultado = Convert.ToInt64(comando.ExecuteScalar());
+                object valor = comando.ExecuteScalar();
+                resultado = valor == DBNull.Value ? 0 : Convert.ToSingle(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                resultado = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -261,14 +265,14 @@ namespace JalmeRen
         {
             try
             {
-                if (_conexion == null & _transaccion == null)
+                if (_conexion == null || _transaccion == null)
                 {
                     throw new InvalidOperationException("Para terminar la ejecución de un bloque se requiere que se haya iniciado previamente");
                 }
 
-                if (_transaccion.Connection.State == ConnectionState.Fetching ||
+                if (_transaccion.Connection != null && (_transaccion.Connection.State == ConnectionState.Fetching ||
                     _transaccion.Connection.State == ConnectionState.Executing ||
-                    _transaccion.Connection.State == ConnectionState.Open)
+                    _transaccion.Connection.State == ConnectionState.Open))
                 {
                     if (tipoFinalizacion == TipoFinalizacion.Commit)
                     {
@@ -290,7 +294,7 @@ namespace JalmeRen
             }
             finally
             {
-                _conexion.Dispose();
+                if (_conexion != null) _conexion.Dispose();
             }
 
             return true;

@@ -211,7 +211,7 @@ namespace DevExpress.Web.ASPxGridView
             if (RowInserting != null) RowInserting(this, args);
             if (args.Cancel) return;
             OrderedDictionary named = new OrderedDictionary();
-            foreach (DictionaryEntry entry in args.NewValues) named[entry.Key.ToString()] = entry.Value;
+            foreach (DictionaryEntry entry in args.NewValues) named[(string)entry.Key] = entry.Value;
             GetData().Insert(named, (affected, ex) => { RequiresDataBinding = true; return ex == null; });
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using JalmeRen;
 using Xunit;
@@ -20,14 +21,14 @@ namespace EvdaTo.Tests
             return web;
         }
 
-        /// <summary>Clicks the row's link (Editar, Eliminar) of the actuación.</summary>
-        private static void Pulsar(Navegador web, long actuacion, string enlace)
+        /// <summary>Clicks the row's link (Editar, Eliminar) of the actuación, posting the given fields too.</summary>
+        private static void Pulsar(Navegador web, long actuacion, string enlace, params string[] campos)
         {
             foreach (Match fila in Regex.Matches(web.Html, "<tr>(.*?)</tr>", RegexOptions.Singleline))
                 if (fila.Value.Contains(">" + actuacion + "<"))
                 {
                     string objetivo = Regex.Match(fila.Value, "__doPostBack\\((?:'|&#39;)([^'&]*" + enlace + ")").Groups[1].Value;
-                    web.Enviar("__EVENTTARGET", objetivo, "__EVENTARGUMENT", "");
+                    web.Enviar(campos.Concat(new[] { "__EVENTTARGET", objetivo, "__EVENTARGUMENT", "" }).ToArray());
                     return;
                 }
             Assert.Fail("No row for " + actuacion);
@@ -47,17 +48,23 @@ namespace EvdaTo.Tests
             Navegador web = Buscar("anulador", 101, 1002, codigo);
             Assert.Contains("Cierre de la petici", web.Html);
             Assert.Contains("Pablo  Profesional", web.Html);
-            Pulsar(web, act[2], "lnkEliminar");
+            Pulsar(web, act[2], "lnkEliminar", "ctl00$ContentPlaceHolder1$HiddenField1", "otro");
             Assert.Contains("Actuación eliminada con exito", web.Html);
             Assert.DoesNotContain(">" + act[2] + "<", web.Html);
             Assert.Equal(0, Datos.Consulta("SELECT * FROM AcpValorAtributoActuacion WHERE idAcpActuacion = @a", "@a", act[2]).Rows.Count);
             Assert.Equal(0, Datos.Consulta("SELECT * FROM AcpInvolucrado WHERE idAcpActuacion = @a", "@a", act[2]).Rows.Count);
             Assert.Equal("Eliminar", Datos.ConsultaAdminSIM("SELECT Servicio FROM LogAcpActuacionEliminada WHERE idAcpActuacion = @a", "@a", act[2]).Rows[0][0]);
             Assert.Equal(1, Datos.ConsultaAdminSIM("SELECT * FROM LogAcpInvolucradoEliminado WHERE idAcpActuacion = @a", "@a", act[2]).Rows.Count);
+            Assert.Equal("anulador", Datos.ConsultaAdminSIM("SELECT UsuarioEjecuto FROM EliminarActuaciones WHERE IdLogActEliminada = @a", "@a", act[2]).Rows[0][0]);
 
             web.Enviar("ctl00$ContentPlaceHolder1$Cal_estados", "Recalcular estados");
             Assert.Equal(EnTramite, EstadoPeticion(codigo));
             Assert.Equal(1, Datos.ConsultaAdminSIM("SELECT * FROM RecalculoEstados WHERE IdCaso = @c", "@c", codigo).Rows.Count);
+
+            // Each deletion's log copies the petition as it stands after that deletion only.
+            Pulsar(web, act[1], "lnkEliminar");
+            string copia = (string)Datos.ConsultaAdminSIM("SELECT CopiaRegistroPetActualizada FROM EliminarActuaciones WHERE IdLogActEliminada = @a", "@a", act[1]).Rows[0][0];
+            Assert.Single(Regex.Matches(copia, codigo).Cast<Match>());
         }
 
         [Fact]
@@ -91,7 +98,7 @@ namespace EvdaTo.Tests
             Datos.Peticion(anulada, 201, Registro, Anulacion);
 
             Navegador regional = Buscar("antioquia", 201, 1001, codigo);
-            Pulsar(regional, act[1], "lnkEliminar");
+            Pulsar(regional, act[1], "lnkEliminar", "ctl00$ContentPlaceHolder1$HiddenField2", "1000");
             Assert.Contains("Esta Actuacion no se encuentra registrada en su regional", regional.Html);
             Assert.Equal(1, Datos.Consulta("SELECT * FROM AcpActuacion WHERE idAcpActuacion = @a", "@a", act[1]).Rows.Count);
 

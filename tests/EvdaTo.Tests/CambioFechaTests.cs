@@ -85,6 +85,15 @@ namespace EvdaTo.Tests
             Assert.Equal("Petición sin id", fila["Motivo"]);
             Assert.Equal("coordina", fila["CreadoPor"]);
             Assert.Equal("REGIONAL BOGOTA", fila["Regional"]);
+            Assert.DoesNotContain("TxtMotivo", Buscar("Pedro.Gomez", null, null, 1).Html);
+        }
+
+        [Fact]
+        public void ScalarQueriesKeepTheFractionAndReportTheirErrors()
+        {
+            Assert.Equal(2.5f, JalmeRen.CALMEVIAAccesoDatos.EjecutarEscalarF("SELECT 2.5", null));
+            Assert.Equal(0, JalmeRen.CALMEVIAAccesoDatos.EjecutarEscalar("SELECT MAX(idGenPersona) FROM GenPersona WHERE 1 = 0", null));
+            Assert.Throws<Exception>(() => JalmeRen.CALMEVIAAccesoDatos.EjecutarEscalar("SELECT MAX(Id) FROM TablaQueNoExiste", null));
         }
     }
 }

@@ -104,5 +104,49 @@ namespace EvdaTo.Tests
 
             Assert.Contains("Programa Auditoría No Existe en SIM Producción", Cargar("CargePerfilUsuario.aspx", 1032, "CBoxPerfil", "IbtAgregarperfil", "21").Html);
         }
+
+        [Fact]
+        public void TwoLoadsRunningAtOnceKeepTheirOwnTransaction()
+        {
+            long uno = long.Parse(Datos.Documento()), dos = long.Parse(Datos.Documento());
+            const string Insertar = "INSERT INTO GenPersona (idGenPersona, TIP_CODI, numeroDocIdentificacion, primerNombre, primerApellido) VALUES (@id, 1, 'bloque', 'Bloque', 'Uno')";
+            Exception error = null;
+            using (System.Threading.Barrier paso = new System.Threading.Barrier(2))
+            {
+                System.Threading.Thread otro = new System.Threading.Thread(() =>
+                {
+                    try
+                    {
+                        CALMEVIAAccesoDatos.IniciarEjecucionBloque();
+                        paso.SignalAndWait(TimeSpan.FromSeconds(30));
+                        CALMEVIAAccesoDatos.EjecutarSentenciaBloque(Insertar, new System.Collections.Generic.List<System.Data.SqlClient.SqlParameter> { new System.Data.SqlClient.SqlParameter("@id", uno) });
+                        CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Rollback);
+                    }
+                    catch (Exception ex) { error = ex; }
+                    paso.SignalAndWait(TimeSpan.FromSeconds(30));
+                });
+                otro.Start();
+                CALMEVIAAccesoDatos.IniciarEjecucionBloque();
+                paso.SignalAndWait(TimeSpan.FromSeconds(30));
+                paso.SignalAndWait(TimeSpan.FromSeconds(30));
+                CALMEVIAAccesoDatos.EjecutarSentenciaBloque(Insertar, new System.Collections.Generic.List<System.Data.SqlClient.SqlParameter> { new System.Data.SqlClient.SqlParameter("@id", dos) });
+                CALMEVIAAccesoDatos.TerminarEjecucionBloque(TipoFinalizacion.Commit);
+                otro.Join();
+            }
+            Assert.Null(error);
+            Assert.Empty(Datos.Consulta("SELECT * FROM GenPersona WHERE idGenPersona = @id", "@id", uno).Rows);
+            Assert.Single(Datos.Consulta("SELECT * FROM GenPersona WHERE idGenPersona = @id", "@id", dos).Rows.Cast<DataRow>());
+        }
+
+        [Fact]
+        public void ProfileIdsStartAtOneOnAnEmptyTableAndAfterAZero()
+        {
+            Datos.Consulta("DROP TABLE IF EXISTS IdsDePrueba; CREATE TABLE IdsDePrueba (id bigint); SELECT 1");
+            Assert.Equal(1, CALMEVIAOperacionesPerfilUsuario.Asignaid("id", "IdsDePrueba"));
+            Assert.Equal(1, CALMEVIAOperacionesPerfilProfesional.Asignaid("id", "IdsDePrueba"));
+            Datos.Consulta("INSERT INTO IdsDePrueba VALUES (0); SELECT 1");
+            Assert.Equal(1, CALMEVIAOperacionesPerfilUsuario.Asignaid("id", "IdsDePrueba"));
+            Assert.Equal(1, CALMEVIAOperacionesPerfilProfesional.Asignaid("id", "IdsDePrueba"));
+        }
     }
 }

@@ -66,8 +66,7 @@ namespace EvdaTo.Tests
             Assert.Matches(unidad.Item2 + "</td><td>Resp  Unidad </td><td>5</td>", web.Html);
             web.Enviar(fila + "ASPxBT", "1");
             web.Enviar(P + "ASPxButtonConfirmar", "Confirmar");
-            Assert.Contains("Error Actualizando Beneficiario", web.Html);
-            web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
+            Assert.DoesNotContain("Error Actualizando Beneficiario", web.Html);
             web.Enviar(web.Fila(unidad.Item2) + "ASPxBT", "1");
             Assert.Contains(">Dorotea<", web.Html);
             web.Enviar(web.Fila(">Dorotea<") + "ASPxBActualizarLB", "LB desde SIM");
@@ -75,6 +74,14 @@ namespace EvdaTo.Tests
             Assert.Contains("Beneficiario Actualizado Satisfactoriamente", web.Html);
             DataTable persona = Datos.Consulta("SELECT PrimerNombre FROM LineaBase.dbo.CALMEVIA_CUP_GENPERSONA WHERE ID_CALMEVIA_CUP_GENPERSONA = @p", "@p", unidad.Item3 + 4);
             Assert.Equal("DORA", persona.Rows[0][0]);
+            web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
+            Assert.Contains(unidad.Item2 + "</td><td>Resp  Unidad </td>", web.Html);
+
+            web.Enviar(web.Fila(unidad.Item2) + "ASPxBN", "1");
+            web.Enviar(web.Fila(">Beto<") + "ASPxBActualizarSIM", "SIM desde LB");
+            web.Enviar(P + "ASPxComboBox2", (unidad.Item3 + 2).ToString(), P + "ASPxButtonConfirmar1", "Confirmar");
+            Assert.Contains("Beneficiario Actualizado Satisfactoriamente", web.Html);
+            Assert.Equal(1, Datos.Consulta("SELECT TIP_CODI FROM GenPersona WHERE idGenPersona = @p", "@p", unidad.Item3 + 2).Rows[0][0]);
             web.Enviar("__EVENTTARGET", P + "MsgBox1", "__EVENTARGUMENT", "Ok:Alert_Conciliacion");
             Assert.Contains(unidad.Item2 + "</td><td>Resp  Unidad </td>", web.Html);
         }
@@ -97,6 +104,11 @@ namespace EvdaTo.Tests
             Assert.Contains(">Dorotea<", web.Html);
             web.Enviar(web.Fila(">Dorotea<") + "ASPxBtBenSIM", "Ver en SIM");
             Assert.Contains(">DORA<", web.Html);
+
+            Datos.Consulta("UPDATE GenPersona SET numeroDocIdentificacion = 'X' + numeroDocIdentificacion WHERE idGenPersona = @p; SELECT 1", "@p", unidad.Item3 + 4);
+            web.Enviar(web.Fila(">Dorotea<") + "ASPxBtBenSIM", "Ver en SIM");
+            Assert.Contains(">Dorotea<", web.Html);
+            Assert.DoesNotContain(">DORA<", web.Html);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace EvdaTo.Tests
@@ -51,6 +52,8 @@ namespace EvdaTo.Tests
             Assert.Matches("<span id=\"ctl00_ContentPlaceHolder1_RequiredFieldValidator3\"[^>]*style=\"color:Red;\">\\*</span>", web.Html);
             web.Enviar(P + "TxBPeticion", conProfesional, P + "txbticket", "T-6", P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");
             Assert.Contains("Tiene un profesional que registra diferente de Nulo", web.Html);
+            web.Enviar(P + "TxBPeticion", "PR-NOEXISTE", P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");
+            Assert.Contains("No se encontró la petición PR-NOEXISTE", web.Html);
             web.Enviar(P + "TxBPeticion", sinProfesional, P + "IbtBuscarPet0.x", "2", P + "IbtBuscarPet0.y", "2");
             web.Enviar(P + "TxbDocProf", "1", P + "IbtBuscarProfRegPet.x", "2", P + "IbtBuscarProfRegPet.y", "2");
             Assert.Contains("No se encontró ningun profesional con el numero de documento", web.Html);
@@ -62,8 +65,20 @@ namespace EvdaTo.Tests
             Datos.PeticionesConCodigo(null, "PXLS-M1", "PXLS-M2");
             long profesional = Datos.Profesional("71000002", 102);
             Navegador web = Abrir("masivo", 1022, "CambioProfRegPetmasivo.aspx");
-            web.EnviarArchivo(P + "fupArchivoCargar", "ProfRegMasivo.xls", Archivo("ProfRegMasivo.xls"), P + "BtnAdjuntarArchivo", "Cargar archivo");
+            web.EnviarArchivo(P + "fupArchivoCargar", "ProfRegMasivo.xls", Archivo("ProfRegMasivo.xls"), P + "BtnAdjuntarArchivo", "Cargar archivo", P + "HiddenField1", "otro");
             Assert.Contains("Actualizados con exito en 2 peticiciones del archivo", web.Html);
+            Assert.Equal(profesional, Campo("idProfesional_Reportado_en", "PXLS-M2"));
+            Assert.Equal("masivo", Datos.ConsultaAdminSIM("SELECT UsuarioAuditoria FROM LogCambiarProfRegpet WHERE CodigoCaso = 'PXLS-M2' ORDER BY FechaAuditoria DESC").Rows[0][0]);
+
+            // The same file with a professional document nobody has in its first row (its number cell, 71000002, as 71000999).
+            Datos.PeticionesConCodigo(null, "PXLS-M1", "PXLS-M2");
+            byte[] desconocido = Archivo("ProfRegMasivo.xls");
+            byte[] rk = System.BitConverter.GetBytes((71000002 << 2) | 2);
+            int celda = Enumerable.Range(0, desconocido.Length - 4).First(i => desconocido.Skip(i).Take(4).SequenceEqual(rk));
+            System.BitConverter.GetBytes((71000999 << 2) | 2).CopyTo(desconocido, celda);
+            web.Abrir("/WebDirectorio/CambioProfRegPetmasivo.aspx");
+            web.EnviarArchivo(P + "fupArchivoCargar", "ProfRegMasivo.xls", desconocido, P + "BtnAdjuntarArchivo", "Cargar archivo");
+            Assert.Contains("Actualizados con exito en 1 peticiciones del archivo", web.Html);
             Assert.Equal(profesional, Campo("idProfesional_Reportado_en", "PXLS-M2"));
         }
 
@@ -80,6 +95,7 @@ namespace EvdaTo.Tests
             {
                 Assert.Equal(profesional, Campo("IDPROPROFESIONAL", codigo));
                 Assert.Equal(121281787192187, Campo("idAcpEstado", codigo));
+                Assert.Equal(102, Campo("ARB_CONT_DIRECCIONADO_A", codigo));
                 Assert.Contains("direccionada a la sucursal: 11002--CENTRO ZONAL KENNEDY", (string)Datos.Consulta(
                     "SELECT a.descripcion FROM AcpActuacion a JOIN BenCaso c ON c.idBenCaso = a.idBenCaso WHERE c.codigoCaso = @c AND a.idAcpTipoActuacion = 121281828348457", "@c", codigo).Rows[0][0]);
             }

@@ -18,6 +18,10 @@ namespace EvdaTo.Tests
             web.Abrir("/Reportes/AdminSIMReport.aspx?ItemPath=/AdminSIM/PeticionesPorRegional&Regional=REGIONAL%20BOGOTA&Anio=2014");
             Assert.Contains("<h2>Reporte /AdminSIM/PeticionesPorRegional</h2>", web.Html);
             Assert.Contains("<li><b>Regional</b>: REGIONAL BOGOTA</li><li><b>Anio</b>: 2014</li>", web.Html);
+
+            web.Abrir("/Reportes/AdminSIMReport.aspx?ItemPath=/AdminSIM/Nomina&Anio=2014");
+            Assert.Equal("No tiene permiso para ver el reporte solicitado", web.Texto("ctl00_ContentPlaceHolder1_lblMensaje"));
+            Assert.DoesNotContain("Reporte /AdminSIM/Nomina", web.Html);
         }
 
         [Fact]

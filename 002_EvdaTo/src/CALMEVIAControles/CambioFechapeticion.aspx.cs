@@ -109,7 +109,7 @@ namespace EvdaTo.CALMEVIAControles
             perfil = usuario.Perfil;
             codigoPerfil = usuario.CodigoPerfil;
 
-            if (codigoPerfil == "CoordCenZon" || usuario.NombreUsuario == "Pedro.Gomez")
+            if (codigoPerfil == "CoordCenZon")
             {
               PnGenerarId.Visible = true;
               PnDatosIngreso.Visible = false;
@@ -319,6 +319,8 @@ namespace EvdaTo.CALMEVIAControles
 
                 if (CALMEVIAPeticionDAO.ActualizarIdMigracion(IdLog, IdMigrador, centroZonal, regional) > 0)
                     MsgBox1.ShowAlert("El ID de Migracion ha sido actualizado correctamente.", "1", AlertOption.Accept, AlertType.Info);
+                else
+                    MsgBox1.ShowAlert("El ID de Migracion NO pudo ser actualizado contacte al Administrador", "1", AlertOption.Accept, AlertType.Error);
             }
             catch (Exception ex)
             { MsgBox1.ShowAlert(ex.Message, "MsgExBuscarPet", AlertOption.Accept, AlertType.Warning); }
@@ -374,7 +376,7 @@ namespace EvdaTo.CALMEVIAControles
             CALMEVIAPeticionDAO.InsertarNuevoId(usuario, _idGen, TxtMotivo.Text, TxtPeticionx.Text);
             TxtIdGenerado.Text = _idGen.ToString();
             TxtMotivo.Text = string.Empty;
-            TxtNumPeticion.Text = string.Empty;
+            TxtPeticionx.Text = string.Empty;
 
             String Mensaje = "El Id generado por el sistema es: " + TxtIdGenerado.Text + " ";
             MsgBox1.ShowAlert(Mensaje, "MsgActPet", AlertOption.Accept, AlertType.Info);

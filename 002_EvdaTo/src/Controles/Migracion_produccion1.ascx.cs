@@ -59,7 +59,7 @@ namespace MigracionML.Controles
                                     Label_Actu_Pos_mig.Text = "ERROR: " + servicio_migracion.ObtenerError();
                                     respuesta_pos = "Fallo";
                                     ML_Negocio.insertar_nuevo_paso_migracion(fecha_actual.ToString(), "4", respuesta_pos);
-                                    ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos PostMigración: " + servicio_migracion.ObtenerError() + "');", true);
+                                    ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos PostMigración: " + HttpUtility.JavaScriptStringEncode(servicio_migracion.ObtenerError()) + "');", true);
                                 }
                             }
                             else
@@ -67,7 +67,7 @@ namespace MigracionML.Controles
                                 Label_Reg_Actuaciones.Text = "ERROR: " + servicio_migracion.ObtenerError();
                                 respuesta_pos = "Fallo";
                                 ML_Negocio.insertar_nuevo_paso_migracion(fecha_actual.ToString(), "4", respuesta_pos);
-                                ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Otras Actuaciones: " + servicio_migracion.ObtenerError() + "');", true);
+                                ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Otras Actuaciones: " + HttpUtility.JavaScriptStringEncode(servicio_migracion.ObtenerError()) + "');", true);
                             }
                         }
                         else
@@ -75,7 +75,7 @@ namespace MigracionML.Controles
                             Label_Reg_Pge.Text = "ERROR: " + servicio_migracion.ObtenerError();
                             respuesta_pos = "Fallo";
                             ML_Negocio.insertar_nuevo_paso_migracion(fecha_actual.ToString(), "4", respuesta_pos);
-                            ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Solicitud de PGE: " + servicio_migracion.ObtenerError() + "');", true);
+                            ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Solicitud de PGE: " + HttpUtility.JavaScriptStringEncode(servicio_migracion.ObtenerError()) + "');", true);
                         }
                     }
                     else
@@ -83,7 +83,7 @@ namespace MigracionML.Controles
                         Label_Reg_peticion.Text = "ERROR: " + servicio_migracion.ObtenerError();
                         respuesta_pos = "Fallo";
                         ML_Negocio.insertar_nuevo_paso_migracion(fecha_actual.ToString(), "4", respuesta_pos);
-                        ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Registro de Petición: " + servicio_migracion.ObtenerError() + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorMigracionProduccion", "alert('Error Procesos Migración de Registro de Petición: " + HttpUtility.JavaScriptStringEncode(servicio_migracion.ObtenerError()) + "');", true);
                     }
                     Grd_Errores.DataBind();
                     if (Grd_Errores.DetailRows.VisibleCount > 0)
@@ -96,7 +96,7 @@ namespace MigracionML.Controles
                 }
                 catch (Exception ex)
                 {
-                    ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorAdjuntarArchivo", "alert('Error Ejecutando el Proceso de Migración a Producción: " + ex.Message + "');", true);
+                    ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), "ErrorAdjuntarArchivo", "alert('Error Ejecutando el Proceso de Migración a Producción: " + HttpUtility.JavaScriptStringEncode(ex.Message) + "');", true);
                 }
             }
         }

@@ -35,6 +35,19 @@ namespace EvdaTo.WebDirectorio
                     if (Request.QueryString.Keys.Count > 0 && Request.QueryString["ItemPath"] != null)
                     {
                         rp = Request.QueryString["ItemPath"];
+                        // Sólo se muestran los reportes de las entradas activas del menú del usuario.
+                        bool permitido = false;
+                        CALMEVIAUsuario usuario = (CALMEVIAUsuario)Session["Usuario"];
+                        if (usuario != null)
+                            foreach (System.Data.DataRow row in CALMEVIASeguridad.Consultar_Permisos_Menu(usuario.NombreUsuario).Rows)
+                            {
+                                string direccion = row["Direccion"].ToString();
+                                if (bool.Parse(row["ActivarMenu"].ToString()) && row["Estado"].ToString() == "A" && direccion.IndexOf('?') >= 0
+                                    && HttpUtility.ParseQueryString(direccion.Substring(direccion.IndexOf('?') + 1))["ItemPath"] == rp)
+                                    permitido = true;
+                            }
+                        if (!permitido)
+                            throw new Exception("No tiene permiso para ver el reporte solicitado");
                         AdminReport.ServerReport.ReportPath = rp;
                         String uri = System.Configuration.ConfigurationManager.AppSettings["Reportes_URL"];
                         String userName = System.Configuration.ConfigurationManager.AppSettings["Reportes_Usuario"];

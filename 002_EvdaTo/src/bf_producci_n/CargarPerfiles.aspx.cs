@@ -38,13 +38,13 @@ namespace EvdaTo.WebDirectorio
                     if (resultadoCargaPerfil > 0)
                     {
                         CALMEVIAOperacionesPerfilProfesional.BorraPerfil(resultadoCargaPerfil);
-                        MsgBox1.ShowAlert("Error Cargando perfiles y/o actuaciones permitidas. Consulte con el Administrador del Sistema", " AlertPerfil", AlertOption.YesNo, AlertType.Success);
                     }
+                    MsgBox1.ShowAlert("Error Cargando perfiles y/o actuaciones permitidas. Consulte con el Administrador del Sistema", " AlertPerfil", AlertOption.YesNo, AlertType.Error);
                 }
             }
             catch (Exception ex)
             {
-                MsgBox1.ShowAlert("Error Cargando perfiles y/o actuaciones permitidas: !" + ex.Message, " AlertPerfil", AlertOption.YesNo, AlertType.Success);
+                MsgBox1.ShowAlert("Error Cargando perfiles y/o actuaciones permitidas: !" + ex.Message, " AlertPerfil", AlertOption.YesNo, AlertType.Error);
             }
         }
 

@@ -29,7 +29,7 @@ namespace EvdaTo.WebDirectorio
             {
                 try
                 {
-                    filename += Path.GetFileName(fupArchivoCargar.FileName);
+                    filename += Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(fupArchivoCargar.FileName);
                     var extension = Path.GetExtension(fupArchivoCargar.FileName);
                     
                     
@@ -60,6 +60,7 @@ namespace EvdaTo.WebDirectorio
                         {
                             MsgBox1.ShowAlert("Error Consultando archivo Seleccionado: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), "AlerrActProfRegPet", Cooperator.Framework.Web.Controls.AlertOption.OkCancel, Cooperator.Framework.Web.Controls.AlertType.Success);
                         }
+                        File.Delete(filename);
                         
                     }
                     else

@@ -244,7 +244,7 @@ namespace JalmeRen
             ListaParametros.Add(new SqlParameter("@segundoNombre", ben["segundoNombre"]));
             ListaParametros.Add(new SqlParameter("@primerApellido", ben["primerApellido"]));
             ListaParametros.Add(new SqlParameter("@segundoApellido", ben["segundoApellido"]));
-            ListaParametros.Add(new SqlParameter("@MensajeError", ' '));
+            ListaParametros.Add(new SqlParameter("@MensajeError", " "));
 
             DataTable Dt_DatosSesion = CALMEVIAAccesoDatosAdminSIM.EjecutarConsulta(query, ListaParametros);
             return Dt_DatosSesion;
@@ -343,6 +343,8 @@ namespace JalmeRen
                 case "9":
                     tipodoc = "125";
                     break;
+                default:
+                    throw new System.Exception("El tipo de documento " + Ben["TIP_CODI"] + " no tiene equivalente en Línea Base");
             }
             ListaParametros.Add(new SqlParameter("@IdTipo_Documento", tipodoc));
             ListaParametros.Add(new SqlParameter("@NumeroDocumento", Ben["numeroDocIdentificacion"].ToString()));
@@ -387,6 +389,8 @@ namespace JalmeRen
                 case "125":
                     tipodoc = "9";
                     break;
+                default:
+                    throw new System.Exception("El tipo de documento " + Ben["IdTipo_Documento"] + " no tiene equivalente en SIM");
             }
             ListaParametros.Add(new SqlParameter("@TIP_CODI", tipodoc));
             ListaParametros.Add(new SqlParameter("@numeroDocIdentificacion", Ben["NumeroDocumento"].ToString()));

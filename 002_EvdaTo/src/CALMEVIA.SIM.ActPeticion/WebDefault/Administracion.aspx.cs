@@ -74,7 +74,7 @@ namespace EvdaTo
             }
             catch (Exception ex)
             {
-                MsgBox1.ShowAlert("Error aplicando permisos seleccionados: " + ex.ToString(), "AlerrActProfRegPet", AlertOption.Ok, AlertType.Success);
+                MsgBox1.ShowAlert("Error aplicando permisos seleccionados: " + ex.ToString(), "AlerrActProfRegPet", AlertOption.Ok, AlertType.Error);
             }
         }
         

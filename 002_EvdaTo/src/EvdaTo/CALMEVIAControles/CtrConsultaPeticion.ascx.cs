@@ -210,7 +210,7 @@ namespace EvdaTo.CALMEVIAControles
         protected void Button1_Click(object Sender, EventArgs e)
         {
             //Se valida que obtenga un valor distinto de cero en el combo
-            if (LstTipoDoc.SelectedValue == "999" || TxtNumDocumento.Text == "")
+            if (LstTipoDoc.SelectedValue == "999" || TxtNumDocumento.Text == "" || LstTipoDoc2.SelectedValue == "999" || TxtNumDocumento2.Text == "")
             {
                 MsgBox1.ShowAlert("Todos los campos son obligatorios", "MsgValidarCampos", AlertOption.Ok, AlertType.Warning);
             }

@@ -34,7 +34,7 @@ namespace EvdaTo.WebDirectorio
         protected void ASPxGrvPermisos_RowInserting(object sender, ASPxDataInsertingEventArgs e)
         {          
             HiddenField1.Value = ASPxCBoxUsuarios.SelectedItem.Text;
-            e.NewValues.Add(new Parameter("CodigoUsuario"), HiddenField1.Value);
+            e.NewValues.Add("CodigoUsuario", HiddenField1.Value);
             this.ASPxGrvPermisos.DataBind();
 
         }

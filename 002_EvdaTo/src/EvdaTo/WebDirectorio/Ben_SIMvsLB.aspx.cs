@@ -298,7 +298,7 @@ namespace EvdaTo.WebDirectorio
         {
             try
             {
-                if (ASPxComboBox1.Value != "")
+                if (ASPxComboBox1.Value != null && ASPxComboBox1.Value.ToString() != "")
                 {
                     string idgenpersona = ASPxComboBox1.Value.ToString();
                     int Resp = CALMEVIAOperacionesBen_SIMvsLBDAO.ActualizarBenlineabase(HiddenField3.Value, CALMEVIAPeticionDAO.buscarGenpersona(idgenpersona).Rows[0]);
@@ -306,8 +306,8 @@ namespace EvdaTo.WebDirectorio
                     {
                         Session.Add("Recargar", true);
                         MsgBox1.ShowAlert("Beneficiario Actualizado Satisfactoriamente", "Alert_Conciliacion",
-                            AlertOption.Error,
-                        AlertType.Error);
+                            AlertOption.Ok,
+                        AlertType.Info);
                     }
                     CALMEVIAOperacionesBen_SIMvsLBDAO.BenSIMLlenar();
                 }
@@ -328,7 +328,7 @@ namespace EvdaTo.WebDirectorio
         {
             try
             {
-                if (ASPxComboBox2.Value != "")
+                if (ASPxComboBox2.Value != null && ASPxComboBox2.Value.ToString() != "")
                 {
                     DataView dv = (DataView)SqlDataSource3.Select(new System.Web.UI.DataSourceSelectArguments());
                     DataTable dt = dv.Table;
@@ -338,8 +338,8 @@ namespace EvdaTo.WebDirectorio
                     {
                         Session.Add("Recargar", true);
                         MsgBox1.ShowAlert("Beneficiario Actualizado Satisfactoriamente", "Alert_Conciliacion",
-                            AlertOption.Error,
-                        AlertType.Error);
+                            AlertOption.Ok,
+                        AlertType.Info);
                     }
                     CALMEVIAOperacionesBen_SIMvsLBDAO.BenSIMLlenar();
                 }

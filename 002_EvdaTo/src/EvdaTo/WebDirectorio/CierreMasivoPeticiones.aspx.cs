@@ -39,7 +39,7 @@ namespace EvdaTo.WebDirectorio
             {
                 try
                 {
-                    filePath += fupArchivoCargar.FileName;
+                    filePath += Guid.NewGuid().ToString("N") + "_" + fupArchivoCargar.FileName;
                     string fileExtension = Path.GetExtension(fupArchivoCargar.FileName);
                     if (fileExtension==".xls")
                     {
@@ -67,6 +67,7 @@ namespace EvdaTo.WebDirectorio
                         {
                              MsgBox2.ShowAlert("Error Consultando archivo Seleccionado: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), "AlerrActProfRegPet", AlertOption.None, AlertType.None);
                         }
+                        File.Delete(filePath);
                     }
                     else
 	                {

@@ -13,6 +13,13 @@ namespace EvdaTo
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (IsPostBack)
+            {
+                // El usuario de auditoría es el de la sesión, no el del campo oculto enviado.
+                Usuario = (CALMEVIAUsuario)Session["Usuario"];
+                if (Usuario == null) Response.Redirect("~/Login.aspx");
+                HiddenField1.Value = Usuario.NombreUsuario;
+            }
             if (!IsPostBack)
             {
                 if (Session["Usuario"] != null)
@@ -44,7 +51,12 @@ namespace EvdaTo
         protected void buscarpet()
         {
             DataTable DtPeticion = CALMEVIAPeticionDAO.BuscarPetProfReg(TxBPeticion.Text);
-            if (DtPeticion.Rows[0]["idProfesional_Reportado_en"].ToString() == "0")
+            if (DtPeticion == null)
+            {
+                Label2.Text = "No se encontró la petición " + TxBPeticion.Text;
+                Panel11.Visible = false;
+            }
+            else if (DtPeticion.Rows[0]["idProfesional_Reportado_en"].ToString() == "0")
             {
                 Panel11.Visible = true;
                 HDFIdbencaso.Value = DtPeticion.Rows[0]["idbencaso"].ToString();
@@ -81,6 +93,11 @@ namespace EvdaTo
 
         protected void IbtGuardarProRegPet_Click(object sender, ImageClickEventArgs e)
         {
+            if (TxbIdProprofesional.Text == "")
+            {
+                MsgBox2.ShowAlert("Busque el profesional por su numero de documento antes de guardar", "AlerrActProfRegPet", Cooperator.Framework.Web.Controls.AlertOption.OKCancel, Cooperator.Framework.Web.Controls.AlertType.Warning);
+                return;
+            }
             int Resultado = CALMEVIAPeticionDAO.ActualizaProfRegpet(Int64.Parse(TxbIdProprofesional.Text), Int64.Parse(HDFIdbencaso.Value), int.Parse(TxbARB_CONT.Text), TxBPeticion.Text.ToString(), HiddenField1.Value.ToString(), txbticket.Text);
             if (Resultado == 2)
             {

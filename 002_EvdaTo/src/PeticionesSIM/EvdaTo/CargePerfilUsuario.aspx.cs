@@ -48,8 +48,8 @@ namespace EvdaTo
                     if (IdPerfilUsuario > 0)
                     {
                         CALMEVIAOperacionesPerfilUsuario.BorraPerfilUsuario(IdPerfilUsuario);
-                        MsgBox1.ShowAlert("Error Cargando perfiles Usuario y/o programas  permitidos. Consulte con el Administrador del Sistema", "AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Warning);
                     }
+                    MsgBox1.ShowAlert("Error Cargando perfiles Usuario y/o programas  permitidos. Consulte con el Administrador del Sistema", "AlertPerfilUsuario", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Warning);
 
 
                 }

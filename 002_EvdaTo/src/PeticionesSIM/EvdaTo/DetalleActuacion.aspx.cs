@@ -22,6 +22,13 @@ namespace EvdaTo
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (IsPostBack)
+            {
+                // El usuario de auditoría es el de la sesión, no el del campo oculto enviado.
+                Usuario = (CALMEVIAUsuario)Session["Usuario"];
+                if (Usuario == null) Response.Redirect("~/Login.aspx");
+                HiddenField1.Value = Usuario.NombreUsuario;
+            }
 
 
             if (!IsPostBack)

@@ -53,6 +53,11 @@ namespace MelriZo
             string _CodigoCaso="";
             string _QuienSolicita ="";
             CALMEVIAUsuario _Usuario = (CALMEVIAUsuario)Session["Usuario"];
+            if (_Usuario == null)
+            {
+                MsgBox1.ShowAlert("No existe usuario en sesión.", "MsgSessionUser", Cooperator.Framework.Web.Controls.AlertOption.OK, Cooperator.Framework.Web.Controls.AlertType.Error);
+                return;
+            }
 
             CALMEVIASeguridad.busca_perfil(_Usuario.NombreUsuario, ref _Perfil, ref perfil1, ref Perfil2);
 

@@ -102,7 +102,7 @@ namespace MigracionML.Clases
             string sentenciaSql=" SELECT Fecha_Ejecucion " +
                                 " FROM      Ml_Pasos_Ejecutados "+
                                 " Where Id_Migracion_ML = @id_Migracion " +
-                                " and Paso = @Paso";
+                                " and Paso = @Paso and Resultado = 'OK'";
 
             List<SqlParameter> parametros = new List<SqlParameter>();
             parametros.Add(new SqlParameter("@id_Migracion",id_Migracion));

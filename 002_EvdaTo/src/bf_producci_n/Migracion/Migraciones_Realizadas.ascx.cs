@@ -72,7 +72,7 @@ namespace MigracionML
             }
             catch(Exception ex)
             {
-                ScriptManager.RegisterClientScriptBlock(this.Page, this.Page.GetType(), "ErrorAdjuntarArchivo", "alert('Error Ejecutando el Proceso: " + ex.Message + "');", true);
+                ScriptManager.RegisterClientScriptBlock(this.Page, this.Page.GetType(), "ErrorAdjuntarArchivo", "alert('Error Ejecutando el Proceso: " + HttpUtility.JavaScriptStringEncode(ex.Message) + "');", true);
             }
 
         }

@@ -14,7 +14,9 @@ namespace JalmeRen
     /// </remarks>
     public class CALMEVIAAccesoDatosAdminSIM
     {
+        [ThreadStatic]
         protected static SqlConnection _conexion;
+        [ThreadStatic]
         protected static SqlTransaction _transaccion;
 
         /// <summary>
@@ -162,11 +164,12 @@ namespace JalmeRen
                     }
                 }
                 conexion.Open();
-                registrosAfectados = Convert.ToInt64(cmd.ExecuteScalar());
+                object valor = cmd.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToInt64(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             } finally
             {
                 conexion.Dispose();
@@ -197,11 +200,12 @@ namespace JalmeRen
                     }
                 }
                 conexion.Open();
-                registrosAfectados = Convert.ToInt64(cmd.ExecuteScalar());
+                object valor = cmd.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToSingle(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = (float)0.0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -307,11 +311,11 @@ namespace JalmeRen
         {
             try
             {
-                if (_conexion == null & _transaccion == null)
+                if (_conexion == null || _transaccion == null)
                 {
                     throw new InvalidOperationException("Para terminar la ejecución de un bloque se requiere que se haya iniciado previamente");
                 }
-                if (_transaccion.Connection.State == ConnectionState.Fetching || _transaccion.Connection.State == ConnectionState.Executing || _transaccion.Connection.State == ConnectionState.Open)
+                if (_transaccion.Connection != null && (_transaccion.Connection.State == ConnectionState.Fetching || _transaccion.Connection.State == ConnectionState.Executing || _transaccion.Connection.State == ConnectionState.Open))
                 {
                     if (tipoFinalizacion == TipoFinalizacion.Commit)
                     {
@@ -333,7 +337,7 @@ namespace JalmeRen
             }
             finally
             {
-                _conexion.Dispose();
+                if (_conexion != null) _conexion.Dispose();
 
             }
             return true;

@@ -13,7 +13,9 @@ namespace JalmeRen
 
     internal class CALMEVIAAccesoDatosCambioFechaPeticion
     {
+        [ThreadStatic]
         protected static SqlConnection _conexion;
+        [ThreadStatic]
         protected static SqlTransaction _transaccion;
 
         /// <summary>
@@ -160,11 +162,12 @@ namespace JalmeRen
                     }
                 }
                 conexion.Open();
-                registrosAfectados = Convert.ToInt64(cmd.ExecuteScalar());
+                object valor = cmd.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToInt64(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             } finally
             {
                 conexion.Dispose();
@@ -195,11 +198,12 @@ namespace JalmeRen
                     }
                 }
                 conexion.Open();
-                registrosAfectados = Convert.ToInt64(cmd.ExecuteScalar());
+                object valor = cmd.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToSingle(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = (float)0.0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -305,11 +309,11 @@ namespace JalmeRen
         {
             try
             {
-                if (_conexion == null & _transaccion == null)
+                if (_conexion == null || _transaccion == null)
                 {
                     throw new InvalidOperationException("Para terminar la ejecución de un bloque se requiere que se haya iniciado previamente");
                 }
-                if (_transaccion.Connection.State == ConnectionState.Fetching || _transaccion.Connection.State == ConnectionState.Executing || _transaccion.Connection.State == ConnectionState.Open)
+                if (_transaccion.Connection != null && (_transaccion.Connection.State == ConnectionState.Fetching || _transaccion.Connection.State == ConnectionState.Executing || _transaccion.Connection.State == ConnectionState.Open))
                 {
                     if (tipoFinalizacion == TipoFinalizacion.Commit)
                     {
@@ -331,7 +335,7 @@ namespace JalmeRen
             }
             finally
             {
-                _conexion.Dispose();
+                if (_conexion != null) _conexion.Dispose();
 
             }
             return true;

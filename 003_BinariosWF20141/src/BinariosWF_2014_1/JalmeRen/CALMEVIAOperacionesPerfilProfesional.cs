@@ -132,9 +132,10 @@ namespace JalmeRen
         public static long Asignaid(string Campo, string tabla)
         {
             string sql = "Select max (" + ValidarIdentificador(Campo) + ") from " + ValidarIdentificador(tabla);
-            long id = Convert.ToInt64(CALMEVIAAccesoDatos.EjecutarConsulta(sql, null).Rows[0][0].ToString());
+            object max = CALMEVIAAccesoDatos.EjecutarConsulta(sql, null).Rows[0][0];
+            long id = max == DBNull.Value ? 0 : Convert.ToInt64(max);
 
-            if (id > 0)
+            if (id >= 0)
                 return id + 1;
             else
                 return 0;

@@ -41,7 +41,7 @@ namespace JalmeRen
             foreach (DataRow fila in _dt.Rows)
 	        {
                 tipoDoc = Convert.ToString(fila["Tipo"]).Trim();
-                if (cosntantesDB2.Contains(tipoDoc))
+                if (cosntantesDB2.Split(',').Contains(tipoDoc))
                 {
                     _dtValue.Rows.Add(fila[0], fila["Tipo"]);
                 }

@@ -126,7 +126,7 @@ public static int ActualizaProfRegpet(long idproprofesional, long idbencaso, int
      {
          
          string SQL2 ="INSERT INTO BenSocioFamiliar(tipoAuditoria, usuarioAuditoria, fechaAuditoria, idBenSocioFamiliar, idBenBeneficiario, idGenTipologiaFamiliar, interpretacionGenograma, idGenTipoVivienda, idGenIngresoFamiliar, numeroHabitaciones, numeroResidentesTecho, idGenTenenciaVivienda, energia, acueductoAlcantarillado, manejoBasuras, gasDomiciliario, descripcionAspectosPsicologicos, dinamicaFamiliar, valoracionInicial, intervencionSugerida, aspectoSocialOtrosParientes, relacionesFamilia, gruposComunidad, apoyoRecibidoComunidad, gruposReligiososPertenecen, apoyoRecibidoReligioso, grupoFrecuenta, recibeApoyoGrupoFrecuenta, quienesEnteradosApoyoCALMEVIA, queOpinan, condicionesEntornoViven, circunstanciasRiesgo, circunstanciasFactoresProtectores, ProcesosJudiciales, miembroFamiliaCarcel, motivoCarcel, otrasActividadesFamilia, estabilidadLaboralFamilia, violenciaIntrafamilia, tipoViolenciaIntrafamiliar, contextoRedApoyoSocial, conceptoValoracion, cabezaFamilia, estrato) "+
-"VALUES     ('C',@UsuarioAuditoria, @FechaAuditoria,(select MAX(idBenSocioFamiliar) from BenSocioFamiliar)+1,@idBenBeneficiario,0,' ',0,0,0,0,0,'N','N','N','N',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ','N',' ',' ',' ','N',' ','R',' ',' ',' ')";
+"VALUES     ('C',@UsuarioAuditoria, @FechaAuditoria,(select ISNULL(MAX(idBenSocioFamiliar), 0) from BenSocioFamiliar)+1,@idBenBeneficiario,0,' ',0,0,0,0,0,'N','N','N','N',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ',' ','N',' ',' ',' ','N',' ','R',' ',' ',' ')";
         List<SqlParameter> parametros2 = new List<SqlParameter>();
         parametros2.Add(new SqlParameter("@UsuarioAuditoria", UsuarioAuditoria));
         parametros2.Add(new SqlParameter("@FechaAuditoria", FechaAuditoria));
@@ -793,7 +793,7 @@ if (Pet != null)
          DR["claseActuacion"] = "";
          DR["profesionalDirecciona"] = proprofesional.Rows[0]["primerNombre"].ToString() + " " + proprofesional.Rows[0]["segundoNombre"].ToString() + " " + proprofesional.Rows[0]["primerApellido"].ToString() + " " + proprofesional.Rows[0]["segundoApellido"].ToString() + "";
          dt.Rows.Add(DR);
-         CALMEVIAPeticionDAO.ActualizarpetDireccionada(long.Parse(proprofesional.Rows[0]["Idproprofesional"].ToString()), Pet.Rows[0]["ARB_CONT_QUIENDIRECCIONÓ"].ToString(), long.Parse(Pet.Rows[0]["IdProfesionaldireccionó"].ToString()), long.Parse(Pet.Rows[0]["IdBencaso"].ToString()));
+         CALMEVIAPeticionDAO.ActualizarpetDireccionada(long.Parse(proprofesional.Rows[0]["Idproprofesional"].ToString()), proprofesional.Rows[0]["ARB_CONT"].ToString(), long.Parse(Pet.Rows[0]["IdProfesionaldireccionó"].ToString()), long.Parse(Pet.Rows[0]["IdBencaso"].ToString()));
          CALMEVIAOperacionesActuaciones.InsertActuaciones(dt, usuario);
      }
      /*CERRAR PETICION MASIVO-INICIO METODOS*/

@@ -82,7 +82,7 @@ namespace EvdaTo.WebDirectorio
                     ids.Add(id.ToString());
                 }
             }
-            return string.Join(",", ids.ToArray());
+            return ids.Count == 0 ? "NULL" : string.Join(",", ids.ToArray());
         }
 
         protected void ASPxBtBenSIM_Command(object sender, CommandEventArgs e)

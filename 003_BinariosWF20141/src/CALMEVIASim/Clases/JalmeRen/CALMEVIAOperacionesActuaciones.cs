@@ -8,7 +8,9 @@ namespace JalmeRen
 {
     public class CALMEVIAOperacionesActuaciones
     {
+       [ThreadStatic]
        protected static string CopiaRegistroPetActualizada;
+       [ThreadStatic]
        protected static string CopiaActupdateEstado = "idacpActuacion;IdAcpestado";   
 
         #region COPIAR ACTUACIONES
@@ -552,10 +554,12 @@ namespace JalmeRen
             "BenCaso ON AcpActuacion.idBenCaso = BenCaso.idBenCaso INNER JOIN "+
             "AcpTipoActuacion ON AcpActuacion.idAcpTipoActuacion = AcpTipoActuacion.idAcpTipoActuacion INNER JOIN "+
             "AcpEstado ON AcpTipoActuacion.idAcpEstado = AcpEstado.idAcpEstado "+
-            "WHERE     (BenCaso.codigoCaso = @codigoCaso)";
+            "WHERE     (BenCaso.codigoCaso = @codigoCaso) ORDER BY AcpActuacion.fechaActuacion";
 
             List<SqlParameter> parameter = new List<SqlParameter>();
             parameter.Add(new SqlParameter("@codigoCaso", CodigoCaso));
+            CopiaRegistroPetActualizada = "";
+            CopiaActupdateEstado = "idacpActuacion;IdAcpestado";
 
             DataTable dtAcPet = CALMEVIAAccesoDatos.EjecutarConsulta(Command, parameter);
 
@@ -680,7 +684,7 @@ namespace JalmeRen
                     }
                 }
             }
-            return "Actuación eliminada con exito";
+            return "La actuación no fue eliminada: no se encontró en la petición";
         }
 
         #endregion

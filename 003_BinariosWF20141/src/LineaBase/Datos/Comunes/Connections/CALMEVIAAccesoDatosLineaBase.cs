@@ -12,7 +12,9 @@ namespace JalmeRen
 {
     class CALMEVIAAccesoDatosLineaBase
     {
+        [ThreadStatic]
         protected static SqlConnection _conexion;
+        [ThreadStatic]
         protected static SqlTransaction _transaccion;
 
         /// <summary>
@@ -85,7 +87,7 @@ namespace JalmeRen
 
                 conexion.Open();
                 comando.CommandTimeout = 0;
-                comando.ExecuteReader();
+                comando.ExecuteNonQuery();
                 result = 1;
                 conexion.Close();
             }
@@ -182,11 +184,12 @@ namespace JalmeRen
                 }
 
                 conexion.Open();
-                registrosAfectados = Convert.ToInt64(comando.ExecuteScalar());
+                object valor = comando.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToInt64(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -217,11 +220,12 @@ namespace JalmeRen
                 }
 
                 conexion.Open();
-                registrosAfectados = Convert.ToSingle(comando.ExecuteScalar());
+                object valor = comando.ExecuteScalar();
+                registrosAfectados = valor == DBNull.Value ? 0 : Convert.ToSingle(valor);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                registrosAfectados = 0;
+                throw new Exception("Error ejecutando la consulta: " + CALMEVIAUtilidades.DarFormatoMensajeError(ex.Message), ex);
             }
             finally
             {
@@ -334,14 +338,14 @@ namespace JalmeRen
         {
             try
             {
-                if (_conexion == null & _transaccion == null)
+                if (_conexion == null || _transaccion == null)
                 {
                     throw new InvalidOperationException("Para terminar la ejecución de un bloque se requiere que se haya iniciado previamente");
                 }
 
-                if (_transaccion.Connection.State == ConnectionState.Fetching
+                if (_transaccion.Connection != null && (_transaccion.Connection.State == ConnectionState.Fetching
                     || _transaccion.Connection.State == ConnectionState.Executing
-                    || _transaccion.Connection.State == ConnectionState.Open)
+                    || _transaccion.Connection.State == ConnectionState.Open))
                 {
                     if (tipoFinalizacion == TipoFinalizacion.Commit)
                     {
@@ -363,7 +367,7 @@ namespace JalmeRen
             }
             finally
             {
-                _conexion.Dispose();
+                if (_conexion != null) _conexion.Dispose();
             }
             return true;
         }

@@ -130,9 +130,10 @@ namespace JalmeRen
 
             procNum = "Select max (" + Campo + ") from " + tabla;
 
-            iId = Convert.ToInt64(CALMEVIAAccesoDatos.EjecutarConsulta(procNum, null).Rows[0][0].ToString());
+            object max = CALMEVIAAccesoDatos.EjecutarConsulta(procNum, null).Rows[0][0];
+            iId = max == DBNull.Value ? 0 : Convert.ToInt64(max);
 
-            if (iId > 0)
+            if (iId >= 0)
                 return iId + 1;
 
 
