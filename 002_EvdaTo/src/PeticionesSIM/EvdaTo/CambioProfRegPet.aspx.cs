@@ -53,7 +53,7 @@ namespace EvdaTo
             DataTable DtPeticion = CALMEVIAPeticionDAO.BuscarPetProfReg(TxBPeticion.Text);
             if (DtPeticion == null)
             {
-                Label2.Text = "No se encontró la petición " + TxBPeticion.Text;
+                Label2.Text = "No se encontró la petición " + Server.HtmlEncode(TxBPeticion.Text);
                 Panel11.Visible = false;
             }
             else if (DtPeticion.Rows[0]["idProfesional_Reportado_en"].ToString() == "0")
