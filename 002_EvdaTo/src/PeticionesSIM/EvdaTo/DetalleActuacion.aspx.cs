@@ -22,27 +22,14 @@ namespace EvdaTo
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (IsPostBack)
+            // El usuario de auditoría es el de la sesión en cada envío, no el del campo oculto enviado.
+            if (Session["Usuario"] != null)
             {
-                // El usuario de auditoría es el de la sesión, no el del campo oculto enviado.
                 Usuario = (CALMEVIAUsuario)Session["Usuario"];
-                if (Usuario == null) Response.Redirect("~/Login.aspx");
                 HiddenField1.Value = Usuario.NombreUsuario;
             }
-
-
-            if (!IsPostBack)
-            {
-
-                if (Session["Usuario"] != null)
-                {
-
-                    Usuario = (CALMEVIAUsuario)Session["Usuario"];
-                    HiddenField1.Value = Usuario.NombreUsuario;
-                }   
-              
-                
-            }
+            else if (IsPostBack)
+                Response.Redirect("~/Login.aspx");
         }
         
 
