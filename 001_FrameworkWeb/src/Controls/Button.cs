@@ -95,76 +95,76 @@ namespace Cooperator.Framework.Web.Controls {
 
     protected override void OnPreRender(EventArgs e) {
       base.OnPreRender(e);
-      Page.ClientScript.RegisterClientScriptResource(typeof(CuitBox), "Cooperator.Framework.Web.Controls.Resources.Button.js");
+      Page.ClientScript.RegisterClientScriptResource(typeof(Button), "Cooperator.Framework.Web.Controls.Resources.Button.js");
     }
 
     private string JavaScriptFunction() {
-      char e = Convert.ToChar(13);
-      StringBuilder s = new StringBuilder() ;
+      char enter = Convert.ToChar(13);
+      StringBuilder keyAction = new StringBuilder() ;
 
       if (_ShowConfirmDialog) {
-        s.Append("    try {");
-        s.Append(e);
-        s.Append("      document.all['<CONTROLNAME>'].focus();");
-        s.Append(e); 
-        s.Append("    } catch (e) {return; };");
-        s.Append(e);
-        s.Append("    if (NDSConfirmButton('<MESSAGE>', <CHECKVALIDATORS>, '<DEFAULTBUTTON>', '<DISPLAYMODE>') == true) ");
-        s.Append(e);
-        s.Append("      document.all['<CONTROLNAME>'].click();");
+        keyAction.Append("    try {");
+        keyAction.Append(enter);
+        keyAction.Append("      document.all['<CONTROLNAME>'].focus();");
+        keyAction.Append(enter); 
+        keyAction.Append("    } catch (e) {return; };");
+        keyAction.Append(enter);
+        keyAction.Append("    if (NDSConfirmButton('<MESSAGE>', <CHECKVALIDATORS>, '<DEFAULTBUTTON>', '<DISPLAYMODE>') == true) ");
+        keyAction.Append(enter);
+        keyAction.Append("      document.all['<CONTROLNAME>'].click();");
       } else {
-        s.Append("    try {");
-        s.Append(e);
-        s.Append("      document.all['<CONTROLNAME>'].focus(); ");
-        s.Append(e);
-        s.Append("    } catch (e) {return; };");
-        s.Append(e);
-        s.Append("    NDSTimerId = setInterval(\"NDS<CONTROLNAME>DoClick();\",3)");
-        s.Append(e);
+        keyAction.Append("    try {");
+        keyAction.Append(enter);
+        keyAction.Append("      document.all['<CONTROLNAME>'].focus(); ");
+        keyAction.Append(enter);
+        keyAction.Append("    } catch (e) {return; };");
+        keyAction.Append(enter);
+        keyAction.Append("    NDSTimerId = setInterval(\"NDS<CONTROLNAME>DoClick();\",3)");
+        keyAction.Append(enter);
       }
-      s.Replace("<CONTROLNAME>", ClientID);
-      s.Replace("<MESSAGE>", System.Web.HttpUtility.JavaScriptStringEncode(_Message));
-      s.Replace("<CHECKVALIDATORS>", _CheckValidators.ToString().ToLower());
-      s.Replace("<DEFAULTBUTTON>", Convert.ToInt32(_DefaultSelectedButton).ToString());
-      s.Replace("<DISPLAYMODE>", Convert.ToInt32(_DialogDisplayStyle).ToString());
+      keyAction.Replace("<CONTROLNAME>", ClientID);
+      keyAction.Replace("<MESSAGE>", System.Web.HttpUtility.JavaScriptStringEncode(_Message));
+      keyAction.Replace("<CHECKVALIDATORS>", _CheckValidators.ToString().ToLower());
+      keyAction.Replace("<DEFAULTBUTTON>", Convert.ToInt32(_DefaultSelectedButton).ToString());
+      keyAction.Replace("<DISPLAYMODE>", Convert.ToInt32(_DialogDisplayStyle).ToString());
 
-      StringBuilder t = new StringBuilder();
-      t.Append(e);
-      t.Append("<script type=\"text/javascript\" language=\"javascript\"> ");
-      t.Append(e);
-      t.Append("var NDSTimerId; ");
-      t.Append(e);
-      t.Append("var NDSButtonKeyEnabled = true; ");
-      t.Append(e);
-      t.Append("function NDS<CONTROLNAME>DoClick () { ");
-      t.Append(e);
-      t.Append("  clearInterval(NDSTimerId);");
-      t.Append(e);
-      t.Append("  document.all['<CONTROLNAME>'].click();");
-      t.Append(e);
-      t.Append("} ");
-      t.Append(e); 
-      t.Append(e);
-      t.Append("function NDSKeys<CONTROLNAME>() {");
-      t.Append(e);
-      t.Append("  if (!NDSButtonKeyEnabled) return;");
-      t.Append(e);
-      t.Append("  if (event.keyCode == <KEYCODE>) {");
-      t.Append(e);
-      t.Append("    event.returnValue=false;");
-      t.Append(e);
-      t.Append(s.ToString());
-      t.Append("  }");
-      t.Append(e);
-      t.Append("}");
-      t.Append(e);
-      t.Append("document.attachEvent('onkeydown', NDSKeys<CONTROLNAME>);");
-      t.Append(e);
-      t.Append("</script>");
-      t.Append(e);
-      t.Replace("<CONTROLNAME>", ClientID);
-      t.Replace("<KEYCODE>", AccessKeyCode.ToString().Trim());
-      return t.ToString();
+      StringBuilder script = new StringBuilder();
+      script.Append(enter);
+      script.Append("<script type=\"text/javascript\" language=\"javascript\"> ");
+      script.Append(enter);
+      script.Append("var NDSTimerId; ");
+      script.Append(enter);
+      script.Append("var NDSButtonKeyEnabled = true; ");
+      script.Append(enter);
+      script.Append("function NDS<CONTROLNAME>DoClick () { ");
+      script.Append(enter);
+      script.Append("  clearInterval(NDSTimerId);");
+      script.Append(enter);
+      script.Append("  document.all['<CONTROLNAME>'].click();");
+      script.Append(enter);
+      script.Append("} ");
+      script.Append(enter); 
+      script.Append(enter);
+      script.Append("function NDSKeys<CONTROLNAME>() {");
+      script.Append(enter);
+      script.Append("  if (!NDSButtonKeyEnabled) return;");
+      script.Append(enter);
+      script.Append("  if (event.keyCode == <KEYCODE>) {");
+      script.Append(enter);
+      script.Append("    event.returnValue=false;");
+      script.Append(enter);
+      script.Append(keyAction.ToString());
+      script.Append("  }");
+      script.Append(enter);
+      script.Append("}");
+      script.Append(enter);
+      script.Append("document.attachEvent('onkeydown', NDSKeys<CONTROLNAME>);");
+      script.Append(enter);
+      script.Append("</script>");
+      script.Append(enter);
+      script.Replace("<CONTROLNAME>", ClientID);
+      script.Replace("<KEYCODE>", AccessKeyCode.ToString().Trim());
+      return script.ToString();
     }
 
     protected override void Render(HtmlTextWriter writer) {

@@ -624,20 +624,18 @@ namespace Cooperator.Framework.Web.Controls
                 return;
             }
 
+            string[] TextBuffer = eventArgument.Split('&');
             // The value of the item to search.
-            string ItemToSearch = eventArgument;
+            string ItemToSearch = TextBuffer[0].Remove(0, 13);
             // The text to search.
-            string TextToSearch;
-            string[] TextBuffer = ItemToSearch.Split('&');
-            ItemToSearch = TextBuffer[0].Remove(0, 13);
-            TextToSearch = TextBuffer[1].Remove(0, 13);
+            string TextToSearch = TextBuffer[1].Remove(0, 13);
 
             RaiseCallBackQueryAndPrepareComboContent(ItemToSearch, TextToSearch);
         }
 
         private void RaiseCallBackQueryAndPrepareComboContent(string itemToSearch, string textToSearch)
         {
-            bool canRaiseCallBackQueryEvent = false;
+            bool hasItemsToShow = false;
             int ResultsCount = 0;
             StringBuilder TextToInyect = new StringBuilder();
 
@@ -651,7 +649,7 @@ namespace Cooperator.Framework.Web.Controls
 
                 if (ResultsCount > 0 && ResultsCount <= _MaxRecords)
                 {
-                    canRaiseCallBackQueryEvent = true;
+                    hasItemsToShow = true;
 
                     TextToInyect.Append("<?xml version=\"1.0\" encoding=\"utf-8\" ?>");
                     TextToInyect.AppendFormat("<select id=\"{0}Choice\" onchange=\"ComboCtrlUpdater('{0}', true)\" class=\"{1}\" {2} tabindex=\"{3}\">",
@@ -677,7 +675,7 @@ namespace Cooperator.Framework.Web.Controls
             }
 
 
-            if (canRaiseCallBackQueryEvent)
+            if (hasItemsToShow)
             {
                 ComboContent = TextToInyect.ToString();
             }

@@ -26,9 +26,7 @@ namespace Cooperator.Framework.Web.Controls {
         throw new NotValidControlToValidateException(string.Format(ExceptionMessageConst, ID));
       }
 
-      string ControlInputValue = "";
-
-      ControlInputValue = GetControlValidationValue(this.ControlToValidate);
+      string ControlInputValue = GetControlValidationValue(this.ControlToValidate);
       if (AllowNull && string.IsNullOrEmpty(ControlInputValue))
         return true;
 
@@ -41,8 +39,8 @@ namespace Cooperator.Framework.Web.Controls {
 
     private static bool DateValidate (string YYYY, string MM, string DD) {
       try {
-        DateTime LDateNac = DateTime.Parse(YYYY + "-" + MM + "-" + DD);
-        if ((LDateNac.Day != Convert.ToInt32(DD)) | (LDateNac.Month != Convert.ToInt32(MM)))
+        DateTime date = DateTime.Parse(YYYY + "-" + MM + "-" + DD);
+        if ((date.Day != Convert.ToInt32(DD)) | (date.Month != Convert.ToInt32(MM)))
           return false;
         else
           return true;

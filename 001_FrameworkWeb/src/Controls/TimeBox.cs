@@ -89,28 +89,26 @@ namespace Cooperator.Framework.Web.Controls
         
         try {
 
-        string Time;
         string hour;
         string min;
         string sec;
-        Time = Text;
-        StringBuilder c = new StringBuilder(Text);
-        c.Append(":00");
-        c.Replace("am", "");
-        c.Replace("AM", "");
-        c.Replace("Am", "");
-        c.Replace("aM", "");
-        c.Replace("pm", "");
-        c.Replace("PM", "");
-        c.Replace("Pm", "");
-        c.Replace("pM", "");
-        hour = c.ToString().Substring(0, 2);
-        min = c.ToString().Substring(3, 2);
-        sec = c.ToString().Substring(6, 2);
-        if ((Time.ToLower().IndexOf("am") != -1) && (hour == "12"))
+        StringBuilder clock = new StringBuilder(Text);
+        clock.Append(":00");
+        clock.Replace("am", "");
+        clock.Replace("AM", "");
+        clock.Replace("Am", "");
+        clock.Replace("aM", "");
+        clock.Replace("pm", "");
+        clock.Replace("PM", "");
+        clock.Replace("Pm", "");
+        clock.Replace("pM", "");
+        hour = clock.ToString().Substring(0, 2);
+        min = clock.ToString().Substring(3, 2);
+        sec = clock.ToString().Substring(6, 2);
+        if ((Text.ToLower().IndexOf("am") != -1) && (hour == "12"))
           hour = "00";
 
-        if (Time.ToLower().IndexOf("pm") != -1) {
+        if (Text.ToLower().IndexOf("pm") != -1) {
           hour = (Convert.ToInt32(hour) + 12).ToString().Substring(0, 2);
           if (hour == "24")
             hour = "12";
@@ -136,30 +134,30 @@ namespace Cooperator.Framework.Web.Controls
       
         }
 
-        int HoraNac = value.Hour;
-        int MinNac = value.Minute;
-        int SegNac = value.Second;
+        int hours = value.Hour;
+        int minutes = value.Minute;
+        int seconds = value.Second;
         string ampm = string.Empty;
 
         if (_TimeFormat == Time.AmPm) {
-          if (HoraNac >= 12)
+          if (hours >= 12)
             ampm = "pm";
           else
             ampm = "am";
-          if (HoraNac > 12)
-            HoraNac -= 12;
+          if (hours > 12)
+            hours -= 12;
 
-          if (HoraNac == 0){
-            HoraNac = 12;
+          if (hours == 0){
+            hours = 12;
             ampm = "am";
           }
         }
 
-        string hour = "00" + HoraNac.ToString();
+        string hour = "00" + hours.ToString();
         hour  = hour.Substring(hour.Length-2);
-        string min  = "00" + MinNac.ToString();
+        string min  = "00" + minutes.ToString();
         min = min.Substring(min.Length-2);
-        string sec = "00" + SegNac.ToString();
+        string sec = "00" + seconds.ToString();
         sec = sec.Substring(sec.Length-2);
         if (_ShowSeconds)
           base.Text = hour + ":" + min + ":" + sec + ampm;
@@ -179,12 +177,12 @@ namespace Cooperator.Framework.Web.Controls
       Attributes.Add("Mode", _TimeFormat.ToString().ToLower());
       Attributes.Add("ShowSeconds", _ShowSeconds.ToString().ToLower());
 
-      bool AmPmMode = (_TimeFormat == Time.Military);
+      bool MilitaryMode = _TimeFormat == Time.Military;
 
       Attributes.Add("onkeypress", "NDSTimeBoxFilter();");
       Attributes.Add("onblur", "NDSTimeBoxFormatter('" + 
         this.ClientID + "', " + AllowNull.ToString().ToLower() + ", " +
-        AmPmMode.ToString().ToLower() + ", " + _ShowSeconds.ToString().ToLower() + ");");
+        MilitaryMode.ToString().ToLower() + ", " + _ShowSeconds.ToString().ToLower() + ");");
       base.Render(writer);
     }
   }

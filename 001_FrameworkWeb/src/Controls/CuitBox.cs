@@ -1,6 +1,0 @@
-namespace Cooperator.Framework.Web.Controls
-{
-    public class CuitBox : BaseControlBox
-    {
-    }
-}
