@@ -36,10 +36,8 @@ namespace EvdaTo
                 DataTable dtPermisosmenu = CALMEVIASeguridad.Consultar_Permisos_Menu(this.CBoxUsuarios.SelectedValue.ToString());
                 for (int i = 0; i < this.GrvPermisosmenu.Rows.Count; i++)
                 {
-                    System.Web.UI.WebControls.CheckBox chkPermisomenu = new System.Web.UI.WebControls.CheckBox();
-                    chkPermisomenu = (System.Web.UI.WebControls.CheckBox)this.GrvPermisosmenu.Rows[i].Cells[2].FindControl("CheckBox2");
-                    DropDownList ddlRoldelmenu = new DropDownList();
-                    ddlRoldelmenu = (DropDownList)this.GrvPermisosmenu.Rows[i].Cells[3].FindControl("Rol");
+                    System.Web.UI.WebControls.CheckBox chkPermisomenu = (System.Web.UI.WebControls.CheckBox)this.GrvPermisosmenu.Rows[i].Cells[2].FindControl("CheckBox2");
+                    DropDownList ddlRoldelmenu = (DropDownList)this.GrvPermisosmenu.Rows[i].Cells[3].FindControl("Rol");
                     if (bool.Parse(dtPermisosmenu.Rows[i]["Activarmenu"].ToString()) != chkPermisomenu.Checked)
                     {
                         if (chkPermisomenu.Checked)

@@ -20,11 +20,11 @@ namespace EvdaTo
             if (IsPostBack)
             {
                 // El usuario y el perfil de los comandos son los de la sesión, no los de los campos ocultos enviados.
-                string Mensaje = "", perfil2 = "1004";
+                string Mensaje = "", idMenu = "1004";
                 Usuario = (CALMEVIAUsuario)Session["Usuario"];
                 if (Usuario == null) Response.Redirect("~/Login.aspx");
                 HiddenField1.Value = Usuario.NombreUsuario;
-                CALMEVIASeguridad.busca_perfil(Usuario.NombreUsuario, ref perfil, ref Mensaje, ref perfil2);
+                CALMEVIASeguridad.busca_perfil(Usuario.NombreUsuario, ref perfil, ref Mensaje, ref idMenu);
                 HiddenField2.Value = perfil;
             }
             if (!IsPostBack)
@@ -84,10 +84,10 @@ namespace EvdaTo
 
             string validacion = "";
             string Mensaje = "";
-            string perfil2 = "1004";
+            string idMenu = "1004";
             CALMEVIAUsuario usuario_direccionador = (CALMEVIAUsuario)Session["Usuario"];
 
-            CALMEVIASeguridad.busca_perfil(usuario_direccionador.NombreUsuario, ref perfil, ref Mensaje, ref perfil2);
+            CALMEVIASeguridad.busca_perfil(usuario_direccionador.NombreUsuario, ref perfil, ref Mensaje, ref idMenu);
             HiddenField2.Value = perfil;
             if (Mensaje == "")
             {
@@ -127,11 +127,11 @@ namespace EvdaTo
                 string value = e.CommandArgument.ToString();
                 string ticket = txbticket.Text;
 
-                string valorbd = "";
-                string regional = "";
-                string sucursal = "";
-                string sucursalbd = "";
-                string idAcpactuacioncheck = "";
+                string sucursalUsuario = "";
+                string regionalUsuario = "";
+                string error = "";
+                string sucursalActuacion = "";
+                string regionalActuacion = "";
                 string perfil = HiddenField2.Value;
 
                 if (e.CommandName == "Editar")
@@ -141,7 +141,7 @@ namespace EvdaTo
 
                     CALMEVIAUsuario usuario_direccionador = (CALMEVIAUsuario)Session["Usuario"];
 
-                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref regional, ref sucursalbd, ref idAcpactuacioncheck, ref sucursal);
+                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref sucursalUsuario, ref regionalUsuario, ref sucursalActuacion, ref regionalActuacion, ref error);
 
 
                     if (perfil == "1000")
@@ -151,7 +151,7 @@ namespace EvdaTo
                     }
                         if (perfil == "1001")
                         {
-                            if (regional == idAcpactuacioncheck)
+                            if (regionalUsuario == regionalActuacion)
                             {
                                 SqlDataSourceAct.InsertParameters.Add("@idacpactuacion", value);
                                 Server.Transfer("~/WebDirectorio/DetalleActuacion.aspx" + "?IdAcpActuacion=" + e.CommandArgument.ToString() + "&Ticket=" + txbticket.Text);
@@ -163,7 +163,7 @@ namespace EvdaTo
                         }
                             if (perfil == "1002")
                             {
-                                if(valorbd == sucursalbd)
+                                if(sucursalUsuario == sucursalActuacion)
                                 {
                                     SqlDataSourceAct.InsertParameters.Add("@idacpactuacion", value);
                                     Server.Transfer("~/WebDirectorio/DetalleActuacion.aspx" + "?IdAcpActuacion=" + e.CommandArgument.ToString() + "&Ticket=" + txbticket.Text);
@@ -179,7 +179,7 @@ namespace EvdaTo
                 {
                     perfil = HiddenField2.Value;
 
-                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref valorbd, ref regional, ref sucursalbd, ref idAcpactuacioncheck, ref sucursal);
+                    CALMEVIAOperacionesActuaciones.validar_sucursales(long.Parse(e.CommandArgument.ToString()), HiddenField1.Value.ToString(), ref sucursalUsuario, ref regionalUsuario, ref sucursalActuacion, ref regionalActuacion, ref error);
 
                     if (perfil == "1000")
                     {
@@ -197,7 +197,7 @@ namespace EvdaTo
                     }
                     if (perfil == "1001")
                     {
-                        if (regional == idAcpactuacioncheck)
+                        if (regionalUsuario == regionalActuacion)
                         {
                             try
                             {
@@ -217,7 +217,7 @@ namespace EvdaTo
                     }
                     if (perfil == "1002")
                     {
-                        if (valorbd == sucursalbd)
+                        if (sucursalUsuario == sucursalActuacion)
                         {
                             try
                             {

@@ -10,8 +10,6 @@ namespace EvdaTo
 {
     public partial class CargueActuaciones : System.Web.UI.Page
     {
-        long idAcpTipoActuacion = 0;
-        long IdAcpPlantilla = 0;
       
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -31,7 +31,7 @@ namespace EvdaTo.Tests
                     "@caso", long.Parse(id) * 100 + caso, "@id", id, "@a", "A" + id + caso, "@b", "B" + id + caso);
             web.Abrir(Pagina);
             web.EnviarArchivo(P + "Subir_Archivo_Plano1$dulSubirArchivo", "basedatosCalmevia.mdb", Encoding.ASCII.GetBytes("Standard Jet DB"),
-                P + "Subir_Archivo_Plano1$lbSelectionMode1", "Marzo", P + "Subir_Archivo_Plano1$lbSelectionMode2", "2014",
+                P + "Subir_Archivo_Plano1$CBoxMes", "Marzo", P + "Subir_Archivo_Plano1$CBoxAnno", "2014",
                 P + "Subir_Archivo_Plano1$btnProcesarArchivo", "Procesar el archivo");
             return web;
         }

@@ -14,7 +14,6 @@ namespace EvdaTo.CALMEVIAControles
     public class CambioFechapeticion : System.Web.UI.Page
     {
         CALMEVIAUsuario usuario;
-        CALMEVIAPeticion _objPeticion;
 
         protected Panel PnInicio;
         protected Cooperator.Framework.Web.Controls.TextBox TxtNumPeticion;

@@ -93,8 +93,6 @@ namespace EvdaTo.CALMEVIAControles
 
         CALMEVIAUsuario usuario;
 
-        private CALMEVIAPeticion _objPeticion;
-
         public CALMEVIAPeticion objPeticion1;
 
         public CALMEVIAPeticion objPeticion2;
@@ -219,14 +217,14 @@ namespace EvdaTo.CALMEVIAControles
                 try
                 {
                     // instancia de la peticion y muestro datos
-                    string typeDoc = TxtNumDocumento.Text.Trim();
-                    string idTyprdoc = LstTipoDoc.SelectedItem.Text.Trim();
-                    string typeDoc2 = TxtNumDocumento2.Text.Trim();
-                    string idTyprdoc2 = LstTipoDoc2.SelectedItem.Text.Trim();
+                    string numDocumento = TxtNumDocumento.Text.Trim();
+                    string tipoDocumento = LstTipoDoc.SelectedItem.Text.Trim();
+                    string numDocumento2 = TxtNumDocumento2.Text.Trim();
+                    string tipoDocumento2 = LstTipoDoc2.SelectedItem.Text.Trim();
                     
-                    objPeticion1 = CALMEVIAPeticionDAO.buscarbeneficiario(idTyprdoc, typeDoc);
+                    objPeticion1 = CALMEVIAPeticionDAO.buscarbeneficiario(tipoDocumento, numDocumento);
                     objPeticion1._Permanece = true;
-                    objPeticion2 = CALMEVIAPeticionDAO.buscarbeneficiario(idTyprdoc2, typeDoc2);
+                    objPeticion2 = CALMEVIAPeticionDAO.buscarbeneficiario(tipoDocumento2, numDocumento2);
                     objPeticion2._Permanece = false;
 
                     Session.Add("objPeticion1", objPeticion1);
@@ -324,21 +322,21 @@ namespace EvdaTo.CALMEVIAControles
         protected void Button2_Click1(object sender, EventArgs e)
         {
             //se consulta perfil
-            string cuenta = "";
-            string name = "";
-            string descrip = "1003";
-            JalmeRen.CALMEVIASeguridad.busca_perfil(Usuario.ToString(), ref cuenta, ref name, ref descrip);
+            string perfil = "";
+            string error = "";
+            string idMenu = "1003";
+            JalmeRen.CALMEVIASeguridad.busca_perfil(Usuario.ToString(), ref perfil, ref error, ref idMenu);
 
             string respuesta = "";
             try
             {
-                switch (cuenta)
+                switch (perfil)
                 {
                     case "1000":
                         ///personal nivel central
                         //Se llama el metodo para unificar el beneficiario
 
-                        CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario,objPeticion1 ,objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
+                        CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario,objPeticion1 ,objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, perfil);
                         MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         
                         break;
@@ -349,7 +347,7 @@ namespace EvdaTo.CALMEVIAControles
                         if (TxtRegionalBen.Text == Usuario1.Regional && TxtRegionalBen2.Text == Usuario1.Regional)
                         {                     
                             //Se llama el metodo para unificar el beneficiario
-                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
+                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, perfil);
                             MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         }
                         else
@@ -362,7 +360,7 @@ namespace EvdaTo.CALMEVIAControles
                         if (TxtSucursalBen.Text == Usuario1.CentroZonal && TxtSucursalBen2.Text == Usuario1.CentroZonal)
                         {
                             //Se llama el metodo para unificar el beneficiario
-                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, cuenta);
+                            CALMEVIAPeticionDAO.UnificarBenDuplicados(Usuario1.IdGenUsuario, objPeticion1, objPeticion2, CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion1.IdBeneficiario), CALMEVIAPeticionDAO.buscarPeticionesBen(objPeticion2.IdBeneficiario), ref respuesta, perfil);
                             MsgBox1.ShowAlert(respuesta, "Resultado unificación Beneficiarios", AlertOption.Ok, AlertType.Warning);
                         }
                         else

@@ -48,8 +48,8 @@ namespace MelriZo
         {
 
             string _Perfil="";
-            string perfil1 = "";
-            string Perfil2 = "1003";
+            string error = "";
+            string idMenu = "1003";
             string _CodigoCaso="";
             string _QuienSolicita ="";
             CALMEVIAUsuario _Usuario = (CALMEVIAUsuario)Session["Usuario"];
@@ -59,7 +59,7 @@ namespace MelriZo
                 return;
             }
 
-            CALMEVIASeguridad.busca_perfil(_Usuario.NombreUsuario, ref _Perfil, ref perfil1, ref Perfil2);
+            CALMEVIASeguridad.busca_perfil(_Usuario.NombreUsuario, ref _Perfil, ref error, ref idMenu);
 
 
             string Sp_Salida = " ";

@@ -64,7 +64,6 @@ namespace EvdaTo.WebDirectorio
 
                             string key;
                             string value;
-                            Microsoft.Reporting.WebForms.ReportParameter objprmt;
 
                             for (int j = 0; j <= Request.QueryString.Keys.Count - 1; j++)
                             {
@@ -72,8 +71,7 @@ namespace EvdaTo.WebDirectorio
                                 value = Request.QueryString[key];
                                 if (key != "ItemPath")
                                 {
-                                    objprmt = new Microsoft.Reporting.WebForms.ReportParameter(key, value);
-                                    prm[i] = objprmt;
+                                    prm[i] = new Microsoft.Reporting.WebForms.ReportParameter(key, value);
                                     i += 1;
                                 }
                             }

@@ -28,7 +28,7 @@ namespace EvdaTo.WebDirectorio
                     
                 }
                 else {
-                    ASPxGrvUnidades.DataSource = (DataTable)Session["UDSLB"];
+                    ASPxGrvUnidades.DataSource = Session["UDSLB"];
                     ASPxGrvUnidades.KeyFieldName = "ID_CALMEVIA_CUP_UNIDADSERVICIO";
                     ASPxGrvUnidades.DataBind();
                 }
@@ -44,11 +44,8 @@ namespace EvdaTo.WebDirectorio
         }
         public static CALMEVIAOperacionesBen_SIMvsLB CompararbenxSucursal(string UDSLB,string sucu )
         {
-            System.Data.DataTable dtL;
-            dtL = new DataTable();
-            dtL = JalmeRen.CALMEVIAOperacionesBen_SIMvsLBDAO.buscarBeneficiariosLineabase(UDSLB, sucu);
-            CALMEVIAOperacionesBen_SIMvsLB obj;
-            obj = new CALMEVIAOperacionesBen_SIMvsLB();
+            DataTable dtL = JalmeRen.CALMEVIAOperacionesBen_SIMvsLBDAO.buscarBeneficiariosLineabase(UDSLB, sucu);
+            CALMEVIAOperacionesBen_SIMvsLB obj = new CALMEVIAOperacionesBen_SIMvsLB();
             CALMEVIAOperacionesBen_SIMvsLBDAO.ComparaBen_SIMvsLB(dtL, ref obj);
             return obj;
         }
@@ -64,7 +61,7 @@ namespace EvdaTo.WebDirectorio
         }
         protected void ASPxGrvUnidades_PageIndexChanged(object sender, EventArgs e)
         {
-            ASPxGrvUnidades.DataSource = (DataTable)Session["UDSLB"];
+            ASPxGrvUnidades.DataSource = Session["UDSLB"];
             ASPxGrvUnidades.KeyFieldName = "ID_CALMEVIA_CUP_UNIDADSERVICIO";
             ASPxGrvUnidades.DataBind();
         }
@@ -110,9 +107,7 @@ namespace EvdaTo.WebDirectorio
         }
         protected void CargarGrvunidades(string Codsucursal ,string regional)
         {
-            DataTable dt;
-            dt = new DataTable();
-            dt = CALMEVIAOperacionesBen_SIMvsLBDAO.ConsultarUnidades(regional,Codsucursal);
+            DataTable dt = CALMEVIAOperacionesBen_SIMvsLBDAO.ConsultarUnidades(regional,Codsucursal);
             dt.Columns.Add("TotalbenLB");
             dt.Columns.Add("TotalSIMNT");
             dt.Columns.Add("TotalSIMN");
@@ -120,8 +115,7 @@ namespace EvdaTo.WebDirectorio
             dt.Columns.Add("TotalNoSIM");
             dt.Columns.Add("TotalConciliados");
             foreach (DataRow row in dt.Rows){
-               CALMEVIAOperacionesBen_SIMvsLB obj;
-                obj = CompararbenxSucursal(row["ID_CALMEVIA_CUP_UNIDADSERVICIO"].ToString() ,Codsucursal);
+                CALMEVIAOperacionesBen_SIMvsLB obj = CompararbenxSucursal(row["ID_CALMEVIA_CUP_UNIDADSERVICIO"].ToString() ,Codsucursal);
                 row["TotalbenLB"] = obj.TotalbenLB.ToString();
                 row["TotalSIMNT"] = obj.Totalbenencontrados.ToString();
                 row["TotalSIMN"] = obj.TotalbenencontradosN.ToString();
@@ -135,7 +129,7 @@ namespace EvdaTo.WebDirectorio
                 Session.Add(row["ID_CALMEVIA_CUP_UNIDADSERVICIO"].ToString() + "Conciliados", obj.DTTotalConciliados);
             }
             Session.Add("UDSLB", dt);
-            ASPxGrvUnidades.DataSource = (DataTable)Session["UDSLB"];
+            ASPxGrvUnidades.DataSource = Session["UDSLB"];
             ASPxGrvUnidades.KeyFieldName = "ID_CALMEVIA_CUP_UNIDADSERVICIO";
             ASPxGrvUnidades.DataBind();
             Act_Inact_BotonesGrid();
@@ -253,7 +247,7 @@ namespace EvdaTo.WebDirectorio
             
             foreach (DataRow row in listaben.Rows)
             {
-                if (row["ID_CALMEVIA_CUP_GENPERSONA"].ToString()==idgenpersona.ToString()){
+                if (row["ID_CALMEVIA_CUP_GENPERSONA"].ToString()==idgenpersona){
                     switch (Session["Tipo"].ToString())
                     {
                         case "1":
@@ -332,8 +326,8 @@ namespace EvdaTo.WebDirectorio
                 {
                     DataView dv = (DataView)SqlDataSource3.Select(new System.Web.UI.DataSourceSelectArguments());
                     DataTable dt = dv.Table;
-                    string iPeticron = ASPxComboBox2.Value.ToString();
-                    int Resp = CALMEVIAOperacionesBen_SIMvsLBDAO.ActualizarBenSIM(iPeticron, (DataRow)dt.Rows[0]);
+                    string idgenpersonaLB = ASPxComboBox2.Value.ToString();
+                    int Resp = CALMEVIAOperacionesBen_SIMvsLBDAO.ActualizarBenSIM(idgenpersonaLB, dt.Rows[0]);
                     if (Resp == 1)
                     {
                         Session.Add("Recargar", true);

@@ -186,9 +186,8 @@ namespace EvdaTo.WebDirectorio
         {
             if (ASPxComboBox2.Value != null && ASPxComboBox2.Value.ToString() != "")
             {
-                DataTable d = new DataTable();
                 DataView view = (DataView)SqlDataSource3.Select(new DataSourceSelectArguments());
-                d = view.Table;
+                DataTable d = view.Table;
 
                 string idgenpersonaLB = ASPxComboBox2.Value.ToString();
                 CALMEVIAOperacionesBen_SIMvsLBDAO.ActualizarBenSIM(idgenpersonaLB, d.Rows[0]);

@@ -10,7 +10,6 @@ namespace EvdaTo.WebDirectorio
 {
     public partial class GenerarBenSociofamiliar : System.Web.UI.Page
     {
-        private CALMEVIAUsuario usuario;
         public long IdBeneficiario
         {
             get { return (long) Session["Beneficiario"]; }
@@ -34,7 +33,6 @@ namespace EvdaTo.WebDirectorio
 
         #endregion
 
-        private CALMEVIAPeticion _objPeticion;
         
 
         protected void Page_Load(object sender, EventArgs e)
@@ -90,9 +88,9 @@ namespace EvdaTo.WebDirectorio
                 LstTipoDoc.DataTextField = "DESCRIPCION";
                 LstTipoDoc.DataValueField = "IDTIPDOC";
                 LstTipoDoc.DataBind();
-                var remove = new ListItem("Seleccione un Tipo de Documento", "999");
-                remove.Attributes.Add("class", "LbRtas");
-                LstTipoDoc.Items.Insert(0, remove);
+                var itemSelTipDoc = new ListItem("Seleccione un Tipo de Documento", "999");
+                itemSelTipDoc.Attributes.Add("class", "LbRtas");
+                LstTipoDoc.Items.Insert(0, itemSelTipDoc);
                 LstTipoDoc.SelectedValue = "999";
             }
             catch (Exception ex)

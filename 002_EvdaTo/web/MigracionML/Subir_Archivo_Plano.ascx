@@ -3,12 +3,12 @@
 <dxp:ASPxPanel ID="ASPxPanel1" runat="server">
     <dxrp:ASPxRoundPanel ID="ASPxRoundPanel1" runat="server" HeaderText="Cargue del archivo de Medicina Legal">
         <dxrp:ASPxRoundPanel ID="ASPxRoundPanel3" runat="server" HeaderText="Archivo del mes" Visible="false">
-            Mes: <dxe:ASPxComboBox ID="lbSelectionMode1" runat="server">
+            Mes: <dxe:ASPxComboBox ID="CBoxMes" runat="server">
                 <asp:ListItem>Enero</asp:ListItem><asp:ListItem>Febrero</asp:ListItem><asp:ListItem>Marzo</asp:ListItem><asp:ListItem>Abril</asp:ListItem>
                 <asp:ListItem>Mayo</asp:ListItem><asp:ListItem>Junio</asp:ListItem><asp:ListItem>Julio</asp:ListItem><asp:ListItem>Agosto</asp:ListItem>
                 <asp:ListItem>Septiembre</asp:ListItem><asp:ListItem>Octubre</asp:ListItem><asp:ListItem>Noviembre</asp:ListItem><asp:ListItem>Diciembre</asp:ListItem>
             </dxe:ASPxComboBox>
-            Año: <dxe:ASPxComboBox ID="lbSelectionMode2" runat="server">
+            Año: <dxe:ASPxComboBox ID="CBoxAnno" runat="server">
                 <asp:ListItem>2012</asp:ListItem><asp:ListItem>2013</asp:ListItem><asp:ListItem>2014</asp:ListItem><asp:ListItem>2015</asp:ListItem>
             </dxe:ASPxComboBox>
             Fecha: <dxe:ASPxLabel ID="ASPxLabel1" runat="server" />

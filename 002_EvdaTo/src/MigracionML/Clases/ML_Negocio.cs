@@ -29,7 +29,7 @@ namespace MigracionML.Clases
             parametros.Add(new SqlParameter("@Anno_Migracion", Anno_Migracion));
             parametros.Add(new SqlParameter("@Estado", estado));
 
-            DataTable dtAuxiliar = ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
+            ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
 
         }
 
@@ -51,7 +51,7 @@ namespace MigracionML.Clases
             parametros.Add(new SqlParameter("@Paso", Paso));
             parametros.Add(new SqlParameter("@Resultado", Resultado));
 
-            DataTable dtAuxiliar = ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
+            ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
 
         }
 
@@ -128,7 +128,7 @@ namespace MigracionML.Clases
             parametros.Add(new SqlParameter("@mes", mes));
             parametros.Add(new SqlParameter("@anno", anno));
 
-            DataTable dtAuxiliar = ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
+            ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
         }
 
         public static void Actualiza_Estado_Migracion(string Estado, string id_Migracion)
@@ -145,7 +145,7 @@ namespace MigracionML.Clases
             parametros.Add(new SqlParameter("@fecha_fin", DateTime.Now));
             parametros.Add(new SqlParameter("@id_Migracion", id_Migracion));
 
-            DataTable dtAuxiliar = ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
+            ML_AccesoDatos.EjecutarConsulta(sentenciaSql, parametros);
         }
 
         

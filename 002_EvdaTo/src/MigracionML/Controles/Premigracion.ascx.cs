@@ -16,7 +16,6 @@ namespace MigracionML.Controles
 {
     public partial class Premigracion : System.Web.UI.UserControl
     {
-        private static string error;
         System.DateTime fecha_actual;
         string fecha_ejecucion_paso;
 

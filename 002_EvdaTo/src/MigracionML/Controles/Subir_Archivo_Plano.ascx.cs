@@ -14,7 +14,6 @@ namespace MigracionML.Controles
     {
 
 
-        static string error;
         String mes = "";
         String anno = "";
         DateTimeOffset fecha_actual;
@@ -33,11 +32,11 @@ namespace MigracionML.Controles
                 grid.DataBind();
                 MigracionML.Clases.ML_Negocio.buscar_mes_anno_ejecutado(ref mes, ref anno, Session["Id_Migracion"].ToString());
 
-                lbSelectionMode1.Text = mes.ToString();
-                lbSelectionMode2.Text = anno.ToString();
+                CBoxMes.Text = mes.ToString();
+                CBoxAnno.Text = anno.ToString();
 
-                lbSelectionMode1.Enabled = false;
-                lbSelectionMode2.Enabled = false;
+                CBoxMes.Enabled = false;
+                CBoxAnno.Enabled = false;
 
                 MigracionML.Clases.ML_Negocio.buscar_fecha_ejecu_paso(ref fecha_ejecucion_paso, "2", Session["Id_Migracion"].ToString());
                 ASPxLabel1.Text = fecha_ejecucion_paso.ToString();
@@ -59,8 +58,8 @@ namespace MigracionML.Controles
         }
         protected void dulSubirArchivo_FileUploadComplete(object sender, FileUploadCompleteEventArgs e)
         {
-            lbSelectionMode1.Enabled = false;
-            lbSelectionMode2.Enabled = false;
+            CBoxMes.Enabled = false;
+            CBoxAnno.Enabled = false;
 
             string rutaOrigenMigracion = ConfigurationManager.AppSettings["RutaArchivoOrigenMigracion"];
 
@@ -73,18 +72,17 @@ namespace MigracionML.Controles
                 e.UploadedFile.SaveAs(nuevoArchivo);
                 
             }
-            lbSelectionMode1.Enabled = false;
-            lbSelectionMode2.Enabled = false;
+            CBoxMes.Enabled = false;
+            CBoxAnno.Enabled = false;
         }
 
        
 
         protected void btnProcesarArchivo_Click(object sender, EventArgs e)
         {
-            string path = HttpContext.Current.Server.MapPath("~") + "\\";
             string fecha = ASPxLabel1.Text;
-            string mes = lbSelectionMode1.SelectedItem.ToString();
-            string annio = lbSelectionMode2.SelectedItem.ToString();
+            string mes = CBoxMes.SelectedItem.ToString();
+            string annio = CBoxAnno.SelectedItem.ToString();
             string estado = "En proceso";
 
 
@@ -130,8 +128,8 @@ namespace MigracionML.Controles
                         //deshabilitar
                         dulSubirArchivo.Enabled = false;
                         btnProcesarArchivo.Enabled = false;
-                        lbSelectionMode1.Enabled = false;
-                        lbSelectionMode2.Enabled = false;
+                        CBoxMes.Enabled = false;
+                        CBoxAnno.Enabled = false;
                         //aumenta el paso a ejecutar
                         Session["paso_ejecutado"] = "2";
                     }

@@ -6,8 +6,8 @@ namespace MigracionML.Controles
         protected global::DevExpress.Web.ASPxPanel.ASPxPanel ASPxPanel1;
         protected global::DevExpress.Web.ASPxRoundPanel.ASPxRoundPanel ASPxRoundPanel1;
         protected global::DevExpress.Web.ASPxRoundPanel.ASPxRoundPanel ASPxRoundPanel3;
-        protected global::DevExpress.Web.ASPxEditors.ASPxComboBox lbSelectionMode1;
-        protected global::DevExpress.Web.ASPxEditors.ASPxComboBox lbSelectionMode2;
+        protected global::DevExpress.Web.ASPxEditors.ASPxComboBox CBoxMes;
+        protected global::DevExpress.Web.ASPxEditors.ASPxComboBox CBoxAnno;
         protected global::DevExpress.Web.ASPxEditors.ASPxLabel ASPxLabel1;
         protected global::DevExpress.Web.ASPxUploadControl.ASPxUploadControl dulSubirArchivo;
         protected global::DevExpress.Web.ASPxEditors.ASPxButton btnProcesarArchivo;
