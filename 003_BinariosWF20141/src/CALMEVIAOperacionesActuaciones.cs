@@ -267,14 +267,14 @@ namespace JalmeRen
             }
         }
         
-        public static Int64 CopiarAtributo(Int64 idAcpCarpeta, DataTable dtTributo, Int64 idAcpPlantilla)
+        public static Int64 CopiarAtributo(Int64 idAcpCarpeta, DataTable dtAtributo, Int64 idAcpPlantilla)
         {
             string sentencia;
             Int64 RegistrosAfectados = 0;
             sentencia = "INSERT INTO AcpAtributo (fechaAuditoria, usuarioAuditoria, tipoAuditoria, idAcpAtributo, idAcpCarpeta, nombreAtributo, tipoDato, obligatorio, rangoInferior, rangoSuperior) " +
             "VALUES (GetDate(), @usuarioAuditoria, @tipoAuditoria, @idAcpAtributo, @idAcpCarpeta, @nombreAtributo, @tipoDato, @obligatorio, @rangoInferior, @rangoSuperior)";
             
-            foreach (DataRow drAtributo in dtTributo.Rows)
+            foreach (DataRow drAtributo in dtAtributo.Rows)
             {
                 Int64 idAcpAtributoNuevo = Asignaid("idAcpAtributo", "AcpAtributo");               
                                                 
@@ -304,7 +304,7 @@ namespace JalmeRen
                     throw new Exception("Error Copiando Atributo: " + drAtributo["nombreAtributo"].ToString());
                 }
             }
-            if (RegistrosAfectados == dtTributo.Rows.Count)
+            if (RegistrosAfectados == dtAtributo.Rows.Count)
                 return 1;
             else
                 return -1;
@@ -913,7 +913,7 @@ namespace JalmeRen
         {
             try
             {
-                DataTable dt = new DataTable();
+                DataTable dt;
                 string Command = "SELECT IdRol  FROM [AdminSIM].[dbo].[PermisosMenu] where CodigoUsuario = @Usuario and IdMenu = '1004'";
                 List<SqlParameter> parameter = new List<SqlParameter>();
                 parameter.Add(new SqlParameter("@Usuario", usu.ToString()));
@@ -933,7 +933,7 @@ namespace JalmeRen
         {
             try
             {
-                DataTable dt = new DataTable();
+                DataTable dt;
                 string Command = " SELECT   substring (GN_ARBOL.ARB_CODI,1,2) as regional, GenUsuario.ARB_SUCU as sucursal " +
                             " FROM         GenUsuario INNER JOIN " +
                             " GN_ARBOL ON GenUsuario.ARB_SUCU = GN_ARBOL.ARB_CONT " +
@@ -950,7 +950,7 @@ namespace JalmeRen
                     regional_usuario = dt.Rows[0][0].ToString();
                 }
 
-                DataTable dt1 = new DataTable();
+                DataTable dt1;
                  Command = " SELECT substring (GN_ARBOL.ARB_CODI,1,2),  AcpActuacion.ARB_SUCU " +
                             " FROM         AcpActuacion INNER JOIN " +
                             " GN_ARBOL ON AcpActuacion.ARB_SUCU = GN_ARBOL.ARB_CONT " +
@@ -978,7 +978,7 @@ namespace JalmeRen
         {
             try
                 {
-                    DataTable dt = new DataTable();
+                    DataTable dt;
                     string Command = "SELECT     AcpActuacion.usuarioAuditoria FROM         BenCaso INNER JOIN " +
                                     "AcpActuacion ON BenCaso.idBenCaso = AcpActuacion.idBenCaso INNER JOIN " +
                                     "AcpTipoActuacion ON AcpActuacion.idAcpTipoActuacion = AcpTipoActuacion.idAcpTipoActuacion WHERE     ((AcpTipoActuacion.codigoTipoActuacion = 'AAC-005') AND (BenCaso.codigocaso = @codigoCaso))";
@@ -1022,7 +1022,7 @@ namespace JalmeRen
         {
             try 
             {
-                DataTable dt = new DataTable();
+                DataTable dt;
 
                 string Command = "SELECT     AcpActuacion.usuarioAuditoria FROM         BenCaso INNER JOIN " +
                                       "AcpActuacion ON BenCaso.idBenCaso = AcpActuacion.idBenCaso INNER JOIN " +

@@ -11,8 +11,7 @@ namespace JalmeRen
 
         public static long Busca_pasos_Migracion(String id_migracion)
         {
-            string PregMIGR = "";
-            PregMIGR = "select MAX(Paso) from dbo.Ml_Pasos_Ejecutados where Id_Migracion_ML = @id_migracion " +
+            string PregMIGR = "select MAX(Paso) from dbo.Ml_Pasos_Ejecutados where Id_Migracion_ML = @id_migracion " +
                        "and resultado = 'ok'";
             List<SqlParameter> ListaParametrosPasos = new List<SqlParameter>();
             ListaParametrosPasos.Add(new SqlParameter("@id_migracion", (object)id_migracion ?? DBNull.Value));

@@ -33,7 +33,7 @@ namespace JalmeRen
         public static DataTable ObtenerTiposDocumentoBen()
         {
             DataTable _dt=ObtenerTiposDocumento();
-            string cosntantesDB2 = System.Configuration.ConfigurationManager.AppSettings["DocsBen"];
+            string tiposDocBen = System.Configuration.ConfigurationManager.AppSettings["DocsBen"];
             DataTable _dtValue = new DataTable();
             _dtValue.Columns.Add("IDTIPDOC", typeof(Int64));
             _dtValue.Columns.Add("DESCRIPCION", typeof(string));
@@ -41,7 +41,7 @@ namespace JalmeRen
             foreach (DataRow fila in _dt.Rows)
 	        {
                 tipoDoc = Convert.ToString(fila["Tipo"]).Trim();
-                if (cosntantesDB2.Split(',').Contains(tipoDoc))
+                if (tiposDocBen.Split(',').Contains(tipoDoc))
                 {
                     _dtValue.Rows.Add(fila[0], fila["Tipo"]);
                 }

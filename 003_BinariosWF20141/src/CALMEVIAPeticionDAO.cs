@@ -56,7 +56,6 @@ public static int ActualizaProfRegpet(long idproprofesional, long idbencaso, int
            {
   
              StringBuilder SQL = new StringBuilder();
-             SQL = new StringBuilder();
              SQL.Append("SELECT IdBeneficiario ,IdGenPersona,NumeroDocumento ,NombreBeneficiario ,TipoIdentificacion,");
              SQL.Append(" fechaCreacion, TIP_CODI,  ");
              SQL.Append(" fechaNacimiento, numeroHistoriaBeneficiario, ARB_NOMB,usuarioAuditoriaBen, fechaAuditoriaBen, sexo");
@@ -338,7 +337,6 @@ public static int ActualizaProfRegpet(long idproprofesional, long idbencaso, int
            {
   
              StringBuilder SQL = new StringBuilder();
-             SQL = new StringBuilder();
              SQL.Append("SELECT IdCaso ,NumeroPeticion ,IdBeneficiario ,NumeroDocumento ,NombreBeneficiario ,TipoIdentificacion,");
              SQL.Append(" usuarioAuditoriaPeticion,usuarioAuditoriaBen,fechaRegistroPeticion, fechaCreacion, TIP_CODI, nombreTipoPeticion, ");
              SQL.Append(" nombreEstado, fechaNacimiento, numeroHistoriaBeneficiario, ARB_NOMB");
@@ -449,7 +447,6 @@ public static int ActualizaProfRegpet(long idproprofesional, long idbencaso, int
      public static DataTable buscarPeticionesBen(long idBenBeneficiario)
      {
          StringBuilder SQL = new StringBuilder();
-         SQL = new StringBuilder();
          SQL.Append(" SELECT BenCaso.codigoCaso, BenBeneficiario.idBenBeneficiario FROM BenCaso INNER JOIN");
          SQL.Append(" GenPersona ON BenCaso.idGenPersona = GenPersona.idGenPersona INNER JOIN ");
  SQL.Append(" BenBeneficiario ON GenPersona.idGenPersona = BenBeneficiario.idGenPersona");
@@ -469,7 +466,6 @@ SQL.Append(" WHERE     (BenBeneficiario.idBenBeneficiario = @idBenBeneficiario)"
      {
 
          StringBuilder SQL = new StringBuilder();
-         SQL = new StringBuilder();
          SQL.Append("SELECT     IdBeneficiario, NumeroDocumento, primerNombre AS primerNombreben, segundoNombre AS segundoNombreben, primerApellido AS primerApellidoben, ");
 SQL.Append(" segundoApellido AS segundoApellidoben, NombreBeneficiario, direccionResidencia, telefonoResidencia, sexo, TipoIdentificacion, usuarioAuditoriaBen, fechaCreacion, ");
 SQL.Append(" TIP_CODI, fechaNacimiento, fechaAuditoriaBen, numeroHistoriaBeneficiario, ARB_NOMB, ARB_NI01, ARB_NI02, ARB_NI03, idGenPersona, ARB_CONT, ARB_CODI, ");
@@ -717,7 +713,6 @@ if (Pet != null)
      {
 
          StringBuilder SQL = new StringBuilder();
-         SQL = new StringBuilder();
          SQL.Append("SELECT      TIP_CODI, numeroDocIdentificacion, primerNombre, segundoNombre, primerApellido, segundoApellido FROM GenPersona WHERE (idGenPersona = @IdGenpersona)");
            List<SqlParameter> parametros = new List<SqlParameter>();
          parametros.Add(new SqlParameter("@Idgenpersona", Idgenpersona));

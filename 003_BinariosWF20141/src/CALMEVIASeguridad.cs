@@ -10,7 +10,7 @@ namespace JalmeRen
         {
             string Consulta = " SELECT     GenUsuario.idGenUsuario, GenUsuario.codigoUsuario, GenUsuario.nombresUsuario, GenUsuario.clave, GN_ARBOL.ARB_NOMB AS CentroZonal, GN_ARBOL.ARB_NO01 AS Regional, GenUsuario.idGenPerfil AS Perfil, GenPerfil.codigoPerfil, GenPerfil.nombrePerfil, GN_ARBOL.ARB_CONT FROM GenUsuario INNER JOIN GN_ARBOL ON GenUsuario.EMP_CODI = GN_ARBOL.EMP_CODI AND GenUsuario.ARB_SUCU = GN_ARBOL.ARB_CONT INNER JOIN GenPerfil ON GenUsuario.idGenPerfil = GenPerfil.idGenPerfil WHERE (GenUsuario.codigoUsuario = @NombreUsuario) AND (GenUsuario.estado = 'A')   ";
            
-            string passCifrado = CALMEVIAUtilidades.CalcularHashSHA1(NombreUsuario + Password);
+            string passCifrado = CALMEVIAUtilidades.CalcularHashMD5(NombreUsuario + Password);
             CALMEVIAUsuario usu = null;
            
             List<SqlParameter> Parametros = new List<SqlParameter>();
@@ -114,7 +114,7 @@ namespace JalmeRen
 
             try
             {
-                DataTable datos = new DataTable();
+                DataTable datos;
 
                 string Consulta = "SELECT IdRol  FROM [AdminSIM].[dbo].[PermisosMenu] where CodigoUsuario = @Usuario and IdMenu = @IdMenu";
 

@@ -27,7 +27,7 @@ namespace JalmeRen
         /// </summary>
         /// <param name="cadena"></param>
         /// <returns></returns>
-        public static string CalcularHashSHA1(string cadena)
+        public static string CalcularHashMD5(string cadena)
         {
             string resultado = "";
             System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();

@@ -25,7 +25,7 @@ namespace EvdaTo.Tests
             CALMEVIAAccesoDatos.EjecutarSentencia(
                 "INSERT INTO GenUsuario (idGenUsuario, codigoUsuario, nombresUsuario, clave, ARB_SUCU, idGenPerfil) " +
                 "SELECT COALESCE(MAX(idGenUsuario), 0) + 1, @codigo, 'Usuario ' + @codigo, @clave, @sucursal, @perfil FROM GenUsuario",
-                Parametros("@codigo", codigo, "@clave", CALMEVIAUtilidades.CalcularHashSHA1(codigo + password), "@sucursal", sucursal, "@perfil", perfil));
+                Parametros("@codigo", codigo, "@clave", CALMEVIAUtilidades.CalcularHashMD5(codigo + password), "@sucursal", sucursal, "@perfil", perfil));
         }
 
         /// <summary>Gives the user a menu entry with a role (0: none).</summary>

@@ -13,9 +13,9 @@ namespace EvdaTo.Tests
         }
 
         [Fact]
-        public void CalcularHashSHA1GivesTheMd5HexThatSignInCompares()
+        public void CalcularHashMD5GivesTheMd5HexThatSignInCompares()
         {
-            Assert.Equal("c93ccd78b2076528346216b3b2f701e6", CALMEVIAUtilidades.CalcularHashSHA1("admin1234"));
+            Assert.Equal("c93ccd78b2076528346216b3b2f701e6", CALMEVIAUtilidades.CalcularHashMD5("admin1234"));
         }
 
         [Fact]
