@@ -48,7 +48,7 @@ namespace JalmeRen
         {
             SqlConnection conexion = new SqlConnection(ConfigurationManager.ConnectionStrings["ConexionDirectorioBenDup"].ConnectionString);
             int resultado = 0;
-            int parmetroSalida = 0;
+            int conteo = 0;
 
             try
             {
@@ -59,7 +59,7 @@ namespace JalmeRen
                     foreach (SqlParameter parametro in parametros)
                     {
                         comando.Parameters.Add(parametro);
-                        parmetroSalida++;
+                        conteo++;
                     }
                 }
 
@@ -81,9 +81,9 @@ namespace JalmeRen
             }
 
 
-            if (parametros[parmetroSalida - 1].Value != null)
+            if (parametros[conteo - 1].Value != null)
             {
-                MesajeSalida = parametros[parmetroSalida - 1].Value.ToString();
+                MesajeSalida = parametros[conteo - 1].Value.ToString();
             }
 
             return resultado;

@@ -20,9 +20,9 @@ namespace JalmeRen
           DataTable dtPerfilUsuario;         
 
           //Cadena de consulta
-          string procormat = "SELECT    idGenPerfil, nombrePerfil FROM GenPerfil";           
+          string consulta = "SELECT    idGenPerfil, nombrePerfil FROM GenPerfil";           
 
-          dtPerfilUsuario = CALMEVIAAccesoDatosLocal.EjecutarConsulta(procormat, null);          
+          dtPerfilUsuario = CALMEVIAAccesoDatosLocal.EjecutarConsulta(consulta, null);          
 
           return dtPerfilUsuario;
         }
@@ -37,17 +37,17 @@ namespace JalmeRen
         {
 
             //Cadena de consulta
-            string insert = "SELECT * FROM GenPerfil where idGenPerfil = @idGenPerfil";
+            string consulta = "SELECT * FROM GenPerfil where idGenPerfil = @idGenPerfil";
 
             //parametros de la consulta
             List<SqlParameter> parPerfilUsuario = new List<SqlParameter>();
             parPerfilUsuario.Add(new SqlParameter("@idGenPerfil", Perfil));
 
             //DataTable con la consulta del perfil
-            DataTable drPerfil = CALMEVIAAccesoDatosLocal.EjecutarConsulta(insert, parPerfilUsuario);
+            DataTable dtPerfil = CALMEVIAAccesoDatosLocal.EjecutarConsulta(consulta, parPerfilUsuario);
 
-            if (drPerfil.Rows.Count > 0)
-                return drPerfil;
+            if (dtPerfil.Rows.Count > 0)
+                return dtPerfil;
 
             return null;
         }
@@ -62,7 +62,7 @@ namespace JalmeRen
         {
 
             //Cadena de consulta
-            string insert = "select GenPerfil.idGenPerfil, GenPerfil.nombrePerfil, GenPermiso.fechaAuditoria, GenPermiso.usuarioAuditoria, GenPrograma.nombrePrograma, " +
+            string consulta = "select GenPerfil.idGenPerfil, GenPerfil.nombrePerfil, GenPermiso.fechaAuditoria, GenPermiso.usuarioAuditoria, GenPrograma.nombrePrograma, " +
                            "GenPrograma.descripcion, GenPrograma.tipoPrograma, GenPrograma.opcionDefecto, GenPrograma.generaLog, GenPermiso.permiteInsertar, GenPermiso.permiteModificar, " +
                            "GenPermiso.permiteConsultar, GenPermiso.permiteEliminar FROM  GenPerfil INNER JOIN GenPermiso ON GenPerfil.idGenPerfil = GenPermiso.idGenPerfil INNER JOIN " +
                            " GenPrograma ON GenPermiso.idGenPrograma = GenPrograma.idGenPrograma WHERE     (GenPerfil.idGenPerfil = @idGenPerfil)";
@@ -72,10 +72,10 @@ namespace JalmeRen
             parPerfilUsuario.Add(new SqlParameter("@idGenPerfil", Perfil));
 
             //DataTable con la consulta de los permisos
-            DataTable drPerfil = CALMEVIAAccesoDatosLocal.EjecutarConsulta(insert, parPerfilUsuario);
+            DataTable dtPermisos = CALMEVIAAccesoDatosLocal.EjecutarConsulta(consulta, parPerfilUsuario);
 
-            if (drPerfil.Rows.Count > 0)
-                return drPerfil;
+            if (dtPermisos.Rows.Count > 0)
+                return dtPermisos;
 
             return null;
         }
@@ -104,9 +104,9 @@ namespace JalmeRen
                 parPerfil.Add(new SqlParameter("@descripcion", drPerfil["descripcion"].ToString()));
 
                 //llama el metodo de escritura
-                long Existe = CALMEVIAAccesoDatos.EjecutarSentencia(insert, parPerfil);
+                long registrosAfectados = CALMEVIAAccesoDatos.EjecutarSentencia(insert, parPerfil);
 
-                if (Existe == 1)
+                if (registrosAfectados == 1)
                     return idGenPerfil;
 
                 return -1;
@@ -123,14 +123,14 @@ namespace JalmeRen
         public static long Asignaid(string Campo, string tabla)
         {
             long iId;
-            string procNum;
+            string consulta;
 
             if (!Regex.IsMatch(Campo ?? "", @"^\w+$") || !Regex.IsMatch(tabla ?? "", @"^[\w.]+$"))
                 throw new ArgumentException("Nombre de campo o tabla no valido");
 
-            procNum = "Select max (" + Campo + ") from " + tabla;
+            consulta = "Select max (" + Campo + ") from " + tabla;
 
-            object max = CALMEVIAAccesoDatos.EjecutarConsulta(procNum, null).Rows[0][0];
+            object max = CALMEVIAAccesoDatos.EjecutarConsulta(consulta, null).Rows[0][0];
             iId = max == DBNull.Value ? 0 : Convert.ToInt64(max);
 
             if (iId >= 0)
@@ -167,19 +167,19 @@ namespace JalmeRen
                              "VALUES  (Getdate(),@usuarioAuditoria,@tipoAuditoria,@idGenPermiso,@idGenPrograma,@idGenPerfil,@permiteInsertar,@permiteModificar,@permiteConsultar,@permiteEliminar)";
 
                     //declara objeto parametros del insert
-                    List<SqlParameter> parPerEstadisticas = new List<SqlParameter>();
-                    parPerEstadisticas.Add(new SqlParameter("@usuarioAuditoria", drPermisoProducto["usuarioAuditoria"].ToString()));
-                    parPerEstadisticas.Add(new SqlParameter("@tipoAuditoria", "C"));
-                    parPerEstadisticas.Add(new SqlParameter("@idGenPermiso", iIdPer));
-                    parPerEstadisticas.Add(new SqlParameter("@idGenPrograma", iIdPrograma));
-                    parPerEstadisticas.Add(new SqlParameter("@idGenPerfil", idPerfilUsuario ));
-                    parPerEstadisticas.Add(new SqlParameter("@permiteInsertar", drPermisoProducto["permiteInsertar"].ToString()));
-                    parPerEstadisticas.Add(new SqlParameter("@permiteModificar", drPermisoProducto["permiteModificar"].ToString()));
-                    parPerEstadisticas.Add(new SqlParameter("@permiteConsultar", drPermisoProducto["permiteConsultar"].ToString()));
-                    parPerEstadisticas.Add(new SqlParameter("@permiteEliminar", drPermisoProducto["permiteEliminar"].ToString()));
+                    List<SqlParameter> parPermiso = new List<SqlParameter>();
+                    parPermiso.Add(new SqlParameter("@usuarioAuditoria", drPermisoProducto["usuarioAuditoria"].ToString()));
+                    parPermiso.Add(new SqlParameter("@tipoAuditoria", "C"));
+                    parPermiso.Add(new SqlParameter("@idGenPermiso", iIdPer));
+                    parPermiso.Add(new SqlParameter("@idGenPrograma", iIdPrograma));
+                    parPermiso.Add(new SqlParameter("@idGenPerfil", idPerfilUsuario ));
+                    parPermiso.Add(new SqlParameter("@permiteInsertar", drPermisoProducto["permiteInsertar"].ToString()));
+                    parPermiso.Add(new SqlParameter("@permiteModificar", drPermisoProducto["permiteModificar"].ToString()));
+                    parPermiso.Add(new SqlParameter("@permiteConsultar", drPermisoProducto["permiteConsultar"].ToString()));
+                    parPermiso.Add(new SqlParameter("@permiteEliminar", drPermisoProducto["permiteEliminar"].ToString()));
 
                     //llama el metodo de escritura
-                     iRegistrosCargados = iRegistrosCargados + Convert.ToInt32(CALMEVIAAccesoDatos.EjecutarSentencia(insert, parPerEstadisticas));
+                     iRegistrosCargados = iRegistrosCargados + Convert.ToInt32(CALMEVIAAccesoDatos.EjecutarSentencia(insert, parPermiso));
                 }
 
                 if (iRegistrosCargados == dtPerfilUsuario.Rows.Count)
@@ -200,14 +200,14 @@ namespace JalmeRen
         public static bool ValidaExistePerPerfilUsuario(string Perfil)
         {
             //Cadena de consulta
-            string insert = "SELECT  * FROM GenPerfil WHERE (codigoPerfil = @codigoPerfil)";
+            string consulta = "SELECT  * FROM GenPerfil WHERE (codigoPerfil = @codigoPerfil)";
 
             //parametros de la consulta
             List<SqlParameter> parPerfil = new List<SqlParameter>();
             parPerfil.Add(new SqlParameter("@codigoPerfil", Perfil));
 
             //DataTable con la consulta del perfil
-            DataTable dtPerfil = CALMEVIAAccesoDatos.EjecutarConsulta(insert, parPerfil);
+            DataTable dtPerfil = CALMEVIAAccesoDatos.EjecutarConsulta(consulta, parPerfil);
 
             if (dtPerfil.Rows.Count > 0)
                 return true;
@@ -224,22 +224,22 @@ namespace JalmeRen
         public static long BuscarPrograma(string nombrePrograma)
         {
             //Cadena de consulta
-            string insert;
-            long php = 0;
+            string consulta;
+            long idGenPrograma = 0;
 
-            insert = "SELECT     idGenPrograma, nombrePrograma  FROM     GenPrograma  WHERE     (nombrePrograma = @nombrePrograma)";
+            consulta = "SELECT     idGenPrograma, nombrePrograma  FROM     GenPrograma  WHERE     (nombrePrograma = @nombrePrograma)";
 
             //parametros de la consulta
             List<SqlParameter> parPerfil = new List<SqlParameter>();
             parPerfil.Add(new SqlParameter("@nombrePrograma", nombrePrograma));
 
             //DataTable con la consulta del programa
-            DataTable dtPrograma = CALMEVIAAccesoDatos.EjecutarConsulta(insert, parPerfil);
+            DataTable dtPrograma = CALMEVIAAccesoDatos.EjecutarConsulta(consulta, parPerfil);
             
             if (dtPrograma.Rows.Count > 0)
             {
-                php = Convert.ToInt64(dtPrograma.Rows[0][0].ToString());
-                return php;
+                idGenPrograma = Convert.ToInt64(dtPrograma.Rows[0][0].ToString());
+                return idGenPrograma;
             }
 
             throw new Exception("Programa " + nombrePrograma + " No Existe en SIM Producción Por lo que no se cargara el perfil");
@@ -253,25 +253,25 @@ namespace JalmeRen
         public static void BorraPerfilUsuario(long idGenPerfil)
         {
             //Operación de borrado
-            string insert;
-            insert = "DELETE FROM GenPermiso WHERE     (idGenPerfil = @idGenPerfil)";
+            string sentencia;
+            sentencia = "DELETE FROM GenPermiso WHERE     (idGenPerfil = @idGenPerfil)";
 
             //declara objeto parametros del borrado
-            List<SqlParameter> parDatosCaso = new List<SqlParameter>();
-            parDatosCaso.Add(new SqlParameter("@idGenPerfil", idGenPerfil));
+            List<SqlParameter> parPerfil = new List<SqlParameter>();
+            parPerfil.Add(new SqlParameter("@idGenPerfil", idGenPerfil));
 
             //llama el metodo de escritura
-            CALMEVIAAccesoDatos.EjecutarSentencia(insert, parDatosCaso);
+            CALMEVIAAccesoDatos.EjecutarSentencia(sentencia, parPerfil);
 
             //Operación de borrado
-            insert = "DELETE FROM GenPerfil WHERE     (idGenPerfil = @idGenPerfil)";
+            sentencia = "DELETE FROM GenPerfil WHERE     (idGenPerfil = @idGenPerfil)";
 
             //declara objeto parametros del borrado
-            List<SqlParameter> parDatosCaso2 = new List<SqlParameter>();
-            parDatosCaso2.Add(new SqlParameter("@idGenPerfil", idGenPerfil));
+            List<SqlParameter> parPerfil2 = new List<SqlParameter>();
+            parPerfil2.Add(new SqlParameter("@idGenPerfil", idGenPerfil));
 
             //llama el metodo de escritura
-            CALMEVIAAccesoDatos.EjecutarSentencia(insert, parDatosCaso2);
+            CALMEVIAAccesoDatos.EjecutarSentencia(sentencia, parPerfil2);
         }
  
 
